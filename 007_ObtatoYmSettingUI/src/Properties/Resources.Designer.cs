@@ -1,0 +1,86 @@
+namespace Obtato.YmSettingUI.Properties {
+    /// <summary>
+    ///   ローカライズされた文字列などを検索するための、厳密に型指定されたリソース クラスです。
+    /// </summary>
+    // このクラスは StronglyTypedResourceBuilder クラスが ResGen
+    // または Visual Studio のようなツールを使用して自動生成されました。
+    // メンバーを追加または削除するには、.ResX ファイルを編集して、/str オプションと共に
+    // ResGen を実行し直すか、または VS プロジェクトをビルドし直します。
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   このクラスで使用されるキャッシュされた ResourceManager インスタンスを返します。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Obtato.YmSettingUI.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   現在のスレッドの CurrentUICulture プロパティをオーバーライドします。
+        ///   すべてのリソース参照について、このオーバーライドを使用します。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        /// <summary>
+        ///   複数の弥生ネットワーク設定は起動できません。 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string M001 {
+            get {
+                return ResourceManager.GetString("M001", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   プロキシサーバー名が入力されていません。 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string M002 {
+            get {
+                return ResourceManager.GetString("M002", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   プロキシサーバー（https） のプロキシサーバー名が入力されていません。 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string M003 {
+            get {
+                return ResourceManager.GetString("M003", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   ヘルプファイルが見つかりませんでした。 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string M004 {
+            get {
+                return ResourceManager.GetString("M004", resourceCulture);
+            }
+        }
+    }
+}
