@@ -19,7 +19,7 @@ namespace Infragistics.Windows.DataPresenter
     using System.Collections.Specialized;
     using System.Collections;
     using System.Windows.Data;
-    using Infragistics.CoreUtilities;
+    using static Infragistics.CoreUtilities;
 
     #endregion // Using Directives
 

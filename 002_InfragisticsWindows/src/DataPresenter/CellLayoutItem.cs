@@ -161,7 +161,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region SizeTypeHeight
 
-		public override Infragistics.Windows.Editors.ItemSizeType SizeTypeHeight
+		public override ItemSizeType SizeTypeHeight
 		{
 			get { return _layoutItem.SizeTypeHeight; }
 		}
@@ -169,7 +169,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region SizeTypeWidth
 
-		public override Infragistics.Windows.Editors.ItemSizeType SizeTypeWidth
+		public override ItemSizeType SizeTypeWidth
 		{
 			get { return _layoutItem.SizeTypeWidth; }
 		}

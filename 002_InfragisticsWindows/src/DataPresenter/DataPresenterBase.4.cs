@@ -1464,8 +1464,8 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			this.RaiseEventHelper(args);
 
-			if (this.IsRecordsInViewChangedDirectHandled != null)
-				this.IsRecordsInViewChangedDirectHandled(this, args);
+			if (this._recordsInViewChangedHandler != null)
+				this._recordsInViewChangedHandler(this, args);
 		}
 
 		private object ProcessPostedRecordsInViewChanged(object param)

@@ -42,12 +42,12 @@ namespace Infragistics.Windows.DataPresenter
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.recordsInViewChangedEvent += value;
+				this._recordsInViewChangedHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.recordsInViewChangedEvent -= value;
+				this._recordsInViewChangedHandler -= value;
 			}
 		}
 		#endregion //RecordsInViewChangedDirect

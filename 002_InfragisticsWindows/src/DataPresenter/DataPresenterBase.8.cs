@@ -16,11 +16,6 @@ namespace Infragistics.Windows.DataPresenter
 	/// <summary>
 	/// Abstract base class for the data presenter controls.
 	/// </summary>
-	[DesignTimeVisible( false )]
-	[LicenseProvider(typeof(Licensing.UltraLicenseProvider))]
-	[ContentProperty("DataItems")]
-	[TemplatePart(Name="PART_ContentSiteGrid", Type=typeof(Grid))]
-	[StyleTypedProperty(Property="GroupByAreaFieldLabelStyle", StyleTargetType=typeof(GroupByAreaFieldLabel))]
 	public abstract partial class DataPresenterBase : IGControlBase, Infragistics.Windows.Resizing.IResizeHost, ISelectionHost, ICommandHost, Infragistics.Windows.Scrolling.IDeferredScrollHost, IViewPanelInfo, Infragistics.Windows.Resizing.IAutoResizeHost, System.Windows.IWeakEventListener, Infragistics.Windows.Reporting.IEmbeddedVisualPaginatorFactory
 	{
 		#region Command Helper Methods

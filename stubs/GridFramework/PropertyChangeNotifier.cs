@@ -1,0 +1,15 @@
+// Stand-in for the grid vendor's Infragistics.PropertyChangeNotifier (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics
+{
+	public partial class PropertyChangeNotifier : System.ComponentModel.INotifyPropertyChanged
+	{
+		public PropertyChangeNotifier() { }
+		public void RaisePropertyChangedEvent(string p0) { }
+		public virtual void OnHasListenersChanged() { }
+		protected virtual void OnHasListenersChanged() { }
+		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+	}
+}

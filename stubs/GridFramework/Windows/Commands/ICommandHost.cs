@@ -1,0 +1,14 @@
+// Stand-in for the grid vendor's Infragistics.Windows.Commands.ICommandHost (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.Commands
+{
+	public interface ICommandHost
+	{
+		object GetCurrentState(long p0);
+		bool Execute(Infragistics.Windows.Commands.ExecuteCommandInfo commandInfo);
+		bool CanExecute(Infragistics.Windows.Commands.ExecuteCommandInfo commandInfo);
+		long GetCurrentState(long statesToQueryLong);
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.CarouselBreadcrumb (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	public partial class CarouselBreadcrumb : System.Windows.Controls.ContentControl
+	{
+		public CarouselBreadcrumb() { }
+		public void OnCarouselBreadcrumbClick() { }
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.CellPresenterBase (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	public partial class CellPresenterBase : System.Windows.Controls.ContentControl
+	{
+		public CellPresenterBase() { }
+	}
+}

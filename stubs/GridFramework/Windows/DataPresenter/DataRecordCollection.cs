@@ -1,0 +1,29 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.DataRecordCollection (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	public partial class DataRecordCollection : RecordCollectionBase
+	{
+		public DataRecordCollection() { }
+		public void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedAction p0, object p1, int p2, int p3) { }
+		public void InitializeFieldLayout(Infragistics.Windows.DataPresenter.FieldLayout p0) { }
+		public Infragistics.Windows.DataPresenter.SummaryResultCollection SummaryResultsIfAllocated { get; set; }
+		public void EndUpdate(bool p0) { }
+		public void BeginUpdate() { }
+		public void RemoveAt(int p0) { }
+		public void RemoveRecord(Infragistics.Windows.DataPresenter.DataRecord p0) { }
+		public void RaiseChangeEvents(bool p0) { }
+		public Infragistics.Windows.DataPresenter.DataRecord GetDataRecordFromDataItem(object p0, bool p1) { return default; }
+		public void InsertRecord(int p0, Infragistics.Windows.DataPresenter.DataRecord p1) { }
+		public void Clear() { }
+		public Infragistics.Collections.SparseArray SparseArray { get; set; }
+		public int Count { get; set; }
+		public int IndexOf(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
+		public Infragistics.Windows.DataPresenter.ViewableRecordCollection ViewableRecords { get; set; }
+		public DataRecordCollection(Infragistics.Windows.DataPresenter.ExpandableFieldRecord p0, Infragistics.Windows.DataPresenter.RecordManager p1, Infragistics.Windows.DataPresenter.FieldLayout p2, bool p3) { }
+		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.Record> GetEnumerator() { yield break; }
+		public Infragistics.Windows.DataPresenter.Record this[int p0] { get { return default; } set { } }
+	}
+}

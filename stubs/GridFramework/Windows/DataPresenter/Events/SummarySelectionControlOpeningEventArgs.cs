@@ -1,0 +1,11 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.Events.SummarySelectionControlOpeningEventArgs (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter.Events
+{
+	public partial class SummarySelectionControlOpeningEventArgs : Infragistics.Windows.Controls.Events.CancelableRoutedEventArgs
+	{
+		public SummarySelectionControlOpeningEventArgs() { }
+	}
+}

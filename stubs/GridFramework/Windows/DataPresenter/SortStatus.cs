@@ -1,0 +1,13 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.SortStatus (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	public enum SortStatus
+	{
+		Descending,
+		Ascending,
+		NotSorted,
+	}
+}

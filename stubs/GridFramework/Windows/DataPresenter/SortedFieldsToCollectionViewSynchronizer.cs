@@ -1,0 +1,12 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.SortedFieldsToCollectionViewSynchronizer (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	public partial class SortedFieldsToCollectionViewSynchronizer
+	{
+		public SortedFieldsToCollectionViewSynchronizer() { }
+		public bool EnsureGroupDescriptionsSynchronized() { return default; }
+	}
+}

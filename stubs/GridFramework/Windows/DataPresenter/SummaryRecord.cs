@@ -1,0 +1,13 @@
+// Stand-in for the grid vendor's Infragistics.Windows.DataPresenter.SummaryRecord (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	public partial class SummaryRecord : Record
+	{
+		public SummaryRecord() { }
+		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.SummaryResult> GetFixedSummaryResults(Infragistics.Windows.DataPresenter.Field p0, bool p1) { return default; }
+		public SummaryRecord(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1, object p2) { }
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the grid vendor's Infragistics.Windows.Scrolling.IDeferredScrollPanel (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.Scrolling
+{
+	public interface IDeferredScrollPanel
+	{
+	}
+}

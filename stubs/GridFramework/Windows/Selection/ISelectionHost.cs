@@ -1,0 +1,38 @@
+// Stand-in for the grid vendor's Infragistics.Windows.Selection.ISelectionHost (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.Selection
+{
+	public interface ISelectionHost
+	{
+		Infragistics.Windows.Selection.ISelectableItem GetPivotItem(Infragistics.Windows.Selection.ISelectableItem p0);
+		Infragistics.Windows.DataPresenter.ISelectableItem GetNearestCompatibleItem(Infragistics.Windows.DataPresenter.ISelectableItem p0, System.Windows.Input.MouseEventArgs p1);
+		Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.DataPresenter.Cell p0);
+		bool IsItemSelectableWithCurrentSelection(Infragistics.Windows.Selection.ISelectableItem item);
+		void SetPivotItem(Infragistics.Windows.DataPresenter.Field p0, bool p1);
+		Infragistics.Windows.DataPresenter.ISelectableItem GetPivotItem(Infragistics.Windows.DataPresenter.ISelectableItem item);
+		Infragistics.Windows.DataPresenter.ISelectableItem GetNearestCompatibleItem(Infragistics.Windows.DataPresenter.ISelectableItem item, System.Windows.Input.MouseEventArgs e);
+		Infragistics.Windows.Scrolling.AutoScrollInfo GetAutoScrollInfo(Infragistics.Windows.DataPresenter.ISelectableItem item);
+		void EnterSnakingMode(Infragistics.Windows.DataPresenter.ISelectableItem item);
+		void DoAutoScrollVertical(Infragistics.Windows.DataPresenter.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
+		void DoAutoScrollHorizontal(Infragistics.Windows.DataPresenter.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
+		bool DeselectRange(Infragistics.Windows.DataPresenter.ISelectableItem item);
+		bool DeselectItem(Infragistics.Windows.DataPresenter.ISelectableItem item);
+		void ClearSnapshot();
+		bool ActivateItem(Infragistics.Windows.DataPresenter.ISelectableItem item, bool preventScrollItemIntoView);
+		Infragistics.Windows.Selection.ISelectableItem TranslateItem(Infragistics.Windows.Selection.ISelectableItem item);
+		void SnapshotSelection(Infragistics.Windows.Selection.ISelectableItem item);
+		void SetPivotItem(Infragistics.Windows.Selection.ISelectableItem item, bool isRangeSelect);
+		bool SelectRange(Infragistics.Windows.Selection.ISelectableItem item, bool clearExistingSelection);
+		bool SelectItem(Infragistics.Windows.Selection.ISelectableItem item, bool clearExistingSelection);
+		void OnMouseUp(System.Windows.Input.MouseEventArgs e);
+		void OnDragEnd(bool canceled);
+		void OnDragMove(System.Windows.Input.MouseEventArgs e);
+		bool OnDragStart(Infragistics.Windows.Selection.ISelectableItem item, System.Windows.Input.MouseEventArgs e);
+		bool IsMaxSelectedItemsReached(Infragistics.Windows.Selection.ISelectableItem item);
+		bool IsItemSelectableWithCurrentSelection(Infragistics.Windows.Selection.ISelectableItem item);
+		Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.Selection.ISelectableItem item);
+		System.Windows.FrameworkElement RootElement { get; }
+	}
+}

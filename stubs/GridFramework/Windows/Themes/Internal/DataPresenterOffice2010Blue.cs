@@ -1,0 +1,16 @@
+// Stand-in for the grid vendor's Infragistics.Windows.Themes.Internal.DataPresenterOffice2010Blue (its assembly is not available): the members
+// the copied grid code uses, with plain bodies.
+using System;
+
+namespace Infragistics.Windows.Themes.Internal
+{
+	public partial class DataPresenterOffice2010Blue
+	{
+		public DataPresenterOffice2010Blue() { }
+
+		public partial class Locator
+		{
+			public Locator() { }
+		}
+	}
+}
