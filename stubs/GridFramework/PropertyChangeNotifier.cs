@@ -8,8 +8,10 @@ namespace Infragistics
 	{
 		public PropertyChangeNotifier() { }
 		public void RaisePropertyChangedEvent(string p0) { }
-		public virtual void OnHasListenersChanged() { }
 		protected virtual void OnHasListenersChanged() { }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+		public virtual Infragistics.Windows.DataPresenter.RecordType get_RecordType() { return default; }
+		internal virtual Infragistics.Windows.DataPresenter.RecordCollectionBase get_ChildRecordsInternal() { return default; }
+		internal virtual bool get_HasChildrenInternal() { return default; }
 	}
 }

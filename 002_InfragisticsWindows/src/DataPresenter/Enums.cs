@@ -646,6 +646,9 @@ namespace Infragistics.Windows.DataPresenter
 		Explicit = 0,
 		AutoMode = 1,
 		ExplicitAutoSize = 2,
+		Pixels = 3,
+		AutoSized = 4,
+		AllSizes = 5,
 	}
 
 	public enum LabelClickAction

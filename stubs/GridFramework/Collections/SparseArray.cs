@@ -9,7 +9,7 @@ namespace Infragistics.Collections
 		public SparseArray() { }
 		public bool Contains(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
 		public void NotifyItemScrollCountChanged(Infragistics.Windows.DataPresenter.Record p0) { }
-		public void Sort(Infragistics.Windows.DataPresenter.RecordManager.RecordsSortComparer p0) { }
+		internal void Sort(Infragistics.Windows.DataPresenter.RecordManager.RecordsSortComparer p0) { }
 		public int Count { get; set; }
 		public void AddRange(Infragistics.Windows.DataPresenter.Record[] p0) { }
 		public Infragistics.Windows.DataPresenter.Record[] ToArray(bool p0) { return default; }

@@ -8,8 +8,7 @@ namespace Infragistics.Windows.Commands
 	{
 		public Commands() { }
 		public static bool IsMinimumStatePresentForCommand(T p0, System.Windows.Input.RoutedCommand p1) { return default; }
-		public bool ProcessKeyboardInput(System.Windows.Input.KeyEventArgs p0, Infragistics.Windows.Commands.ICommandHost p1) { return default; }
+		public virtual virtual bool ProcessKeyboardInput(System.Windows.Input.KeyEventArgs p0, Infragistics.Windows.Commands.ICommandHost p1) { return default; }
 		public static void Initialize(Infragistics.Windows.Commands.CommandWrapper[] p0) { }
-		public virtual bool ProcessKeyboardInput(System.Windows.Input.KeyEventArgs e, Infragistics.Windows.Commands.ICommandHost commandHost) { return default; }
 	}
 }

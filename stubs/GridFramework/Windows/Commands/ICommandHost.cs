@@ -9,6 +9,5 @@ namespace Infragistics.Windows.Commands
 		object GetCurrentState(long p0);
 		bool Execute(Infragistics.Windows.Commands.ExecuteCommandInfo commandInfo);
 		bool CanExecute(Infragistics.Windows.Commands.ExecuteCommandInfo commandInfo);
-		long GetCurrentState(long statesToQueryLong);
 	}
 }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class Cell : System.ComponentModel.INotifyPropertyChanged, ISelectableItem
+	public partial class Cell : System.ComponentModel.INotifyPropertyChanged, Infragistics.Windows.Selection.ISelectableItem
 	{
 		public Cell() { }
 		public void InternalSelect(bool p0) { }

@@ -8,9 +8,9 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		public DataPresenterAction() { }
 		public Infragistics.Windows.Helpers.ActionHistory.ActionBase PerformInternal(object p0) { return default; }
-		public virtual void OnRecordsUndeleted(System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.DataRecord> p0) { }
+		protected internal virtual void OnRecordsUndeleted(System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.DataRecord> p0) { }
 		public bool CanPerformInternal(object p0) { return default; }
-		public virtual void AddUndeleteDescendantInfo(Infragistics.Windows.DataPresenter.DescendantRecordInfo p0) { }
+		protected internal virtual void AddUndeleteDescendantInfo(Infragistics.Windows.DataPresenter.DescendantRecordInfo p0) { }
 		public Infragistics.Windows.DataPresenter.DataPresenterBase DataPresenter { get; set; }
 		public Infragistics.Windows.Helpers.ActionHistory.ActionBase NoUndoAction { get; set; }
 		public void SelectCells(Infragistics.Windows.DataPresenter.DataPresenterBase p0, System.Collections.Generic.List<Infragistics.Windows.DataPresenter.CellKey> p1, bool p2, bool p3) { }
@@ -20,12 +20,9 @@ namespace Infragistics.Windows.DataPresenter
 		public DataPresenterAction(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }
 		public object GetRecordDataItem(Infragistics.Windows.DataPresenter.Record p0) { return default; }
 		public bool ProcessRecordUndeleted(System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.DataRecord> p0, ref object p1, ref Infragistics.Windows.DataPresenter.Record p2) { return default; }
-		public virtual Infragistics.Windows.DataPresenter.DataPresenterAction OnCustomizationsChanged(Infragistics.Windows.DataPresenter.FieldLayout p0, Infragistics.Windows.DataPresenter.CustomizationType p1) { return default; }
+		internal virtual Infragistics.Windows.DataPresenter.DataPresenterAction OnCustomizationsChanged(Infragistics.Windows.DataPresenter.FieldLayout p0, Infragistics.Windows.DataPresenter.CustomizationType p1) { return default; }
 		public bool IsValid(Infragistics.Windows.DataPresenter.Field p0) { return default; }
 		protected internal virtual Infragistics.Windows.Helpers.ActionHistory.ActionBase Perform(object context) { return default; }
-		protected internal virtual void OnRecordsUndeleted(System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.DataRecord> oldDataTimeToRecords) { }
-		internal virtual Infragistics.Windows.DataPresenter.DataPresenterAction OnCustomizationsChanged(Infragistics.Windows.DataPresenter.FieldLayout fieldLayout, Infragistics.Windows.DataPresenter.CustomizationType customizationType) { return default; }
 		protected internal virtual bool CanPerform(object context) { return default; }
-		protected internal virtual void AddUndeleteDescendantInfo(Infragistics.Windows.DataPresenter.DescendantRecordInfo descendantInfo) { }
 	}
 }

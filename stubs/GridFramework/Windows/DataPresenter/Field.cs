@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class Field : System.Windows.DependencyObject, System.ComponentModel.INotifyPropertyChanged, ISelectableItem
+	public partial class Field : System.Windows.DependencyObject, System.ComponentModel.INotifyPropertyChanged, Infragistics.Windows.Selection.ISelectableItem
 	{
 		public Field() { }
 
@@ -22,7 +22,7 @@ namespace Infragistics.Windows.DataPresenter
 			public FieldResizeInfo() { }
 			public void InitializeFrom(Infragistics.Windows.DataPresenter.Field.FieldResizeInfo p0) { }
 			public Infragistics.Windows.DataPresenter.Field Field { get; set; }
-			public void SetSize(bool p0, bool p1, Infragistics.Windows.DataPresenter.FieldSize p2) { }
+			internal void SetSize(bool p0, bool p1, Infragistics.Windows.DataPresenter.FieldSize p2) { }
 			public Infragistics.Windows.DataPresenter.Field.FieldResizeInfo Clone() { return default; }
 		}
 		public void InternalSelect(bool p0) { }
@@ -35,14 +35,14 @@ namespace Infragistics.Windows.DataPresenter
 		public bool HasSettings { get; set; }
 		public Infragistics.Windows.DataPresenter.AllowFieldFixing AllowFixingResolved { get; set; }
 		public static void ProcessFieldSettingsPropertyChanged(System.ComponentModel.PropertyChangedEventArgs p0, Infragistics.Windows.DataPresenter.FieldSettings p1, Infragistics.Windows.DataPresenter.DataPresenterBase p2, bool p3, bool p4, Infragistics.Windows.DataPresenter.Field p5, Infragistics.Windows.DataPresenter.FieldLayout p6, Infragistics.Windows.DataPresenter.DataPresenterBase p7) { }
-		public Infragistics.Windows.DataPresenter.GridBagConstraint LayoutConstraint { get; set; }
-		public Infragistics.Windows.DataPresenter.FilterCellElementKey FilterCellElementKey { get; set; }
+		internal Infragistics.Windows.DataPresenter.GridBagConstraint LayoutConstraint { get; set; }
+		internal Infragistics.Windows.DataPresenter.FilterCellElementKey FilterCellElementKey { get; set; }
 		public int TemplateCellIndex { get; set; }
-		public virtual void InitializeFrom(Infragistics.Windows.DataPresenter.Field p0) { }
+		internal virtual void InitializeFrom(Infragistics.Windows.DataPresenter.Field p0) { }
 		public static bool IsUnboundPropertyKey { get; set; }
 		public static object DataTypeProperty { get; set; }
-		public Infragistics.Windows.DataPresenter.CellElementKey CellElementKey { get; set; }
-		public Infragistics.Windows.DataPresenter.CellTextConverterInfo _cachedCellTextConverterInfo { get; set; }
+		internal Infragistics.Windows.DataPresenter.CellElementKey CellElementKey { get; set; }
+		internal Infragistics.Windows.DataPresenter.CellTextConverterInfo _cachedCellTextConverterInfo { get; set; }
 		public Infragistics.Windows.DataPresenter.DataValueChangedScope DataValueChangedScopeResolved { get; set; }
 		public void PerformAutoSize(object p0, object p1, bool p2) { }
 		public object AutoSizeScopeResolved { get; set; }
@@ -88,7 +88,7 @@ namespace Infragistics.Windows.DataPresenter
 		public int LabelLineCount { get; set; }
 		public object Label { get; set; }
 		public string Name { get; set; }
-		public Infragistics.Windows.DataPresenter.LabelElementKey LabelElementKey { get; set; }
+		internal Infragistics.Windows.DataPresenter.LabelElementKey LabelElementKey { get; set; }
 		public System.Type EditorTypeResolved { get; set; }
 		public System.Type EditAsTypeResolved { get; set; }
 		public System.Windows.Style EditorStyleResolved { get; set; }
@@ -104,7 +104,6 @@ namespace Infragistics.Windows.DataPresenter
 		public System.Windows.Style CellPresenterStyleResolved { get; set; }
 		public System.Windows.Style GetFieldSettingsStyleResolved(object p0) { return default; }
 		public Infragistics.Windows.DataPresenter.FieldLayout Owner { get; set; }
-		internal virtual void InitializeFrom(Infragistics.Windows.DataPresenter.Field source) { }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 		public float GetAutoFitWeight(bool p0, bool p1, Infragistics.Windows.DataPresenter.AutoFitMode p2) { return default; }
 		public object GetResizeSize(bool p0, bool p1) { return default; }

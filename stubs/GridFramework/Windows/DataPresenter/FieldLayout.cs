@@ -28,7 +28,7 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.DataRecordSizingMode DataRecordSizingModeResolved { get; set; }
 		public bool IsGridBagAutoFitHeight { get; set; }
 		public bool IsGridBagAutoFitWidth { get; set; }
-		public Infragistics.Windows.DataPresenter.Internal.FixedFieldLayoutInfo GetFixedFieldInfo(bool p0) { return default; }
+		internal Infragistics.Windows.DataPresenter.Internal.FixedFieldLayoutInfo GetFixedFieldInfo(bool p0) { return default; }
 		public bool IsInitialRecordLoaded { get; set; }
 		public bool IsDefault { get; set; }
 		public void BumpSpecialRecordsVersion() { }
@@ -51,7 +51,7 @@ namespace Infragistics.Windows.DataPresenter
 		public static void ProcessFieldLayoutSettingsPropertyChanged(System.ComponentModel.PropertyChangedEventArgs p0, Infragistics.Windows.DataPresenter.FieldLayoutSettings p1, Infragistics.Windows.DataPresenter.DataPresenterBase p2, bool p3, Infragistics.Windows.DataPresenter.FieldLayout p4, Infragistics.Windows.DataPresenter.DataPresenterBase p5) { }
 		public Infragistics.Windows.DataPresenter.CellPresentation CellPresentation { get; set; }
 		public Infragistics.Windows.DataPresenter.AutoArrangeCells AutoArrangeCellsResolved { get; set; }
-		public Infragistics.Windows.DataPresenter.LayoutInfo GetFieldLayoutInfo(bool p0, bool p1) { return default; }
+		internal Infragistics.Windows.DataPresenter.LayoutInfo GetFieldLayoutInfo(bool p0, bool p1) { return default; }
 		public int Index { get; set; }
 		public object Description { get; set; }
 		public Infragistics.Windows.DataPresenter.FixedRecordSortOrder FixedRecordSortOrderResolved { get; set; }
@@ -98,7 +98,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool HasGroupBySortFields { get; set; }
 		public bool IsAutoFit { get; set; }
 		public void VerifyStyleGeneratorTemplates() { }
-		public Infragistics.Windows.DataPresenter.Internal.TemplateDataRecordCache TemplateDataRecordCache { get; set; }
+		internal Infragistics.Windows.DataPresenter.Internal.TemplateDataRecordCache TemplateDataRecordCache { get; set; }
 		public int TotalRowsGenerated { get; set; }
 		public int TotalColumnsGenerated { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayoutTemplateGenerator StyleGenerator { get; set; }

@@ -14,18 +14,15 @@ namespace Infragistics.Windows.DataPresenter
 		public virtual Infragistics.Windows.DataPresenter.DataRecordSizingMode RecordSizingMode { get; set; }
 		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
 		public virtual Infragistics.Windows.DataPresenter.FixedFieldLocation FixedLocation { get; set; }
-		public double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
-		public double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		internal double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		internal double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
 		public bool IsLabel { get; set; }
-		public double GetSynchronizedSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
-		public static bool ShouldSynchronize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, Infragistics.Windows.DataPresenter.Field p1) { return default; }
+		internal double GetSynchronizedSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		internal static bool ShouldSynchronize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, Infragistics.Windows.DataPresenter.Field p1) { return default; }
 		public void OnWidthChanged() { }
 		public void OnHeightChanged() { }
 		public FieldLayoutItemBase(Infragistics.Windows.DataPresenter.Field p0, bool p1) { }
 		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
-		public virtual void SetPreferredWidth(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
-		public virtual void SetPreferredHeight(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
-		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize size) { return default; }
 		protected virtual System.Windows.Visibility GetVisibility() { return default; }
 	}
 }

@@ -14,9 +14,9 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsGeneratingTemplates { get; set; }
 		public virtual Infragistics.Windows.DataPresenter.CellPresentation CellPresentation { get; set; }
 		public FieldLayoutTemplateGenerator(Infragistics.Windows.DataPresenter.FieldLayout p0) { }
-		public virtual bool AreRecordsArrangedInRowsAndCols { get; set; }
+		internal virtual bool AreRecordsArrangedInRowsAndCols { get; set; }
 		public virtual System.Windows.Controls.Orientation LogicalOrientation { get; set; }
-		public Infragistics.Windows.DataPresenter.GridFieldMap GridFieldMap { get; set; }
+		internal Infragistics.Windows.DataPresenter.GridFieldMap GridFieldMap { get; set; }
 		public virtual Infragistics.Windows.DataPresenter.PanelNavigationDirection GetRecordNavigationDirectionFromCellNavigationDirection(Infragistics.Windows.DataPresenter.PanelNavigationDirection p0) { return default; }
 		public virtual bool HasLogicalOrientation { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; set; }
@@ -24,9 +24,7 @@ namespace Infragistics.Windows.DataPresenter
 		public System.Windows.DataTemplate TemplateDataRecordContentAreaTemplate { get; set; }
 		public System.Windows.DataTemplate GeneratedSummaryRecordContentAreaTemplate { get; set; }
 		public virtual Infragistics.Windows.DataPresenter.CellContentAlignment PrimaryFieldDefaultCellContentAlignment { get; set; }
-		internal virtual bool AreRecordsArrangedInRowsAndCols { get; set; }
 		public virtual bool SupportsLabelHeaders { get; set; }
-		public virtual Infragistics.Windows.DataPresenter.PanelNavigationDirection GetRecordNavigationDirectionFromCellNavigationDirection(Infragistics.Windows.DataPresenter.PanelNavigationDirection cellNavigationDirection) { return default; }
 		public virtual Infragistics.Windows.DataPresenter.CellContentAlignment DefaultCellContentAlignment { get; set; }
 		protected virtual Infragistics.Windows.DataPresenter.AutoArrangePrimaryFieldReservation DefaultAutoArrangePrimaryFieldReservation { get; set; }
 		public virtual Infragistics.Windows.DataPresenter.AutoArrangeCells DefaultAutoArrangeCells { get; set; }

@@ -29,7 +29,7 @@ namespace Infragistics.Windows.DataPresenter
 		public System.Windows.DependencyProperty CellPresenterStyleSelectorProperty { get; set; }
 		public System.Windows.DependencyProperty CellPresenterStyleProperty { get; set; }
 		public bool ShouldSerialize() { return default; }
-		public System.Windows.DependencyProperty LabelPresenterStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty LabelPresenterStyleProperty { get; set; }
 		public static object FilterCellEditorStyleProperty { get; set; }
 		public static object FilterCellValuePresenterStyleProperty { get; set; }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;

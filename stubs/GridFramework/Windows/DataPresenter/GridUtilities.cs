@@ -70,24 +70,19 @@ namespace Infragistics.Windows.DataPresenter
 		public static int Compare(object p0, object p1) { return default; }
 		public static object Antirecursion { get; }
 		public static void SwapValues(ref int p0, ref int p1) { }
-		public static Infragistics.Windows.DataPresenter.RecordManager.SameFieldRecordsSortComparer.FieldSortInfo[] RemoveAll(Infragistics.Windows.DataPresenter.RecordManager.SameFieldRecordsSortComparer.FieldSortInfo[] p0, object p1) { return default; }
 		public static void SetValue(bool[] p0, object p1, object p2, bool p3) { }
 		public static void MoveFixedRecords(Infragistics.Windows.DataPresenter.Record[] p0) { }
 		public static Infragistics.Windows.DataPresenter.FieldCollection GetFields(Infragistics.Windows.DataPresenter.FieldLayout p0) { return default; }
 		public static bool IsNullOrEmpty(object p0) { return default; }
 		public static void Swap(System.Collections.Generic.IComparer<Infragistics.Windows.DataPresenter.ItemLayoutInfo>[] p0, int p1, int p2) { }
 		public static int GetCountNonOptimized(Infragistics.Collections.WeakList<Infragistics.Windows.DataPresenter.FieldChooser> p0) { return default; }
-		public static Infragistics.Windows.DataPresenter.ItemLayoutInfo[] ToArray(System.Collections.Generic.Dictionary<Infragistics.Windows.DataPresenter.Field, Infragistics.Windows.DataPresenter.ItemLayoutInfo>.ValueCollection p0) { return default; }
 		public static bool AreClose(double p0, double p1) { return default; }
-		public static System.Collections.Generic.ICollection<Infragistics.Windows.DataPresenter.DataRecord> GetConvertedCollection(System.Collections.ICollection p0, int p1, System.Converter<Infragistics.Windows.DataPresenter.RecordManager.DataRecordHolder, Infragistics.Windows.DataPresenter.DataRecord> p2) { return default; }
-		public static System.Collections.Generic.List<Infragistics.Windows.DataPresenter.DataRecord> ToList(object p0, bool p1) { return default; }
 		public static Infragistics.Windows.DataPresenter.VirtualizingDataRecordCellPanel GetCellPanel(Infragistics.Windows.DataPresenter.DataRecordPresenter p0, bool p1) { return default; }
 		public static Infragistics.Windows.DataPresenter.DataPresenterBase GetDataPresenter(object p0) { return default; }
 		public static Infragistics.Windows.DataPresenter.FieldLayout GetFieldLayout(Infragistics.Windows.DataPresenter.Record p0, Infragistics.Windows.DataPresenter.Field p1, Infragistics.Windows.DataPresenter.RecordCollectionBase p2, Infragistics.Windows.DataPresenter.RecordManager p3) { return default; }
 		public static bool AreEqual(object p0, object p1) { return default; }
 		public static object GetTrivialDescendantOfType(Infragistics.Windows.DataPresenter.SummaryButton p0, System.Type p1, bool p2) { return default; }
 		public static object CoerceFieldElementVisibility { get; }
-		public static System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.DataRecord> Filter(System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.DataRecord> p0, Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria p1) { return default; }
 		public static bool IsObjectOfType(object p0, System.Type p1) { return default; }
 		public static void ValidateNotNull(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.Record> p0, string p1) { }
 		public static System.Windows.Data.BindingBase CreateRecordContentMarginBinding(Infragistics.Windows.DataPresenter.FieldLayout p0, bool p1, System.Type p2) { return default; }
@@ -95,5 +90,10 @@ namespace Infragistics.Windows.DataPresenter
 		public static Infragistics.Windows.DataPresenter.RecordCollectionBase GetParentCollection(Infragistics.Windows.DataPresenter.RecordCollectionBase p0) { return default; }
 		public static bool CompareLists(Infragistics.Collections.WeakList<Infragistics.Windows.DataPresenter.DataRecord> p0, System.Collections.Generic.List<Infragistics.Windows.DataPresenter.DataRecord> p1) { return default; }
 		public static void ValidateNotNull(Infragistics.Windows.DataPresenter.LayoutItem p0) { }
+		public static T[] RemoveAll<T>(T[] p0, object p1) { return default; }
+		public static System.Collections.Generic.ICollection<T2> GetConvertedCollection<T1, T2>(System.Collections.ICollection p0, int p1, System.Converter<T1, T2> p2) { return default; }
+		public static System.Collections.Generic.List<T> ToList<T>(System.Collections.Generic.IEnumerable<T> p0, bool p1) { return default; }
+		public static T[] ToArray<T>(System.Collections.Generic.Dictionary<Infragistics.Windows.DataPresenter.Field, Infragistics.Windows.DataPresenter.ItemLayoutInfo>.ValueCollection p0) { return default; }
+		public static System.Collections.Generic.IEnumerable<T> Filter<T>(System.Collections.Generic.IEnumerable<T> p0, Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria p1) { return default; }
 	}
 }

@@ -7,12 +7,12 @@ namespace Infragistics.Windows.DataPresenter
 	public interface ISelectableItem
 	{
 		bool IsSelected { get; }
+		int NestingDepth { get; }
+		Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; }
 		bool IsSelectable { get; }
 		bool IsTabStop { get; }
 		bool IsSelected { get; }
 		bool IsSelectable { get; }
 		bool IsDraggable { get; }
-		int NestingDepth { get; }
-		Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; }
 	}
 }

@@ -13,6 +13,5 @@ namespace Infragistics.Windows.DataPresenter
 		public virtual void SetPreferredWidth(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
 		public virtual void SetPreferredHeight(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
 		protected virtual System.Windows.Visibility GetVisibility() { return default; }
-		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize size) { return default; }
 	}
 }

@@ -7,9 +7,7 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class ObjectSerializerBase
 	{
 		public ObjectSerializerBase() { }
-		public virtual bool ParseElementOverride(System.Xml.XmlElement p0, System.Type p1, out object p2) { p2 = default; return default; }
-		public virtual bool SaveAsElementOverride(object p0, System.Type p1, out System.Xml.XmlElement p2) { p2 = default; return default; }
-		protected virtual bool ParseElementOverride(System.Xml.XmlElement element, System.Type propertyType, out object parsedValue) { parsedValue = default; return default; }
-		protected virtual bool SaveAsElementOverride(object obj, System.Type propertyType, out System.Xml.XmlElement element) { element = default; return default; }
+		protected virtual bool ParseElementOverride(System.Xml.XmlElement p0, System.Type p1, out object p2) { p2 = default; return default; }
+		protected virtual bool SaveAsElementOverride(object p0, System.Type p1, out System.Xml.XmlElement p2) { p2 = default; return default; }
 	}
 }

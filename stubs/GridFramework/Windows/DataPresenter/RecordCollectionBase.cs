@@ -24,10 +24,10 @@ namespace Infragistics.Windows.DataPresenter
 		public void RaiseChangeEvents(bool p0) { }
 		public Infragistics.Collections.SparseArray SparseArray { get; set; }
 		public int Count { get; set; }
-		public Infragistics.Windows.DataPresenter.DataRecordsSynchronizer _recordsSynchronizer { get; set; }
+		internal Infragistics.Windows.DataPresenter.DataRecordsSynchronizer _recordsSynchronizer { get; set; }
 		public void InitializeGroupByField() { }
 		public Infragistics.Windows.DataPresenter.Field GroupByField { get; set; }
-		public Infragistics.Windows.DataPresenter.GroupsSynchronizer _groupsSynchronizer { get; set; }
+		internal Infragistics.Windows.DataPresenter.GroupsSynchronizer _groupsSynchronizer { get; set; }
 		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.Record> GetEnumerator() { yield break; }
 		public Infragistics.Windows.DataPresenter.Record this[int p0] { get { return default; } set { } }
 	}

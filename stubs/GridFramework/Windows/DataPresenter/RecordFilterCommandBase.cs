@@ -7,8 +7,7 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class RecordFilterCommandBase
 	{
 		public RecordFilterCommandBase() { }
-		public virtual bool CanExecute(Infragistics.Windows.DataPresenter.Field p0, Infragistics.Windows.DataPresenter.RecordManager p1) { return default; }
+		protected virtual bool CanExecute(Infragistics.Windows.DataPresenter.Field p0, Infragistics.Windows.DataPresenter.RecordManager p1) { return default; }
 		protected virtual Infragistics.Windows.Controls.ICondition GetCondition(Infragistics.Windows.DataPresenter.Field field, Infragistics.Windows.DataPresenter.RecordManager recordManager) { return default; }
-		protected virtual bool CanExecute(Infragistics.Windows.DataPresenter.Field field, Infragistics.Windows.DataPresenter.RecordManager rm) { return default; }
 	}
 }

@@ -24,21 +24,17 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsHeaderRecord { get; set; }
 		public Infragistics.Windows.DataPresenter.DataPresenterBase DataPresenter { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; set; }
-		public virtual void PrepareContainerForItem(object p0, bool p1) { }
+		internal virtual void PrepareContainerForItem(object p0, bool p1) { }
 		public System.Windows.DependencyProperty RecordProperty { get; set; }
-		public virtual void UpdateAutoFitProperties() { }
+		internal virtual void UpdateAutoFitProperties() { }
 		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
-		public virtual void OnRecordPropertyChanged(System.ComponentModel.PropertyChangedEventArgs p0) { }
-		public virtual void OnRecordChanged(Infragistics.Windows.DataPresenter.Record p0, Infragistics.Windows.DataPresenter.Record p1) { }
+		protected virtual void OnRecordPropertyChanged(System.ComponentModel.PropertyChangedEventArgs p0) { }
+		protected virtual void OnRecordChanged(Infragistics.Windows.DataPresenter.Record p0, Infragistics.Windows.DataPresenter.Record p1) { }
 		public static object TemplateRecordPresenterId { get; set; }
 		public static System.Windows.DependencyProperty TemplateCardViewProperty { get; set; }
 		public static System.Windows.DependencyProperty TemplateGridViewProperty { get; set; }
 		internal virtual Infragistics.Windows.DataPresenter.Record GetRecordForMeasure() { return default; }
-		internal virtual void PrepareContainerForItem(object item, bool isUsedForHeaderOnly) { }
-		internal virtual void UpdateAutoFitProperties() { }
 		internal virtual System.Windows.DataTemplate GetRecordContentAreaTemplate(Infragistics.Windows.DataPresenter.FieldLayoutTemplateGenerator generator) { return default; }
-		protected virtual void OnRecordPropertyChanged(System.ComponentModel.PropertyChangedEventArgs e) { }
-		protected virtual void OnRecordChanged(Infragistics.Windows.DataPresenter.Record oldRecord, Infragistics.Windows.DataPresenter.Record newRecord) { }
 		internal virtual string GetRecordDescription() { return default; }
 		internal virtual System.Windows.Controls.ControlTemplate GetDefaultTemplateProperty(System.Windows.DependencyProperty templateProperty) { return default; }
 		public void PrepareContainerForItem(object p0) { }

@@ -9,5 +9,14 @@ namespace Infragistics.Windows.DataPresenter
 		public SummaryRecord() { }
 		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.SummaryResult> GetFixedSummaryResults(Infragistics.Windows.DataPresenter.Field p0, bool p1) { return default; }
 		public SummaryRecord(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1, object p2) { }
+		internal override void SortChildren() { }
+		public override Infragistics.Windows.DataPresenter.Record GetAssociatedRecord() { return default; }
+		internal override Infragistics.Windows.DataPresenter.RecordPresenter CreateRecordPresenter() { return default; }
+		internal override bool get_HasChildrenInternal() { return default; }
+		internal override bool HasChildrenInternal { get; set; }
+		internal override Infragistics.Windows.DataPresenter.RecordCollectionBase get_ChildRecordsInternal() { return default; }
+		internal override Infragistics.Windows.DataPresenter.RecordCollectionBase ChildRecordsInternal { get; set; }
+		public override Infragistics.Windows.DataPresenter.RecordType get_RecordType() { return default; }
+		public override Infragistics.Windows.DataPresenter.RecordType RecordType { get; set; }
 	}
 }

@@ -11,7 +11,7 @@ namespace Infragistics.Windows.DataPresenter
 		public partial class RecordInfo
 		{
 			public RecordInfo() { }
-			public void AddChildren(Infragistics.Windows.DataPresenter.DataRecord p0, Infragistics.Windows.DataPresenter.DescendantRecordInfo p1) { }
+			internal void AddChildren(Infragistics.Windows.DataPresenter.DataRecord p0, Infragistics.Windows.DataPresenter.DescendantRecordInfo p1) { }
 			public static Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo Create(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
 			public System.Collections.Generic.Dictionary<Infragistics.Windows.DataPresenter.Field, System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo>> Children { get; set; }
 			public object DataItem { get; set; }

@@ -16,7 +16,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsFixedFieldsSupported { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayoutTemplateGenerator GetFieldLayoutTemplateGenerator(Infragistics.Windows.DataPresenter.FieldLayout p0) { return default; }
 		public System.Type ItemsPanelType { get; set; }
-		public Infragistics.Windows.DataPresenter.FixedFieldInfo GetFixedFieldInfo(Infragistics.Windows.DataPresenter.RecordPresenter p0) { return default; }
+		internal Infragistics.Windows.DataPresenter.FixedFieldInfo GetFixedFieldInfo(Infragistics.Windows.DataPresenter.RecordPresenter p0) { return default; }
 		public event System.EventHandler<Infragistics.Windows.DataPresenter.Events.ViewStateChangedEventArgs> ViewStateChanged;
 		public bool DefaultAutoFit { get; set; }
 		public System.Windows.Controls.Orientation LogicalOrientation { get; set; }

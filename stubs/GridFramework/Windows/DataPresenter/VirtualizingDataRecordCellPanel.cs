@@ -13,7 +13,7 @@ namespace Infragistics.Windows.DataPresenter
 		public System.Windows.Vector GetFixedAreaOffset(Infragistics.Windows.DataPresenter.FixedFieldLocation p0, bool p1) { return default; }
 		public void GetFixedEdgeScrollState(out bool p0, out bool p1) { p0 = default; p1 = default; }
 		public static void ApplyTemplateRecursively(System.Windows.Controls.Control p0) { }
-		public bool TryGetPreferredExtent(Infragistics.Windows.DataPresenter.CellLayoutItem p0, object p1, bool p2, out double p3) { p3 = default; return default; }
+		internal bool TryGetPreferredExtent(Infragistics.Windows.DataPresenter.CellLayoutItem p0, object p1, bool p2, out double p3) { p3 = default; return default; }
 		public void EnsureCellIsCreated(Infragistics.Windows.DataPresenter.Cell p0) { }
 		public Infragistics.Windows.DataPresenter.Field GetNearestCompatibleField(Infragistics.Windows.DataPresenter.ISelectableItem p0, System.Windows.Point p1, Infragistics.Windows.DataPresenter.Field p2, Infragistics.Windows.DataPresenter.Record p3) { return default; }
 		public System.Windows.Rect GetInViewRect() { return default; }

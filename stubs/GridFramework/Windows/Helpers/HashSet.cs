@@ -8,7 +8,7 @@ namespace Infragistics.Windows.Helpers
 	{
 		public HashSet() { }
 		public void AddItems(object p0) { }
-		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.ItemLayoutInfo> ToArray() { return default; }
 		public bool Exists(System.Windows.RoutedEvent p0) { return default; }
+		public System.Collections.Generic.IEnumerable<T> ToArray<T>() { return default; }
 	}
 }

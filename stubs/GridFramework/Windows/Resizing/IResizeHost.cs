@@ -10,9 +10,7 @@ namespace Infragistics.Windows.Resizing
 		System.Windows.FrameworkElement GetResizeAreaForItem(System.Windows.FrameworkElement p0);
 		void Resize(System.Windows.FrameworkElement resizableItem, bool resizeInXAxis, double delta);
 		void RemoveResizerBar(System.Windows.FrameworkElement resizerBar);
-		void InitializeResizeConstraints(System.Windows.FrameworkElement resizeArea, System.Windows.FrameworkElement resizableItem, Infragistics.Windows.Resizing.ResizeConstraints constraints);
 		System.Windows.Input.Cursor GetResizeCursor(System.Windows.FrameworkElement resizableItem, bool resizeInXAxis, System.Windows.Input.Cursor cursor);
-		System.Windows.FrameworkElement GetResizeAreaForItem(System.Windows.FrameworkElement resizableItem);
 		bool CanResize(System.Windows.FrameworkElement resizableItem, bool resizeInXAxis);
 		void AddResizerBar(System.Windows.FrameworkElement resizerBar);
 		System.Windows.FrameworkElement RootElement { get; }

@@ -8,5 +8,7 @@ namespace Infragistics.Windows.Selection
 	{
 		bool IsSelected { get; }
 		bool IsSelectable { get; }
+		bool IsTabStop { get; }
+		bool IsDraggable { get; }
 	}
 }

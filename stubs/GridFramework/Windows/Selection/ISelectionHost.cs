@@ -12,7 +12,6 @@ namespace Infragistics.Windows.Selection
 		bool IsItemSelectableWithCurrentSelection(Infragistics.Windows.Selection.ISelectableItem item);
 		void SetPivotItem(Infragistics.Windows.DataPresenter.Field p0, bool p1);
 		Infragistics.Windows.DataPresenter.ISelectableItem GetPivotItem(Infragistics.Windows.DataPresenter.ISelectableItem item);
-		Infragistics.Windows.DataPresenter.ISelectableItem GetNearestCompatibleItem(Infragistics.Windows.DataPresenter.ISelectableItem item, System.Windows.Input.MouseEventArgs e);
 		Infragistics.Windows.Scrolling.AutoScrollInfo GetAutoScrollInfo(Infragistics.Windows.DataPresenter.ISelectableItem item);
 		void EnterSnakingMode(Infragistics.Windows.DataPresenter.ISelectableItem item);
 		void DoAutoScrollVertical(Infragistics.Windows.DataPresenter.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
@@ -31,7 +30,6 @@ namespace Infragistics.Windows.Selection
 		void OnDragMove(System.Windows.Input.MouseEventArgs e);
 		bool OnDragStart(Infragistics.Windows.Selection.ISelectableItem item, System.Windows.Input.MouseEventArgs e);
 		bool IsMaxSelectedItemsReached(Infragistics.Windows.Selection.ISelectableItem item);
-		bool IsItemSelectableWithCurrentSelection(Infragistics.Windows.Selection.ISelectableItem item);
 		Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.Selection.ISelectableItem item);
 		System.Windows.FrameworkElement RootElement { get; }
 	}

@@ -15,14 +15,5 @@ namespace Infragistics.Controls.Layouts.Primitives
 		System.Windows.Thickness Margin { get; }
 		System.Windows.HorizontalAlignment HorizontalAlignment { get; }
 		float ColumnWeight { get; }
-		System.Windows.VerticalAlignment VerticalAlignment { get; }
-		float RowWeight { get; }
-		int RowSpan { get; }
-		int Row { get; }
-		System.Windows.Thickness Margin { get; }
-		System.Windows.HorizontalAlignment HorizontalAlignment { get; }
-		float ColumnWeight { get; }
-		int ColumnSpan { get; }
-		int Column { get; }
 	}
 }
