@@ -20,7 +20,6 @@ using System.Windows.Interop;
 using Obtato.MessageCenter.Client.Files;
 
 using Obtato.IxroTo.Win32;
-using Obtato.MessageCenter.Client.Common;
 
 namespace Obtato.MessageCenter.Client
 {

@@ -5,25 +5,16 @@ using System.IO;
 using System.Windows;
 using System.Windows.Data;
 using System.ComponentModel;
-using ObtatoDataExchangeFramwork;
-using ObtatoDataExchangeFramwork.Common;
-using ObtatoDataExchangeFramwork.Model;
-using ObtatoDataExchangeFramwork.Util;
-using ObtatoDataExchangeFramwork.Client;
-using ObtatoDataExchangeFramwork.Log;
 using Obtato.CommonApp.CCProxy.Communication.Util;
 using Obtato.CommonApp.CCProxy.Communication;
 using Obtato.MessageCenter.Client.Center;
 using Obtato.MessageCenter.Client.Model;
-using Obtato.MessageCenter.Client.Widget;
 using Obtato.MessageCenter.Client.OLRenkei;
 using Obtato.MessageCenter.Client.YDRenkei;
-using YamatoPortalV2.Dao.SystemManage;
 using System.Windows.Threading;
 using Obtato.Drive.OLRenkei.Interface.DotNet35;
 using Obtato.MessageCenter.Client.Ymc.OpeLog;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
-using Obtato.MessageCenter.Client.OLRenkei.Wcf.Response;
 using Obtato.MessageCenter.Client.Properties;
 
 namespace Obtato.MessageCenter.Client
@@ -384,7 +375,7 @@ namespace Obtato.MessageCenter.Client
                 mode = (RefreshMode)param;
             }
 
-            var dt = Common.Instance.DtVersion;
+            var dt = OLRenkei.Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             //強制更新の場合、リフレッシュフラグ有効
@@ -401,7 +392,7 @@ namespace Obtato.MessageCenter.Client
         private void execGetListCommandYd(object param)
         {
             var dispatcher = (Dispatcher)param;
-            var dt = Common.Instance.DtVersion;
+            var dt = OLRenkei.Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             //GetListの実行
@@ -416,7 +407,7 @@ namespace Obtato.MessageCenter.Client
                 return;
             }
 
-            var dt = Common.Instance.DtVersion;
+            var dt = OLRenkei.Common.Instance.DtVersion;
             var ydd = (ObtatoDriveDataViewModel)param;
             var call = new DelegateCtrlProgress(CtrlProgress);
             
@@ -435,7 +426,7 @@ namespace Obtato.MessageCenter.Client
                 return;
             }
 
-            var li = Common.GetLoginInfo();
+            var li = OLRenkei.Common.GetLoginInfo();
             var ydd = (ObtatoDriveDataViewModel)param;
             var excUserObtatoId = ydd.ExclusiveUserObtatoId;
             //自分自身の場合
@@ -443,7 +434,7 @@ namespace Obtato.MessageCenter.Client
             {
                 if (MessageBox.Show(Obtato.MessageCenter.Client.Properties.Resources.M003, "サンプル マイポータル", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.No)
                 {
-                    var dt = Common.Instance.DtVersion;
+                    var dt = OLRenkei.Common.Instance.DtVersion;
                     var call = new DelegateCtrlProgress(CtrlProgress);
 
                     //GrabLockからOpenの呼出が安全なのでGrabLockに対して処理を行っています。
@@ -469,7 +460,7 @@ namespace Obtato.MessageCenter.Client
             }
 
             var ydd = (ObtatoDriveDataViewModel)param;
-            var dt = Common.Instance.DtVersion;
+            var dt = OLRenkei.Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             var bts = new BackTemporarySave(dt, ydd, this.UpdateOLData, call);
@@ -486,7 +477,7 @@ namespace Obtato.MessageCenter.Client
             }
 
             var ydd = (ObtatoDriveDataViewModel)param;
-            var dt = Common.Instance.DtVersion;
+            var dt = OLRenkei.Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             var dl = new Download(dt, ydd, call);
@@ -571,7 +562,7 @@ namespace Obtato.MessageCenter.Client
 
             if (MessageBox.Show(string.Format(Obtato.MessageCenter.Client.Properties.Resources.M002, ydd.ExclusiveUserLastName, ydd.ExclusiveUserFirstName), "サンプル マイポータル", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.Yes)
             {
-                var dt = Common.Instance.DtVersion;
+                var dt = OLRenkei.Common.Instance.DtVersion;
                 var call = new DelegateCtrlProgress(CtrlProgress);
 
                 var disCmd = new Discard(dt, ydd, this.UpdateOLData, call);
@@ -608,7 +599,7 @@ namespace Obtato.MessageCenter.Client
         /// </summary>
         public void UpdateList(object sender, BgUpdateEventArgs e)
         {
-            var lInfo = Common.GetLoginInfo();
+            var lInfo = OLRenkei.Common.GetLoginInfo();
 
             if (e.OlydLstDataList != null)  //Obtato Drive一覧
             {
@@ -703,7 +694,7 @@ namespace Obtato.MessageCenter.Client
                 //Upload中で変化があったものを更新する
                 lock (this.obtatoDriveDataViewModels)
                 {
-                    foreach (ConfigFileData data in ConfigFileInfo.GetDataList(Common.EncodeString(lInfo.UserId)).Where(t => t.UploadRequest != null).ToList())
+                    foreach (ConfigFileData data in ConfigFileInfo.GetDataList(OLRenkei.Common.EncodeString(lInfo.UserId)).Where(t => t.UploadRequest != null).ToList())
                     {
                         foreach (ObtatoDriveDataViewModel item in this.obtatoDriveDataViewModels)
                         {
@@ -726,7 +717,7 @@ namespace Obtato.MessageCenter.Client
         {
             if ((this.isUploadStart == false) && Application.Current.MainWindow != null )
             {
-                var dt = Common.Instance.DtVersion;
+                var dt = OLRenkei.Common.Instance.DtVersion;
                 var call = new DelegateCtrlProgress(CtrlProgress);
 
                 this.isUploadStart = true;
@@ -925,7 +916,7 @@ namespace Obtato.MessageCenter.Client
         public void UpdateOLData(object sender, BgUpdateEventArgs e)
         {
             var olData = ToYDDM(e.OlydData);
-            var userId = Common.GetLoginInfo().UserId;
+            var userId = OLRenkei.Common.GetLoginInfo().UserId;
             lock (this.obtatoDriveDataViewModels)
             {
                 foreach (var ydd in this.obtatoDriveDataViewModels)
@@ -957,7 +948,7 @@ namespace Obtato.MessageCenter.Client
                 groupKey = string.Format("{0}-{1}", e.OlydLstDataList[0].Kind, e.OlydLstDataList[0].BusinessGroupId);
             }
 
-            var userId = Common.GetLoginInfo().UserId;
+            var userId = OLRenkei.Common.GetLoginInfo().UserId;
             lock (this.obtatoDriveDataViewModels)
             {
                 foreach (var ydd in this.obtatoDriveDataViewModels)

@@ -15,7 +15,6 @@ using Obtato.CommonApp.CCProxy.Communication.Properties;
 using Obtato.CommonApp.CCProxy.Communication.DataDef;
 using System.Runtime.Serialization;
 using System.IO;
-using Obtato.Util.Logging;
 using System.Security.AccessControl;
 using Obtato.MessageCenter.Client.ViewModel;
 using Obtato.MessageCenter.Client.Model.Launcher;

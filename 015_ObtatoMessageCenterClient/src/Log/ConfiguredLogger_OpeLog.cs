@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Security.Permissions;
 using System.Security.Principal;
 using Obtato.YmLogger;
-using Obtato.YmLogger.Appender;
 using Obtato.YmLogger.Config;
 using Obtato.YmLogger.Repository;
 using Obtato.YmLogger.Repository.Hierarchy;

@@ -237,7 +237,7 @@ namespace Obtato.MessageCenter.Client.Model
 
                 // The old threads are cleared only after the call and the parsing succeed, so a
                 // failed full fetch keeps what was loaded before.
-                var data = Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
+                var data = OLRenkei.Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
 
                 //全件取得で最新の内容をセットするため、取得済みの情報をクリアする
                 this.messages.Clear();
@@ -266,7 +266,7 @@ namespace Obtato.MessageCenter.Client.Model
                     throw new Exception(string.Format("ObtatoDriveApi.GetSabunComment {0}", GetObtatoDriveApiErrorString(res.HeaderInfo)));
                 }
 
-                var data = Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
+                var data = OLRenkei.Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
 
                 this.UpdateMessageInfo(myObtatoId, data);
             }
@@ -290,7 +290,7 @@ namespace Obtato.MessageCenter.Client.Model
                     throw new Exception(string.Format("ObtatoDriveApi.GetThreadComment {0}", GetObtatoDriveApiErrorString(res.HeaderInfo)));
                 }
 
-                var data = Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
+                var data = OLRenkei.Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
 
                 //メッセージ情報・アクセスユーザの既読情報の取得
                 this.UpdateMessageInfo(myObtatoId, data);

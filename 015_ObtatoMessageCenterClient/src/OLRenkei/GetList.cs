@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using Obtato.Drive.OLRenkei.Interface.DotNet35;
 using Obtato.Drive.OLRenkei.Interface.DTO;
 using Obtato.MessageCenter.Client.Files;
-using Obtato.MessageCenter.Client.OLRenkei.DriveClient;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
 
 namespace Obtato.MessageCenter.Client.OLRenkei

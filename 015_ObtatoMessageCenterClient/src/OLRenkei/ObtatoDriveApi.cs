@@ -1,6 +1,5 @@
 using Obtato.CommonApp.CCProxy.Communication;
 using Obtato.CommonApp.CCProxy.Communication.Communicate.WebHttp;
-using Obtato.CommonApp.CCProxy.Communication.ExceptionPolicyHandling;
 using Obtato.CommonApp.CCProxy.Communication.Util;
 using Obtato.Drive.OLRenkei.Interface;
 using Obtato.Drive.OLRenkei.Interface.Container;

@@ -9,7 +9,6 @@ using System.Windows;
 using Obtato.Drive.OLRenkei.Interface;
 using Obtato.Drive.OLRenkei.Interface.DTO;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
-using SolbeNexCommon;
 using Obtato.MessageCenter.Client.Properties;
 using System.Diagnostics;
 using System.Windows.Threading;

@@ -1,10 +1,7 @@
-using Obtato.MessageCenter.Client.Interop;
 using Obtato.MessageCenter.Client.Log;
-using Obtato.MessageCenter.Client.Tenant;
 using Obtato.MessageCenter.Client.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using SolbeNexCommon;
 
 namespace Obtato.MessageCenter.Client.OpenProduct
 {

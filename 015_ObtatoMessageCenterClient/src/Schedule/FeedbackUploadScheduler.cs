@@ -5,7 +5,6 @@
  * which initialization and ClearLastExecuteTime reset to their defaults.
  */
 using System;
-using Obtato.MessageCenter.Common.Log;
 using Obtato.MessageCenter.Common.Schedule;
 
 namespace Obtato.MessageCenter.Client.Schedule

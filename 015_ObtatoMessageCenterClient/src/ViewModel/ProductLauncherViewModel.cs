@@ -13,7 +13,6 @@ using Obtato.CommonApp.CCProxy.Communication.ExternalExecute.Common;
 using Obtato.MessageCenter.Client.Files;
 using Obtato.MessageCenter.Client.Log;
 using Obtato.MessageCenter.Client.Model;
-using Obtato.MessageCenter.Client.Model.External;
 using Obtato.MessageCenter.Client.Model.Launcher;
 using Obtato.MessageCenter.Client.Properties;
 using Obtato.MessageCenter.Client.Ymc.OpeLog;

@@ -1,4 +1,3 @@
-using Livet;
 
 namespace Obtato.MessageCenter.Client.ViewModel
 {

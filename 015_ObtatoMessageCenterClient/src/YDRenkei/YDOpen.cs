@@ -6,7 +6,6 @@ using Obtato.CommonApp.CCProxy.Communication.Communicate;
 using Obtato.Drive.OLRenkei.Interface.DTO;
 using Obtato.MessageCenter.Client.OLRenkei;
 using System.Windows.Interop;
-using SolbeNexCommon;
 using System.Collections;
 
 namespace Obtato.MessageCenter.Client.YDRenkei

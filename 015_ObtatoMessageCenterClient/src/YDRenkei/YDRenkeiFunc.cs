@@ -4,7 +4,6 @@ using Obtato.MessageCenter.Client.Log;
 using Obtato.MessageCenter.Client.OLRenkei;
 using System.Windows;
 using Obtato.MessageCenter.Client.Properties;
-using Obtato.MessageCenter.Client.Interop;
 
 namespace Obtato.MessageCenter.Client.YDRenkei
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Obtato.MessageCenter.Client.Files;
 using Obtato.MessageCenter.Client.Model.Launcher;
-using Obtato.MessageCenter.Client.Communication.Helper;
 
 namespace Obtato.MessageCenter.Client.Controls.Converters
 {

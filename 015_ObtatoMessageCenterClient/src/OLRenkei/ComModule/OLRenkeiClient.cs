@@ -8,14 +8,12 @@
 using System;
 using System.Runtime.Serialization.Json;
 using System.Security.Cryptography;
-using Obtato.Drive.OLRenkei.Common;
 using Obtato.Drive.OLRenkei.Interface;
 using Obtato.Drive.OLRenkei.Interface.DTO;
 using Obtato.MessageCenter.Common;
 using Obtato.MessageCenter.Client.OLRenkei.ComModule;
 using Ionic.Zip;
 using System.ServiceModel;
-using SolbeNexCommon.MessageCenterServiceReference;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
 
 namespace Obtato.MessageCenter.Client.OLRenkei.ComModule

@@ -1,12 +1,4 @@
-using Livet;
-using Livet.Messaging;
 using Obtato.Drive.OLRenkei.Interface.DotNet35;
-using Obtato.MessageCenter.Client.MVVMLib;
-using Obtato.MessageCenter.Client.Resource;
-using Obtato.MessageCenter.DTO;
-using Obtato.MessageCenter.Client.ViewModel.MessageBoxVM;
-using Obtato.MessageCenter.client.ViewModel;
-using Obtato.MessageCenter.Client.ViewModel.MainFolder;
 
 namespace Obtato.MessageCenter.Client.ViewModel.OpenData
 {

@@ -5,9 +5,7 @@ using System.Xml.Serialization;
 using System.Windows.Threading;
 
 using Obtato.CommonApp.CCProxy.Communication;
-using Obtato.MessageCenter.Client.Communication;
 using Obtato.MessageCenter.Client.Model;
-using Obtato.MessageCenter.Client.Model.Table;
 
 
 namespace Obtato.MessageCenter.Client.View.OpenData.DownloadDialog

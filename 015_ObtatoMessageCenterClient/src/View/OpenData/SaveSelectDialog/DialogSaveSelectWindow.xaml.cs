@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Obtato.MessageCenter.Client.Communication;
 using Obtato.MessageCenter.Client.Model;
 
 

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.Center
+{
+    public class CenterData
+    {
+    }
+}

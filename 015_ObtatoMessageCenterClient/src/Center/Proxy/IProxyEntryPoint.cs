@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.Center.Proxy
+{
+    public interface IProxyEntryPoint
+    {
+    }
+}

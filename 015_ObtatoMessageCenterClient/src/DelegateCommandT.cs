@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client
+{
+    public class DelegateCommand<T> : System.Windows.Input.ICommand
+    {
+    }
+}

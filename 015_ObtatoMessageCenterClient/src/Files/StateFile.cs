@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.Files
+{
+    public class StateFile : IWindowSettings
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.Files
+{
+    public static class TlsSettingFile
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.Log
+{
+    internal class Logger : ConfiguredLogger
+    {
+    }
+}

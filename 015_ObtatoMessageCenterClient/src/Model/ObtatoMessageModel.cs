@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.Model
+{
+    public class ObtatoMessageModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.OperationLog.Json
+{
+    interface IJsonItem
+    {
+    }
+}

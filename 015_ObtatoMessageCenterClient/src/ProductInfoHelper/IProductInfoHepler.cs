@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ProductInfoHelper
+{
+    public interface IProductInfoHepler : System.IDisposable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client
+{
+    public class ProductLicenseInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.View
+{
+    public class AppExecErrorDialog
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ViewModel
+{
+    public class ConfigMenuViewModel : ViewModelBase
+    {
+    }
+}

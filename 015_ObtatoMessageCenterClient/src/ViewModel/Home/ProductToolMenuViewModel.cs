@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ViewModel.Home
+{
+    public class ProductToolMenuViewModel : ViewModelBase
+    {
+    }
+}

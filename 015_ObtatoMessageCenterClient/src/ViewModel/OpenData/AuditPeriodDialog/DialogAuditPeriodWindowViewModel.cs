@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ViewModel.OpenData.AuditPeriodDialog
+{
+    public class DialogAuditPeriodWindowViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ViewModel.OpenData.DownloadDialog
+{
+    public class DialogDownloadWindowViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ViewModel.OpenData.SaveSelectDialog
+{
+    public class DialogSaveSelectWindowViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.MessageCenter.Client.ViewModel.Selector
+{
+    public class ItemsSelector<T> : ViewModelBase
+    {
+    }
+}

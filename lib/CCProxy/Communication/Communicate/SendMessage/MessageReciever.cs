@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.Communicate.SendMessage
+{
+    public static class MessageReciever
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.Communicate.SharedMemory
+{
+    public static class XenAppMode
+    {
+    }
+}

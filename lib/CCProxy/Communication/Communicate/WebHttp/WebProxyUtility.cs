@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.Communicate.WebHttp
+{
+    public static class WebProxyUtility
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.DataDef
+{
+    public class CrossProcessUserInfo
+    {
+    }
+}

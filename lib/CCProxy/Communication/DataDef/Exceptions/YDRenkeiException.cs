@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.DataDef.Exceptions
+{
+    public class YDRenkeiException : System.Exception
+    {
+    }
+}

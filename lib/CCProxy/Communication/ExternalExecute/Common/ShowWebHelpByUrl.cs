@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.ExternalExecute.Common
+{
+    public static class ShowWebHelpByUrl
+    {
+    }
+}

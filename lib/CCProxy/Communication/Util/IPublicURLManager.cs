@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.Communication.Util
+{
+    public interface IPublicURLManager
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.CommonApp.CCProxy.ModuleLoader.Util
+{
+    public class ModulePathManager : IModulePathManager
+    {
+    }
+}

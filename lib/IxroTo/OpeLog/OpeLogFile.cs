@@ -1,0 +1,6 @@
+namespace Obtato.IxroTo.OpeLog
+{
+    public static class OpeLogFile
+    {
+    }
+}

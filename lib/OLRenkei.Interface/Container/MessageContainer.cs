@@ -1,0 +1,6 @@
+namespace Obtato.Drive.OLRenkei.Interface.Container
+{
+    public class MessageContainer
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.Drive.OLRenkei.Interface.DTO
+{
+    public class ChoiceList
+    {
+    }
+}

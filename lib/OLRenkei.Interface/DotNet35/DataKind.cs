@@ -1,0 +1,6 @@
+namespace Obtato.Drive.OLRenkei.Interface.DotNet35
+{
+    public static class DataKind
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Obtato.Drive.OLRenkei.Interface
+{
+    [System.ServiceModel.ServiceContract]
+    public interface IOLRenkeiService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.Drive.OLRenkei.Interface
+{
+    public enum PROCESS_INFORMATION
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obtato.Drive.OLRenkei.Interface
+{
+    public static class RESULT_CODE
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the maker's common client library (CCProxy): 
+
+namespace Obtato.CommonApp.CCProxy.Communication.Communicate
+{
+    public static class WebApiErrorUtil
+    {
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the maker's common client library (CCProxy): 
+
+namespace Obtato.CommonApp.CCProxy.Communication.DTYD
+{
+    public class YDStruct : System.IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}
