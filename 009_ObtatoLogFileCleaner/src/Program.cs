@@ -55,9 +55,11 @@ namespace Obtato.LogFileCleaner
 
             try
             {
-                systemLogDirectory = System.Environment.GetFolderPath(
+                // GetFullPath leaves a Windows path as it is and gives one spelling of the path
+                // under Mono, so the excluded-folder match below compares like with like.
+                systemLogDirectory = Path.GetFullPath(System.Environment.GetFolderPath(
                     System.Environment.SpecialFolder.Personal) +
-                  @"\Obtato\SystemLog\";
+                  @"\Obtato\SystemLog\");
 
                 fo.WriteLog("");
                 fo.WriteLog("削除チェック対象となるディレクトリ");
