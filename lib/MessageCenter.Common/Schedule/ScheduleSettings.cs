@@ -1,63 +1,55 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+
 namespace Obtato.MessageCenter.Common.Schedule
 {
-    using System;
-    using System.IO;
-    using System.Xml.Serialization;
-
     /// <summary>
-    /// スケジュール設定（実行間隔と最終実行日時）
+    /// 定期実行のスケジュール設定（実行間隔と前回実行日時）。XML ファイルに保存する。
     /// </summary>
+    [DataContract]
     public class ScheduleSettings
     {
         /// <summary>
         /// 実行間隔
         /// </summary>
-        [XmlIgnore]
+        [DataMember]
         public TimeSpan Interval { get; set; }
 
         /// <summary>
-        /// 実行間隔（保存用、ティック数）
+        /// 前回実行日時（UTC）
         /// </summary>
-        public long IntervalTicks
-        {
-            get { return this.Interval.Ticks; }
-            set { this.Interval = new TimeSpan(value); }
-        }
+        [DataMember]
+        public DateTime LastAccessDateTime { get; set; } = DateTime.SpecifyKind(DateTime.MinValue, DateTimeKind.Utc);
 
         /// <summary>
-        /// 最終実行日時（UTC）
-        /// </summary>
-        public DateTime LastAccessDateTime { get; set; }
-
-        /// <summary>
-        /// ファイルから設定を読み込みます。
+        /// 保存したスケジュール設定を読み込む。
         /// </summary>
         public static ScheduleSettings OpenFromFile(string path)
         {
-            using (var stream = File.OpenRead(path))
+            using (FileStream stream = File.OpenRead(path))
             {
-                return (ScheduleSettings)new XmlSerializer(typeof(ScheduleSettings)).Deserialize(stream);
+                return (ScheduleSettings)new DataContractSerializer(typeof(ScheduleSettings)).ReadObject(stream);
             }
         }
 
         /// <summary>
-        /// 実行日時に達しているかどうか。
+        /// 前回実行日時から実行間隔が過ぎていれば true。
         /// </summary>
         public bool IsScheduledTime(DateTime utcNow)
         {
-            return utcNow >= this.LastAccessDateTime + this.Interval;
+            return utcNow >= LastAccessDateTime + Interval;
         }
 
         /// <summary>
-        /// 実行日時を記録してファイルへ保存します。
+        /// utcNow を前回実行日時としてファイルに保存する。
         /// </summary>
         public void SaveToFile(string path, DateTime utcNow)
         {
-            this.LastAccessDateTime = utcNow;
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (var stream = File.Create(path))
+            LastAccessDateTime = utcNow;
+            using (FileStream stream = File.Create(path))
             {
-                new XmlSerializer(typeof(ScheduleSettings)).Serialize(stream, this);
+                new DataContractSerializer(typeof(ScheduleSettings)).WriteObject(stream, this);
             }
         }
     }
