@@ -13,6 +13,7 @@ using Obtato.MessageCenter.Client.OLRenkei;
 using Obtato.MessageCenter.Client.YDRenkei;
 using System.Windows.Threading;
 using Obtato.Drive.OLRenkei.Interface.DotNet35;
+using Obtato.Drive.OLRenkei.Interface.DTO;
 using Obtato.MessageCenter.Client.Ymc.OpeLog;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
 using Obtato.MessageCenter.Client.Properties;

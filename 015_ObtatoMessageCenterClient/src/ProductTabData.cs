@@ -18,6 +18,7 @@ namespace Obtato.MessageCenter.Client
     using System.Reflection;
     using Microsoft.Win32;
     using Obtato.CommonApp.CCProxy.Communication;
+    using Communicate = Obtato.CommonApp.CCProxy.Communication.Communicate;
     using Obtato.CommonApp.CCProxy.Communication.DataDef;
     using Obtato.MessageCenter.Client.Model;
     using Obtato.MessageCenter.Client.Model.Launcher;
@@ -96,6 +97,22 @@ namespace Obtato.MessageCenter.Client
         /// Gets オンラインサービスのコレクション
         /// </summary>
         public ObservableCollection<OnlineServiceInfo> OnlineItems { get; private set; }
+
+        /// <summary>
+        /// 製品があるかどうか
+        /// </summary>
+        public bool HasItems()
+        {
+            return this.Items != null && this.Items.Count > 0;
+        }
+
+        /// <summary>
+        /// オンラインサービスがあるかどうか
+        /// </summary>
+        public bool HasOnlineItems()
+        {
+            return this.OnlineItems != null && this.OnlineItems.Count > 0;
+        }
 
         /// <summary>
         /// プロパティ値が変更された直後に発生します。
@@ -638,7 +655,7 @@ namespace Obtato.MessageCenter.Client
 
                     //// 最大Generationが現行となる。
                     LauncherInfo latestGenerationProduct = innerProduct.First<LauncherInfo>(
-                        i => i.Generation == innerProduct.Max<LauncherInfo>(ii => ii.Generation));
+                        i => i.Generation == innerProduct.Max(ii => ii.Generation));
                     if (latestGenerationProduct != null)
                     {
                         latestGenerationProduct.SetMultipleProductName(innerProduct);

@@ -18,7 +18,6 @@ using Obtato.MessageCenter.Client.Log;
 using Obtato.MessageCenter.Client.Properties;
 using Obtato.MessageCenter.Common;
 using Obtato.IxroTo.Win32;
-using Obtato.YmUtil.Toolkit;
 
 namespace Obtato.MessageCenter.Client
 {

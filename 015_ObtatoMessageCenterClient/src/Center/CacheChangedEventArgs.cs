@@ -1,6 +1,15 @@
 namespace Obtato.MessageCenter.Client.Center
 {
-    public class CacheChangedEventArgs : System.EventArgs
+    using System;
+    using Obtato.MessageCenter.Client.Files;
+
+    internal class CacheChangedEventArgs : EventArgs
     {
+        public CacheChangedEventArgs(InfoFaqCacheFile newCache)
+        {
+            this.NewCache = newCache;
+        }
+
+        public InfoFaqCacheFile NewCache { get; private set; }
     }
 }

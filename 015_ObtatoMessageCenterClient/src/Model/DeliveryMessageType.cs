@@ -3,8 +3,11 @@ namespace Obtato.MessageCenter.Client.Model
     /// <summary>
     /// 配信メッセージの種類
     /// </summary>
-    public enum DeliveryMessageType
+    public static class DeliveryMessageType
     {
-        ObtatoMessage,
+        /// <summary>
+        /// メーカーからのお知らせ（URL を開く）
+        /// </summary>
+        public const int ObtatoMessage = InformationType.Url_Text;
     }
 }

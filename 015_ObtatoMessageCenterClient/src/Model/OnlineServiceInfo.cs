@@ -20,6 +20,14 @@ namespace Obtato.MessageCenter.Client.Model
         internal ProductInfoItem InfoItem { get; private set; }
 
         /// <summary>
+        /// サービス名
+        /// </summary>
+        public string Name
+        {
+            get { return this.InfoItem.Name; }
+        }
+
+        /// <summary>
         /// サービスの URL
         /// </summary>
         public string Url { get; private set; }

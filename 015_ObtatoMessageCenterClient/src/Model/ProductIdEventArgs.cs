@@ -1,6 +1,14 @@
 namespace Obtato.MessageCenter.Client.Model
 {
-    public class ProductIdEventArgs : System.EventArgs
+    using System;
+
+    public class ProductIdEventArgs : EventArgs
     {
+        public ProductIdEventArgs(int? productId)
+        {
+            this.ProductId = productId;
+        }
+
+        public int? ProductId { get; private set; }
     }
 }

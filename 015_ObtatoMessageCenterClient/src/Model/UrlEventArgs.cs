@@ -1,6 +1,14 @@
 namespace Obtato.MessageCenter.Client.Model
 {
-    public class UrlEventArgs : System.EventArgs
+    using System;
+
+    public class UrlEventArgs : EventArgs
     {
+        public UrlEventArgs(string url)
+        {
+            this.Url = url;
+        }
+
+        public string Url { get; private set; }
     }
 }

@@ -1,6 +1,16 @@
 namespace Obtato.MessageCenter.Client.ProductInfoHelper
 {
-    public interface IProductListHelper
+    using System;
+
+    /// <summary>
+    /// インストール済み製品の一覧の取得
+    /// </summary>
+    public interface IProductListHelper : IDisposable
     {
+        string[] Initialize();
+
+        string[] GetCustomerNumberList();
+
+        string GetUniqueUserID();
     }
 }

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Obtato.MessageCenter.Client.Model.Launcher;
+using Obtato.MessageCenter.Client.Model;
 
 namespace Obtato.MessageCenter.Client.Controls.Converters
 {

@@ -1,6 +1,9 @@
 namespace Obtato.MessageCenter.Client.Controls.Converters
 {
-    public class ProductButtonImageConverter : System.Windows.Data.IValueConverter
+    /// <summary>
+    /// 製品ボタンの画像（製品コードから画像のパスを返す）
+    /// </summary>
+    public class ProductButtonImageConverter : ProductCodeToImagePathStrConverter
     {
     }
 }

@@ -1047,7 +1047,7 @@ namespace Obtato.MessageCenter.Client.ViewModel.Home
 			// 「未読データ」をフィルター項目にセットする
 			int selectIndex = this.MainViewModel.OpenDataViewModel.FilterItem.FilterItemList
 					.Select((item, index) => new { Index = index, Item = item })
-					.Where(item => item.Item.Filter.Type == FilterType.Unread)
+					.Where(item => item.Item.Type == FilterType.Unread)
 					.Select(item => item.Index)
 					.FirstOrDefault();
 			// The flag is set first, then the open-data view is opened, then the filter is

@@ -1,6 +1,13 @@
 namespace Obtato.CommonApp.CCProxy.Communication.DataDef
 {
-    public class ContractInfoListMyportal
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// サービスの契約の一覧
+    /// </summary>
+    [CollectionDataContract]
+    public class ContractInfoListMyportal : List<ContractInfoMypage>
     {
     }
 }

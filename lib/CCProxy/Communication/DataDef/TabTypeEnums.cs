@@ -1,4 +1,4 @@
-namespace Obtato.MessageCenter.Client.Model
+namespace Obtato.CommonApp.CCProxy.Communication.DataDef
 {
     /// <summary>
     /// タブの種類

@@ -1,6 +1,0 @@
-namespace Obtato.MessageCenter.Client.Model
-{
-    public class OutPorcessTabSelector
-    {
-    }
-}

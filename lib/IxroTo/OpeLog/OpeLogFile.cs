@@ -1,6 +1,0 @@
-namespace Obtato.IxroTo.OpeLog
-{
-    public static class OpeLogFile
-    {
-    }
-}
