@@ -53,6 +53,12 @@ namespace Obtato.MessageCenter.Client.Properties {
             }
         }
         
+        public static string BK001 {
+            get {
+                return ResourceManager.GetString("BK001", resourceCulture);
+            }
+        }
+        
         public static string G100_NotExistFilteringResult {
             get {
                 return ResourceManager.GetString("G100_NotExistFilteringResult", resourceCulture);
