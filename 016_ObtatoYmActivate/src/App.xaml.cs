@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Markup;
 using Obtato.IxroTo.Log;
 using Obtato.YmUtil;
-using Obtato.YmUoc.UI;
 
 namespace Obtato.YmActivate
 {

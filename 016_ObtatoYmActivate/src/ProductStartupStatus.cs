@@ -7,6 +7,7 @@ namespace Obtato.YmActivate
     {
         Error = -1,
         Activated = 0,
+        ActivatedAndNotTrial = Activated,
         Trial = 1,
         NotActivatedAndNotTrial = 2
     }

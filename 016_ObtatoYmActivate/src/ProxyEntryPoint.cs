@@ -332,7 +332,8 @@ namespace Obtato.YmActivate
             {
                 mc = new MaintenanceCode(19010);
                 logger.Info(mc, "ネットワーク設定ダイアログを表示します。");
-                SelectShowDialog dialog = new SelectShowDialog();
+                SelectShowDialog dialog = new SelectShowDialog(productInfo.ModuleDefInfo.ID, productInfo.ModuleDefInfo.Generation,
+                    new NetworkSettingDialog.Model.HelpParameter { HelpPath = helpPath, ContextId = contextID });
                 dialog.ShowDialog();
             }
             catch (Exception ex)

@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using Obtato.IxroTo.BizLogic;
 using Obtato.IxroTo.BizLogic.Activation;
 using Obtato.IxroTo.BizLogic.Client;
-using Obtato.IxroTo.BizLogic.ModuleDef;
 using Obtato.IxroTo.BizLogic.Procedures;
 using Obtato.IxroTo.BizLogic.ProductApp;
 using Obtato.IxroTo.BizLogic.Registration;

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using Obtato.IxroTo.BizLogic.ModuleDef;
 using Obtato.IxroTo.BizLogic.ProductApp;
 
 namespace Obtato.YmActivate.Center

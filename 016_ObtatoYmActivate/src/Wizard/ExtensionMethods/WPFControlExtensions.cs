@@ -17,6 +17,11 @@ namespace Obtato.YmActivate.Wizard.ExtensionMethods
       }
     }
 
+    public static void InvokeIfNeeded(this DispatcherObject ctl, System.Action doit)
+    {
+      InvokeIfNeeded(ctl, doit, DispatcherPriority.Normal);
+    }
+
     public static void InvokeIfNeeded<T>(this DispatcherObject ctl, System.Action<T> doit, T args, DispatcherPriority priority)
     {
       if (Thread.CurrentThread != ctl.Dispatcher.Thread)

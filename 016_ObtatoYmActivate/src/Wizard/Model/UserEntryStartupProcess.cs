@@ -13,7 +13,6 @@ using Obtato.IxroTo.BizLogic.Procedures;
 using Obtato.IxroTo.BizLogic.ProductApp;
 using Obtato.IxroTo.Log;
 using Obtato.YmWorkflow.Transaction;
-using Obtato.YmWorkflow.WebCommunication;
 using System;
 using System.Reflection;
 using System.Threading;

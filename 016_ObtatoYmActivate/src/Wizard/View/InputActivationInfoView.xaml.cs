@@ -9,6 +9,7 @@ using Obtato.IxroTo.BizLogic.ProductApp;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
 using Obtato.IxroTo.Controls;
+using ValidationResult = Obtato.YmActivate.Wizard.ViewModel.ValidationResult;
 
 namespace Obtato.YmActivate.Wizard.View
 {

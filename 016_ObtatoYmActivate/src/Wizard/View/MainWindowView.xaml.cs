@@ -8,8 +8,6 @@ using Obtato.YmActivate.Wizard.ViewModel;
 using Obtato.IxroTo.BizLogic;
 using System.Windows.Interop;
 using Obtato.IxroTo;
-using Obtato.IxroTo.BizLogic.ProductApp.Catalog.Sales;
-using Obtato.IxroTo.Utility;
 using Obtato.IxroTo.BizLogic.ProductApp;
 
 namespace Obtato.YmActivate.Wizard.View
@@ -84,7 +82,7 @@ namespace Obtato.YmActivate.Wizard.View
 
         bool _isCloseRequested = false;
 
-        public static MainWindowView CreateMainWindowView(MainWindowViewModel mainVm, ContentPageViewModelBase firstPageContent)
+        public static MainWindowView CreateMainWindowView<T>(T mainVm, ContentPageViewModelBase firstPageContent) where T : MainWindowViewModel
         {
             MainWindowView newMainWindow = new MainWindowView(mainVm);
             mainVm.View = newMainWindow;

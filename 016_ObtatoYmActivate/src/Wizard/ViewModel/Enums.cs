@@ -8,7 +8,8 @@ namespace Obtato.YmActivate.Wizard.ViewModel
         None,
         Online,
         Telephone,
-        Auto
+        Auto,
+        OtherComputer
     }
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace Obtato.YmActivate.Wizard.ViewModel
     using Obtato.YmActivate.Mvvm;
     using Obtato.YmActivate.Wizard.Utility;
     using Obtato.IxroTo.BizLogic.Activation;
-    using Obtato.IxroTo.BizLogic.Account;
     using Obtato.IxroTo.BizLogic.Client;
     using Obtato.IxroTo.BizLogic.ProductApp;
     using Obtato.IxroTo.BizLogic.Procedures;

@@ -3,7 +3,6 @@ using System.Windows.Media.Imaging;
 
 using Obtato.YmActivate.Mvvm;
 using Obtato.IxroTo.Log;
-using Obtato.IxroTo.BizLogic.License;
 using Obtato.YmUtil;
 using Obtato.YmActivate.Wizard.ViewModel.Dialog;
 using Obtato.YmActivate.Wizard.View;
@@ -11,14 +10,9 @@ using Obtato.YmActivate.Wizard.Model;
 using Obtato.IxroTo.BizLogic;
 using Obtato.IxroTo.BizLogic.ProductApp;
 using Obtato.IxroTo.BizLogic.Activation;
-using Obtato.YmActivate.Wizard.UIMessage;
 using Obtato.YmActivate.Wizard.Utility;
-using Obtato.YmActivate.Wizard.ViewModel.Page;
 using Obtato.IxroTo.Win32;
 using Obtato.YmUtil.Toolkit;
-using Obtato.IxroTo.BizLogic.Activation.StartupComponent;
-using Obtato.IxroTo.Security;
-using Obtato.YmActivate.Wizard.ViewModel.Common;
 
 namespace Obtato.YmActivate.Wizard.ViewModel
 {
@@ -38,7 +32,7 @@ namespace Obtato.YmActivate.Wizard.ViewModel
 
             #region バージョン情報
 
-            Version ver = this.GetType().Assembly.GetName().Version;
+            System.Version ver = this.GetType().Assembly.GetName().Version;
             Version = string.Format("Ver {0}.{1}.{2}", ver.Major, ver.Minor, ver.Build);
 
             #endregion

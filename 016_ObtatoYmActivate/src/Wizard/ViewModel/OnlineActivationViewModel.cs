@@ -8,7 +8,6 @@ namespace Obtato.YmActivate.Wizard.ViewModel
     using Obtato.IxroTo.BizLogic.Activation;
     using Obtato.IxroTo.BizLogic.Client;
     using Obtato.IxroTo.Log;
-    using Obtato.YmWorkflow.Activator;
     using Obtato.YmWorkflow.Transaction;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Obtato.YmActivate.Mvvm;
-using Obtato.YmActivate.Services;
 using Obtato.YmActivate.Wizard.ViewModel.Dialog;
 using Obtato.IxroTo.BizLogic;
 using Obtato.IxroTo.BizLogic.Client;

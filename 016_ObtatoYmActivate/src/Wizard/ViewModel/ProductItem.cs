@@ -3,7 +3,6 @@ using Obtato.IxroTo.BizLogic.Activation;
 using Obtato.IxroTo.BizLogic.OnlineUpdate;
 using Obtato.IxroTo.BizLogic.ProductApp;
 using Obtato.YmActivate.Mvvm;
-using Obtato.IxroTo.ModuleSetting;
 
 namespace Obtato.YmActivate.Wizard.ViewModel
 {

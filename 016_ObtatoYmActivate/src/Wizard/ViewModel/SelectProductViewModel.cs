@@ -9,7 +9,6 @@ using Obtato.IxroTo.Log;
 using Obtato.YmActivate.Wizard.Utility;
 using System;
 using System.Collections.Generic;
-using Obtato.YmActivate.Wizard.UIMessage;
 
 namespace Obtato.YmActivate.Wizard.ViewModel
 {

@@ -9,7 +9,6 @@ namespace Obtato.YmActivate.Wizard.ViewModel
     using Obtato.YmActivate.Wizard.ViewModel.Dialog;
     using Obtato.IxroTo.BizLogic;
     using Obtato.IxroTo.BizLogic.Client;
-    using Obtato.IxroTo.BizLogic.CodeValidator;
     using Obtato.IxroTo.BizLogic.Procedures;
     using Obtato.IxroTo.Log;
     using Obtato.YmUtil.Toolkit;

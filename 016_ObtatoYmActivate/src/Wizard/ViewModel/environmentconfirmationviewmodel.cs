@@ -3,7 +3,6 @@ using Obtato.YmActivate.Mvvm;
 using Obtato.YmActivate.Wizard.Model;
 using Obtato.IxroTo.BizLogic.Client;
 using Obtato.IxroTo.Log;
-using Obtato.IxroTo.Wizard;
 
 namespace Obtato.YmActivate.Wizard.ViewModel
 {

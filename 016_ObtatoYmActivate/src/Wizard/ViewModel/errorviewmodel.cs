@@ -5,7 +5,6 @@ using Obtato.YmActivate.Mvvm;
 using Obtato.YmActivate.Wizard.Model;
 using Obtato.YmActivate.Wizard.Utility;
 using Obtato.IxroTo.Log;
-using Obtato.IxroTo.Wizard;
 
 namespace Obtato.YmActivate.Wizard.ViewModel
 {

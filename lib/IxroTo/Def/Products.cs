@@ -1,0 +1,14 @@
+namespace Obtato.IxroTo.Def
+{
+    /// <summary>
+    /// 製品の種類です。
+    /// </summary>
+    public enum Products
+    {
+        Animo,
+        Ftp,
+        Kyuyo,
+        Sangyo,
+        ToShin,
+    }
+}
