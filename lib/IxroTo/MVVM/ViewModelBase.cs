@@ -1,0 +1,33 @@
+/*
+ * Base of the view models: change notification by property name, and whether the object was made
+ * by a designer rather than by the running program.
+ */
+using System.ComponentModel;
+
+namespace Obtato.IxroTo.MVVM
+{
+    /// <summary>
+    /// ViewModel の基底クラス
+    /// </summary>
+    public abstract class ViewModelBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// デザイナー上で生成されたかどうか
+        /// </summary>
+        public bool IsInDesignMode
+        {
+            get { return LicenseManager.UsageMode == LicenseUsageMode.Designtime; }
+        }
+
+        protected virtual void OnPropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+}
