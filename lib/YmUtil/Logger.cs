@@ -1,3 +1,8 @@
+/*
+ * The suite's file log. Every program writes its entries, each with a level and a maintenance
+ * code, to "<program>.log" in the SystemLog folder under the user's documents, the folder that the
+ * log-file cleaner keeps tidy. A failure to write is dropped, so logging never stops a program.
+ */
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -8,68 +13,103 @@ using Obtato.IxroTo.Log;
 namespace Obtato.YmUtil
 {
     /// <summary>
-    /// マイドキュメント\Obtato\SystemLog\&lt;プロセス名&gt;.log に追記するログ出力クラスです。
-    /// 書き込みに失敗してもアプリケーションの処理は止めません。
+    /// ログ出力クラス
     /// </summary>
     public class Logger
     {
-        private static readonly object sync = new object();
+        private static readonly object writeLock = new object();
 
-        /// <summary>ログファイルのパス</summary>
+        /// <summary>
+        /// ログファイルのパス（マイドキュメント\Obtato\SystemLog\プログラム名.log）
+        /// </summary>
         public static string LogFilePath
         {
             get
             {
-                string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Obtato", "SystemLog");
-                return Path.Combine(dir, Process.GetCurrentProcess().ProcessName + ".log");
+                Assembly entry = Assembly.GetEntryAssembly();
+                string name = entry != null ? entry.GetName().Name : Process.GetCurrentProcess().ProcessName;
+                return Path.Combine(Path.Combine(Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Obtato"), "SystemLog"), name + ".log");
             }
         }
 
-        public void Info(MaintenanceCode code, string message) { Write("INFO", code, message, null); }
-        public void Info(MaintenanceCode code, string message, Exception ex) { Write("INFO", code, message, ex); }
-        public void Warn(MaintenanceCode code, string message) { Write("WARN", code, message, null); }
-        public void Warn(MaintenanceCode code, string message, Exception ex) { Write("WARN", code, message, ex); }
-        public void Error(MaintenanceCode code, string message) { Write("ERROR", code, message, null); }
-        public void Error(MaintenanceCode code, string message, Exception ex) { Write("ERROR", code, message, ex); }
-        public void Fatal(MaintenanceCode code, string message) { Write("FATAL", code, message, null); }
-        public void Fatal(MaintenanceCode code, string message, Exception ex) { Write("FATAL", code, message, ex); }
-        public void Debug(string message) { Write("DEBUG", null, message, null); }
-        public void Debug(MaintenanceCode code, string message) { Write("DEBUG", code, message, null); }
+        public void Info(MaintenanceCode mc, string message, Exception ex = null)
+        {
+            Write("INFO", mc, message, ex);
+        }
 
-        /// <summary>起動したアセンブリのバージョンを出力します。</summary>
+        public void Warn(MaintenanceCode mc, string message, Exception ex = null)
+        {
+            Write("WARN", mc, message, ex);
+        }
+
+        public void Error(MaintenanceCode mc, string message, Exception ex = null)
+        {
+            Write("ERROR", mc, message, ex);
+        }
+
+        public void Fatal(MaintenanceCode mc, string message, Exception ex = null)
+        {
+            Write("FATAL", mc, message, ex);
+        }
+
+        public void Debug(string message)
+        {
+            Write("DEBUG", null, message, null);
+        }
+
+        public void Debug(MaintenanceCode mc, string message)
+        {
+            Write("DEBUG", mc, message, null);
+        }
+
+        /// <summary>
+        /// 起動したプログラムのバージョンをログに出力する
+        /// </summary>
         public void InfoVersionLog()
         {
-            Assembly asm = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
-            InfoVersionLog(asm.GetName().Name);
+            Assembly entry = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+            Write("INFO", null, string.Format("{0} Version {1}", entry.GetName().Name, entry.GetName().Version), null);
         }
 
-        /// <summary>指定した名前で起動したアセンブリのバージョンを出力します。</summary>
-        public void InfoVersionLog(string name)
+        /// <summary>
+        /// 起動したプログラムと対象ファイルのバージョンをログに出力する
+        /// </summary>
+        /// <param name="path">対象ファイル（製品の実行ファイルなど）</param>
+        public void InfoVersionLog(string path)
         {
-            Assembly asm = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
-            Write("INFO", null, string.Format("{0} Version {1}", name, asm.GetName().Version), null);
+            InfoVersionLog();
+            string version = File.Exists(path) ? FileVersionInfo.GetVersionInfo(path).FileVersion : null;
+            Write("INFO", null, string.Format("{0} Version {1}", path, version), null);
         }
 
-        /// <summary>サーバーへのアクセスを出力します。</summary>
+        /// <summary>
+        /// サーバーへのアクセスをログに出力する
+        /// </summary>
+        /// <param name="url">アクセス先</param>
+        /// <param name="name">アクセスの名前</param>
         public void ServerAccessLog(string url, string name)
         {
             Write("INFO", null, string.Format("サーバーアクセス [{0}] {1}", name, url), null);
         }
 
-        private static void Write(string level, MaintenanceCode code, string message, Exception ex)
+        private static void Write(string level, MaintenanceCode mc, string message, Exception ex)
         {
-            var line = new StringBuilder();
-            line.AppendFormat("{0:yyyy/MM/dd HH:mm:ss.fff} [{1}] {2} ", DateTime.Now, level, code);
-            line.Append(message);
+            StringBuilder line = new StringBuilder();
+            line.AppendFormat("{0:yyyy/MM/dd HH:mm:ss.fff} [{1}] {2} [{3}] {4}",
+                DateTime.Now, Process.GetCurrentProcess().Id, level, mc, message);
             if (ex != null)
+            {
                 line.AppendLine().Append(ex);
+            }
+            line.AppendLine();
             try
             {
-                lock (sync)
+                lock (writeLock)
                 {
                     string path = LogFilePath;
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    File.AppendAllText(path, line.ToString() + Environment.NewLine, Encoding.UTF8);
+                    File.AppendAllText(path, line.ToString(), Encoding.UTF8);
                 }
             }
             catch (IOException)

@@ -1,21 +1,29 @@
+/*
+ * Closes the splash screen that a launcher shows while a program starts. The splash waits on a
+ * named event; a request sets that event. When no splash is showing there is no event, and the
+ * request does nothing.
+ */
 using System.Threading;
 
 namespace Obtato.IxroTo.BizLogic
 {
     /// <summary>
-    /// 製品のスプラッシュ画面を閉じるための名前付きイベントを操作します。
+    /// スプラッシュの終了要求を行うクラス
     /// </summary>
     public static class SplashEventControl
     {
-        /// <summary>スプラッシュ画面が待つイベントをシグナル状態にします。イベントがなければ何もしません。</summary>
-        public static void RequestClose(string name)
+        /// <summary>
+        /// スプラッシュ終了要求
+        /// </summary>
+        /// <param name="eventName">スプラッシュが待機しているイベント名</param>
+        public static void RequestClose(string eventName)
         {
-            EventWaitHandle handle;
-            if (EventWaitHandle.TryOpenExisting(name, out handle))
+            EventWaitHandle splashEvent;
+            if (EventWaitHandle.TryOpenExisting(eventName, out splashEvent))
             {
-                using (handle)
+                using (splashEvent)
                 {
-                    handle.Set();
+                    splashEvent.Set();
                 }
             }
         }

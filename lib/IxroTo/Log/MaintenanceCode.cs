@@ -1,31 +1,47 @@
+/*
+ * The code pair that every log entry of the suite carries: a main code for the event and an
+ * optional sub code for the place within it.
+ */
 namespace Obtato.IxroTo.Log
 {
     /// <summary>
-    /// メンテナンスコード(ログの主コードと副コード)を表します。
+    /// メンテナンスコードを扱うクラス
     /// </summary>
     public class MaintenanceCode
     {
-        public MaintenanceCode(int mainCode)
-            : this(mainCode, 0)
+        public int MainCode
         {
+            get;
+            private set;
+        }
+
+        public int SubCode
+        {
+            get;
+            private set;
+        }
+
+        public MaintenanceCode(int mainCode)
+        {
+            this.MainCode = mainCode;
         }
 
         public MaintenanceCode(int mainCode, int subCode)
         {
-            MainCode = mainCode;
-            SubCode = subCode;
+            this.MainCode = mainCode;
+            this.SubCode = subCode;
         }
 
-        /// <summary>主コード</summary>
-        public int MainCode { get; private set; }
-
-        /// <summary>副コード</summary>
-        public int SubCode { get; private set; }
-
-        /// <summary>副コードが 0 のときは主コードだけ、それ以外は "主-副" を返します。</summary>
+        /// <summary>
+        /// (19302, 0) gives "19302" and (19302, 1) gives "19302-1".
+        /// </summary>
         public override string ToString()
         {
-            return SubCode == 0 ? MainCode.ToString() : string.Format("{0}-{1}", MainCode, SubCode);
+            if (this.SubCode == 0)
+            {
+                return this.MainCode.ToString();
+            }
+            return string.Format("{0}-{1}", MainCode, SubCode);
         }
     }
 }

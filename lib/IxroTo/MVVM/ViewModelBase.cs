@@ -1,38 +1,47 @@
+/*
+ * Base of the view models: change notification by property name, and whether the object was made
+ * by a designer rather than by the running program.
+ */
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using System.Windows;
 
 namespace Obtato.IxroTo.MVVM
 {
     /// <summary>
-    /// ViewModel の基底クラスです。
+    /// ViewModel の基底クラス
     /// </summary>
     public abstract class ViewModelBase : INotifyPropertyChanged
     {
-        /// <summary>プロパティ値が変更されたときに発生します。</summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>デザイナ上で動作しているかどうか</summary>
+        /// <summary>
+        /// デザイナー上で生成されたかどうか
+        /// </summary>
         public bool IsInDesignMode
         {
-            get { return DesignerProperties.GetIsInDesignMode(new DependencyObject()); }
+            get { return LicenseManager.UsageMode == LicenseUsageMode.Designtime; }
         }
 
-        /// <summary>プロパティの変更を通知します。</summary>
         protected virtual void OnPropertyChanged(string propertyName)
         {
-            var handler = PropertyChanged;
+            PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
+            {
                 handler(this, new PropertyChangedEventArgs(propertyName));
+            }
         }
 
-        /// <summary>() => this.Property の形式の式からプロパティ名を取り出して変更を通知します。</summary>
+        /// <summary>
+        /// () => this.Property の形式の式からプロパティ名を取り出して変更を通知する
+        /// </summary>
         protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
         {
             var member = propertyExpression.Body as MemberExpression;
             if (member == null)
+            {
                 throw new ArgumentException("プロパティを示す式ではありません。", "propertyExpression");
+            }
             OnPropertyChanged(member.Member.Name);
         }
     }

@@ -31,7 +31,7 @@ namespace Obtato.IxroTo.BizLogic.Client
         public static NetworkSettings Load()
         {
             var registry = new NetworkSettingRegistry();
-            registry.Load(null);
+            registry.NetworkConfigLoad();
             return new NetworkSettings(registry);
         }
 

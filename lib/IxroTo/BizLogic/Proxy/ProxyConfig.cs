@@ -13,7 +13,7 @@ namespace Obtato.IxroTo.BizLogic.Proxy
         public static IWebProxy GetProxy(bool isHttps, bool useProxyFile)
         {
             var registry = new NetworkSettingRegistry();
-            registry.Load(null);
+            registry.NetworkConfigLoad();
             switch (registry.ProxyServerSetting)
             {
                 case ProxyServerSetting.NonProxy:
