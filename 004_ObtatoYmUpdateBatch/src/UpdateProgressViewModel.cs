@@ -21,7 +21,6 @@ using Obtato.YmWorkflow.UpdateFireworks;
 using Obtato.YmUpdateBatch.ProcessInterface;
 using Obtato.YmWorkflow.ProcessInterface;
 using Obtato.YmWorkflow.Downloader;
-using Obtato.YmWorkflow.UpdateListServiceRef.UpdateListRes_V2_0;
 
 namespace Obtato.YmUpdateBatch
 {

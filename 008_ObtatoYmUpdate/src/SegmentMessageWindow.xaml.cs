@@ -10,7 +10,6 @@ using Obtato.IxroTo;
 using Obtato.YmUpdate.Controls;
 using Obtato.YmUpdate.Mvvm;
 using Obtato.YmUtil;
-using Obtato.YmWorkflow.Master;
 using Obtato.YmWorkflow.ProcessInterface;
 using Obtato.IxroTo.Log;
 

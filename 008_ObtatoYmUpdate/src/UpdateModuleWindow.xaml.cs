@@ -15,7 +15,6 @@ using Obtato.YmUpdate;
 using Obtato.YmUpdate.Controls;
 using Obtato.YmUpdate.Mvvm;
 using Obtato.YmUtil;
-using Obtato.YmWorkflow.Master;
 using Obtato.YmWorkflow.ProcessInterface;
 
 using Obtato.IxroTo.Log;

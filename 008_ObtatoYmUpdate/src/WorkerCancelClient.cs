@@ -9,8 +9,6 @@ using Obtato.IxroTo;
 using Obtato.YmUpdate;
 using Obtato.YmUpdate.Controls;
 using Obtato.YmUtil;
-using Obtato.YmWorkflow.Common;
-using Obtato.YmWorkflow.Master;
 using Obtato.YmWorkflow.ProcessInterface;
 
 namespace Obtato.YmUpdate

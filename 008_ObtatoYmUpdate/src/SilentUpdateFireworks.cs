@@ -1,9 +1,10 @@
-namespace Obtato.YmUpdate.Services
+namespace Obtato.YmUpdate
 {
 	using System.Collections.Generic;
 	using System.Linq;
 	using Obtato.IxroTo.BizLogic.OnlineUpdate;
 	using Obtato.IxroTo.Log;
+	using Obtato.YmUpdate.Services;
 	using Obtato.YmUtil;
 	using Obtato.YmWorkflow;
 	using Obtato.YmWorkflow.ProcessInterface;

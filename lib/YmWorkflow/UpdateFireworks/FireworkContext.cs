@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Win32;
+using Obtato.IxroTo.BizLogic.Client;
+using Obtato.IxroTo.BizLogic.OnlineUpdate;
+using Obtato.IxroTo.BizLogic.ProductApp;
+using Obtato.YmWorkflow.Services;
+
+namespace Obtato.YmWorkflow.UpdateFireworks
+{
+    /// <summary>
+    /// 一連のアップデート処理(花火)が共有する状態です。
+    /// </summary>
+    public class FireworkContext
+    {
+        /// <summary>タイムスタンプを保存するキー(HKCU)</summary>
+        public const string TimestampKeyPath = @"Software\Obtato\OnlineUpdate";
+
+        public FireworkContext(FireworkMode mode, ClientInfo client, ProductInfo product)
+        {
+            Mode = mode;
+            Client = client;
+            Product = product;
+            Settings = new FireworkSettings();
+        }
+
+        public FireworkMode Mode { get; private set; }
+        public ClientInfo Client { get; private set; }
+        public ProductInfo Product { get; private set; }
+        public FireworkSettings Settings { get; private set; }
+
+        /// <summary>ライセンス確認の結果</summary>
+        public CheckResult CheckResult { get; set; }
+        /// <summary>自己アップデートリスト</summary>
+        public SelfUpdateList SelfUpdateList { get; set; }
+        /// <summary>更新リスト</summary>
+        public UpdateList UpdateList { get; set; }
+        /// <summary>利用者の契約ランク</summary>
+        public Segment UserSegment { get; set; }
+        /// <summary>業務 URL</summary>
+        public UrlList UrlList { get; set; }
+
+        /// <summary>処理中に起きた例外</summary>
+        public Exception Error { get; set; }
+
+        public bool HasError
+        {
+            get { return Error != null; }
+        }
+
+        /// <summary>処理が中断されたかどうか</summary>
+        public bool IsAborted { get; private set; }
+
+        public void Abort()
+        {
+            IsAborted = true;
+        }
+
+        /// <summary>オンラインアップデートモジュールのバージョン(自己アップデートがあればそのバージョン)</summary>
+        public Version OnlineVersion
+        {
+            get
+            {
+                if (HasSelfUpdateResult())
+                    return new Version(SelfUpdateList.Modules.First().version);
+                Assembly entry = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+                return entry.GetName().Version;
+            }
+        }
+
+        public bool HasSelfUpdateResult()
+        {
+            return SelfUpdateList != null && SelfUpdateList.Modules.Count > 0;
+        }
+
+        public int GetAccountNo()
+        {
+            return Product.AccountInfo != null && Product.AccountInfo.Number.HasValue ? (int)Product.AccountInfo.Number.Value : 0;
+        }
+
+        /// <summary>更新リストを製品のモジュールコレクションにします。</summary>
+        public ProductModuleCollection ToUpdateModuleCollection()
+        {
+            var collection = new ProductModuleCollection(Product, UserSegment);
+            if (UpdateList != null)
+                collection.AddUpdateModules(UpdateList.Modules);
+            return collection;
+        }
+
+        public void SaveCheckLicenseTimestamp()
+        {
+            SaveTimestamp("CheckLicense");
+        }
+
+        public void SaveGetUpdateListTimestamp(bool hasSelfUpdate)
+        {
+            SaveTimestamp(hasSelfUpdate ? "GetUpdateListSelfUpdate" : "GetUpdateList");
+        }
+
+        private void SaveTimestamp(string name)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(TimestampKeyPath + "\\" + Product.ModuleDefInfo.ID))
+            {
+                key.SetValue(name, DateTime.Now.ToString("o"));
+            }
+        }
+    }
+}
