@@ -1,40 +1,62 @@
+/*
+ * A named mutex seen by every session of the machine ("Global\" name). Lock takes it without
+ * waiting and tells whether this object now holds it; a mutex left by a process that died counts
+ * as taken over.
+ */
 using System;
 using System.Threading;
 
 namespace Obtato.YmUtil
 {
     /// <summary>
-    /// 端末全体(全セッション)で共有する名前付きミューテックスです。
+    /// システム全体で一意な名前付きミューテックス
     /// </summary>
     public class NamedGlobalMutex : IDisposable
     {
-        private Mutex mutex;
+        private readonly Mutex mutex;
 
         public NamedGlobalMutex(string name)
+            : this(@"Global\", name)
         {
-            mutex = new Mutex(false, @"Global\" + name);
         }
 
-        /// <summary>ロックを保持しているかどうか</summary>
-        public bool IsLocked { get; private set; }
+        protected NamedGlobalMutex(string prefix, string name)
+        {
+            this.mutex = new Mutex(false, prefix + name);
+        }
 
-        /// <summary>待たずにロックを取得します。ほかのプロセスが保持していれば false を返します。</summary>
+        /// <summary>
+        /// ミューテックスを保持しているかどうか
+        /// </summary>
+        public bool IsLocked
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// ミューテックスを待たずに取得する
+        /// </summary>
+        /// <returns>取得できた場合 true、他が保持している場合 false</returns>
         public bool Lock()
         {
-            if (IsLocked)
-                return true;
-            try
+            if (!IsLocked)
             {
-                IsLocked = mutex.WaitOne(0, false);
-            }
-            catch (AbandonedMutexException)
-            {
-                IsLocked = true;
+                try
+                {
+                    IsLocked = mutex.WaitOne(0, false);
+                }
+                catch (AbandonedMutexException)
+                {
+                    IsLocked = true;
+                }
             }
             return IsLocked;
         }
 
-        /// <summary>ロックを解放します。</summary>
+        /// <summary>
+        /// 保持しているミューテックスを解放する
+        /// </summary>
         public void Unlock()
         {
             if (IsLocked)
@@ -46,12 +68,8 @@ namespace Obtato.YmUtil
 
         public void Dispose()
         {
-            if (mutex != null)
-            {
-                Unlock();
-                mutex.Close();
-                mutex = null;
-            }
+            Unlock();
+            mutex.Close();
         }
     }
 }
