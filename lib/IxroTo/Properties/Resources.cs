@@ -4,7 +4,7 @@ using System.Resources;
 namespace Obtato.IxroTo.Properties
 {
     /// <summary>
-    /// IxroTo のメッセージ文字列(Resources.resx)です。
+    /// 製品共通のメッセージ(Resources.resx)です。
     /// </summary>
     public static class Resources
     {
@@ -108,7 +108,7 @@ namespace Obtato.IxroTo.Properties
             get { return ResourceManager.GetString("M021", Culture); }
         }
 
-        /// <summary>フォルダ {0} に書き込む権限がありません。{1}</summary>
+        /// <summary>必要なファイルにアクセスできません。</summary>
         public static string M022
         {
             get { return ResourceManager.GetString("M022", Culture); }
@@ -124,6 +124,24 @@ namespace Obtato.IxroTo.Properties
         public static string M201
         {
             get { return ResourceManager.GetString("M201", Culture); }
+        }
+
+        /// <summary>ご契約の期間が終了しているため、{0}を実行できません。</summary>
+        public static string M014_2
+        {
+            get { return ResourceManager.GetString("M014_2", Culture); }
+        }
+
+        /// <summary>ライセンス認証が解除されているため、オンラインアップデートを実行できません。</summary>
+        public static string M328
+        {
+            get { return ResourceManager.GetString("M328", Culture); }
+        }
+
+        /// <summary>アップデートを実行できませんでした。</summary>
+        public static string M325
+        {
+            get { return ResourceManager.GetString("M325", Culture); }
         }
     }
 }

@@ -13,5 +13,13 @@ namespace Obtato.YmUtil.Toolkit
         {
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obtato", "Support");
         }
+
+        /// <summary>ユーザーのアプリケーションデータ\Obtato\&lt;name&gt; フォルダ(なければ作成)</summary>
+        public static string GetObtatoAppDataDir(string name)
+        {
+            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Obtato", name);
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
     }
 }

@@ -1,9 +1,10 @@
 using System;
+using System.Security.Principal;
 
 namespace Obtato.YmUtil.Toolkit
 {
     /// <summary>
-    /// 端末の環境情報です。
+    /// 実行環境の情報を返します。
     /// </summary>
     public static class SystemEnvironment
     {
@@ -11,6 +12,15 @@ namespace Obtato.YmUtil.Toolkit
         public static string GetComputerName()
         {
             return Environment.MachineName;
+        }
+
+        /// <summary>現在のユーザーが管理者権限で実行しているかどうか</summary>
+        public static bool IsUserAdministrator()
+        {
+            using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+            {
+                return new WindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator);
+            }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Win32;
-using Obtato.IxroTo.BizLogic.ProductApp;
 
 namespace Obtato.YmWorkflow.UpdateFireworks
 {
@@ -22,16 +21,6 @@ namespace Obtato.YmWorkflow.UpdateFireworks
                 Version version;
                 string value = key == null ? null : key.GetValue("SelfUpdateLatestVersion") as string;
                 return value != null && Version.TryParse(value, out version) ? version : null;
-            }
-        }
-
-        internal static Version ReadInstalledVersion(ProductInfo product)
-        {
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(KeyPath))
-            {
-                Version version;
-                string value = key == null ? null : key.GetValue("Version") as string;
-                return value != null && Version.TryParse(value, out version) ? version : new Version(0, 0);
             }
         }
     }

@@ -13,5 +13,7 @@ namespace Obtato.IxroTo.BizLogic.Activation
         WithinLimit,
         /// <summary>契約期間外</summary>
         Out,
+        Expired = Out,
+        OutOfTerms = Out,
     }
 }

@@ -6,17 +6,16 @@ using Obtato.IxroTo.BizLogic.NetworkSettingDialog;
 namespace Obtato.IxroTo.BizLogic.Client
 {
     /// <summary>
-    /// 通信に使うネットワーク設定と、ネットワークの接続状態です。
+    /// 各種設定画面(YmSettingUI)で保存されたネットワーク設定のうち、オンライン処理の可否と自動インストール、
+    /// およびネットワークの接続状態です。
     /// </summary>
     public class NetworkSettings
     {
-        private NetworkSettings(NetworkSettingRegistry registry)
-        {
-            TimeOutSec = registry.TimeOutSec;
-        }
+        /// <summary>オンラインで処理してよいかどうか</summary>
+        public bool? IsOnline { get; private set; }
 
-        /// <summary>タイムアウト秒数</summary>
-        public int TimeOutSec { get; private set; }
+        /// <summary>アップデートを自動でインストールするかどうか</summary>
+        public bool IsAutoInstallUpdater { get; private set; }
 
         /// <summary>ネットワークに接続されているかどうか</summary>
         public bool IsNetworkAvailable
@@ -24,27 +23,22 @@ namespace Obtato.IxroTo.BizLogic.Client
             get { return NetworkInterface.GetIsNetworkAvailable(); }
         }
 
-        /// <summary>最後に確認したオンライン状態(未確認なら null)</summary>
-        public bool? IsOnline { get; private set; }
-
-        /// <summary>ネットワーク設定を読み込みます。</summary>
+        /// <summary>NetworkSettingRegistry が保存した設定を読み込みます。</summary>
         public static NetworkSettings Load()
         {
             var registry = new NetworkSettingRegistry();
             registry.NetworkConfigLoad();
-            return new NetworkSettings(registry);
+            return new NetworkSettings
+            {
+                IsOnline = registry.IsOnlineModuleExec,
+                IsAutoInstallUpdater = registry.IsUpdateAutoMode,
+            };
         }
 
-        /// <summary>別スレッドでオンライン状態を確認し、結果をコールバックに渡します。</summary>
+        /// <summary>別スレッドでネットワークの接続を確認し、結果をコールバックに渡します。</summary>
         public void AsyncOnlineCheck(Action<bool> callback)
         {
-            ThreadPool.QueueUserWorkItem(state =>
-            {
-                bool online = IsNetworkAvailable;
-                IsOnline = online;
-                if (callback != null)
-                    callback(online);
-            });
+            ThreadPool.QueueUserWorkItem(state => callback(IsNetworkAvailable));
         }
     }
 }

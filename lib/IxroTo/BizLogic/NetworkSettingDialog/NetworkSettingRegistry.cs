@@ -110,6 +110,15 @@ namespace Obtato.IxroTo.BizLogic.NetworkSettingDialog
         }
 
         /// <summary>
+        /// ネットワーク設定とモジュール ID の製品の設定を読み込む
+        /// </summary>
+        /// <param name="moduleId">モジュール ID</param>
+        public void Load(long moduleId)
+        {
+            Load(moduleId.ToString());
+        }
+
+        /// <summary>
         /// 製品ごとの設定を保存する
         /// </summary>
         /// <param name="productId">製品ID</param>

@@ -5,68 +5,97 @@ using Microsoft.Win32;
 namespace Obtato.IxroTo.BizLogic.OnlineUpdate
 {
     /// <summary>
-    /// レジストリ HKLM\Software\Obtato\Modules\&lt;分類&gt;\Module&lt;ID&gt; に登録されたインストール済みモジュールです。
+    /// レジストリ(HKLM\Software\Obtato\Modules)に登録されたインストール済みモジュールです。
+    /// 旧ディレクトリは Modules\ModuleNNNNNNNNNN、新ディレクトリは Modules\&lt;カテゴリ&gt;\ModuleNNNNNNNNNN です。
     /// </summary>
     public class InstalledModule
     {
-        /// <summary>モジュールを登録するレジストリキー</summary>
-        public const string ModulesKeyPath = @"Software\Obtato\Modules";
+        /// <summary>モジュールを登録するキー</summary>
+        public const string RootKeyPath = @"Software\Obtato\Modules";
 
-        private InstalledModule(RegistryKey key, string category)
+        private const string ModuleKeyPrefix = "Module";
+
+        private InstalledModule()
         {
-            KeyPath = key.Name;
-            long id;
-            long.TryParse(Convert.ToString(key.GetValue("ModuleID")), out id);
-            ModuleID = id;
-            Category = category;
-            Name = key.GetValue("Name") as string;
-            Version = key.GetValue("Version") as string;
-            ExePath = key.GetValue("ExePath") as string;
-            StartupPath = key.GetValue("StartupPath") as string;
         }
 
-        /// <summary>モジュールID</summary>
         public long ModuleID { get; private set; }
-        /// <summary>分類(Modules 直下のキー名)</summary>
-        public string Category { get; private set; }
-        /// <summary>モジュール名</summary>
         public string Name { get; private set; }
-        /// <summary>バージョン</summary>
+        public string Category { get; private set; }
         public string Version { get; private set; }
-        /// <summary>製品の実行ファイルのパス(製品でないモジュールは空)</summary>
         public string ExePath { get; private set; }
-        /// <summary>起動フォルダ</summary>
-        public string StartupPath { get; private set; }
-        /// <summary>登録先レジストリキーの完全名</summary>
-        public string KeyPath { get; private set; }
+        public int Source { get; private set; }
 
-        /// <summary>
-        /// 条件に合うインストール済みモジュールを読み込みます。
-        /// </summary>
+        /// <summary>新旧両方のディレクトリから条件に合うモジュールを読み込みます。</summary>
         public static InstalledModule[] LoadFromRegistry(Predicate<InstalledModule> condition)
         {
+            var list = new List<InstalledModule>(LoadFromRegistryOldDirectoryOnly(condition));
+            list.AddRange(LoadFromRegistryNewDirectoryOnly(condition));
+            return list.ToArray();
+        }
+
+        /// <summary>カテゴリの下(新ディレクトリ)から条件に合うモジュールを読み込みます。</summary>
+        public static InstalledModule[] LoadFromRegistryNewDirectoryOnly(Predicate<InstalledModule> condition)
+        {
             var list = new List<InstalledModule>();
-            using (RegistryKey modules = Registry.LocalMachine.OpenSubKey(ModulesKeyPath))
+            using (RegistryKey root = Registry.LocalMachine.OpenSubKey(RootKeyPath))
             {
-                if (modules == null)
+                if (root == null)
                     return list.ToArray();
-                foreach (string category in modules.GetSubKeyNames())
+                foreach (string name in root.GetSubKeyNames())
                 {
-                    using (RegistryKey categoryKey = modules.OpenSubKey(category))
+                    if (IsModuleKeyName(name))
+                        continue;
+                    using (RegistryKey category = root.OpenSubKey(name))
                     {
-                        foreach (string name in categoryKey.GetSubKeyNames())
-                        {
-                            using (RegistryKey key = categoryKey.OpenSubKey(name))
-                            {
-                                var m = new InstalledModule(key, category);
-                                if (condition == null || condition(m))
-                                    list.Add(m);
-                            }
-                        }
+                        Load(category, condition, list);
                     }
                 }
             }
             return list.ToArray();
+        }
+
+        /// <summary>Modules 直下(旧ディレクトリ)から条件に合うモジュールを読み込みます。</summary>
+        public static InstalledModule[] LoadFromRegistryOldDirectoryOnly(Predicate<InstalledModule> condition)
+        {
+            var list = new List<InstalledModule>();
+            using (RegistryKey root = Registry.LocalMachine.OpenSubKey(RootKeyPath))
+            {
+                Load(root, condition, list);
+            }
+            return list.ToArray();
+        }
+
+        private static bool IsModuleKeyName(string name)
+        {
+            long id;
+            return name.StartsWith(ModuleKeyPrefix, StringComparison.Ordinal)
+                && long.TryParse(name.Substring(ModuleKeyPrefix.Length), out id);
+        }
+
+        private static void Load(RegistryKey parent, Predicate<InstalledModule> condition, List<InstalledModule> list)
+        {
+            if (parent == null)
+                return;
+            foreach (string name in parent.GetSubKeyNames())
+            {
+                if (!IsModuleKeyName(name))
+                    continue;
+                using (RegistryKey key = parent.OpenSubKey(name))
+                {
+                    var module = new InstalledModule
+                    {
+                        ModuleID = long.Parse(name.Substring(ModuleKeyPrefix.Length)),
+                        Name = key.GetValue("Name") as string,
+                        Category = key.GetValue("Category") as string,
+                        Version = key.GetValue("Version") as string,
+                        ExePath = key.GetValue("ExePath") as string,
+                        Source = Convert.ToInt32(key.GetValue("Source", 0)),
+                    };
+                    if (condition == null || condition(module))
+                        list.Add(module);
+                }
+            }
         }
     }
 }

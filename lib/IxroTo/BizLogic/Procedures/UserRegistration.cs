@@ -7,10 +7,10 @@ namespace Obtato.IxroTo.BizLogic.Procedures
     /// </summary>
     public static class UserRegistration
     {
-        /// <summary>お客様番号が製品のライセンス情報に登録済みかどうか</summary>
+        /// <summary>お客様番号(口座番号)が製品に登録済みかどうか</summary>
         public static bool IsAccountInfoFileExists(ProductInfo product)
         {
-            return product.AccountInfo.CustomerNo != null;
+            return product.AccountInfo != null;
         }
     }
 }

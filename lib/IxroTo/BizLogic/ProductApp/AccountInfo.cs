@@ -1,22 +1,26 @@
 namespace Obtato.IxroTo.BizLogic.ProductApp
 {
     /// <summary>
-    /// お客様番号の情報です。
+    /// 製品に登録された口座情報です。
     /// </summary>
     public class AccountInfo
     {
-        public AccountInfo(string customerNo)
+        public AccountInfo(long? number, string password)
         {
-            CustomerNo = customerNo;
-            long number;
-            if (customerNo != null && long.TryParse(customerNo, out number))
-                Number = number;
+            Number = number;
+            Password = password;
         }
 
-        /// <summary>お客様番号(7桁)。未登録なら null</summary>
-        public string CustomerNo { get; private set; }
-
-        /// <summary>お客様番号の数値。未登録なら null</summary>
+        /// <summary>口座番号</summary>
         public long? Number { get; private set; }
+
+        /// <summary>パスワード</summary>
+        public string Password { get; private set; }
+
+        /// <summary>お客様番号(口座番号の7桁表記)</summary>
+        public string CustomerNo
+        {
+            get { return Number.HasValue ? Number.Value.ToString("D7") : null; }
+        }
     }
 }

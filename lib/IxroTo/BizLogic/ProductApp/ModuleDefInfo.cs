@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
+using System.Linq;
 using System.Windows.Media.Imaging;
 using Microsoft.Win32;
 using Obtato.IxroTo.Def;
@@ -10,7 +10,8 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
 {
     /// <summary>
     /// 製品のモジュール定義情報です。製品モジュールのレジストリキーの値から読み込みます。
-    /// Product, Generation, MajorVersion, Mutex, Grades("グレードID:製品番号[:センター用ユーザーエージェント]" を ; で区切る) が必須です。
+    /// Grades は "グレードID:製品番号[:センター用ユーザーエージェント]" を ; で区切った値で、
+    /// ない場合は ProductID の値をグレードID 0 の製品番号にします。
     /// </summary>
     public class ModuleDefInfo
     {
@@ -38,8 +39,23 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
 
         private BitmapFrame[] _buttonImageFrames;
 
-        /// <summary>モジュール定義ID(モジュールID)</summary>
-        public string ID { get; private set; }
+        public ModuleDefInfo(long id, string applicationRegkey, List<string> gatheringCategory)
+        {
+            ID = id;
+            ApplicationRegkey = applicationRegkey;
+            GatheringCategory = gatheringCategory;
+            GradeDefInfoList = new List<GradeDefInfo>();
+        }
+
+        /// <summary>モジュール ID</summary>
+        public long ID { get; private set; }
+
+        /// <summary>製品のレジストリキー</summary>
+        public string ApplicationRegkey { get; private set; }
+
+        /// <summary>インストール済みモジュールを収集するカテゴリ</summary>
+        public List<string> GatheringCategory { get; private set; }
+
         /// <summary>製品の種類</summary>
         public Products Product { get; private set; }
         /// <summary>製品の世代</summary>
@@ -65,47 +81,35 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
                 if (_buttonImageFrames == null)
                 {
                     var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                    _buttonImageFrames = new BitmapFrame[decoder.Frames.Count];
-                    decoder.Frames.CopyTo(_buttonImageFrames, 0);
+                    _buttonImageFrames = decoder.Frames.ToArray();
                 }
                 return _buttonImageFrames;
             }
         }
 
-        /// <summary>
-        /// モジュールのレジストリキーから定義を読み込みます。
-        /// </summary>
-        /// <exception cref="InvalidDataException">必須の値がないか形式が正しくない場合</exception>
-        public static ModuleDefInfo Load(RegistryKey key)
+        /// <summary>製品モジュールのレジストリキーから製品の定義を読み込みます。</summary>
+        internal void LoadDefinition(RegistryKey key)
         {
-            var info = new ModuleDefInfo();
-            info.ID = Convert.ToString(key.GetValue("ModuleID"));
-            info.ApplicationName = key.GetValue("Name") as string;
-            info.ApplicationMutex = key.GetValue("Mutex") as string;
-            info.ButtonImagePath = key.GetValue("ButtonImage") as string;
-            try
+            ApplicationName = key.GetValue("Name") as string;
+            ApplicationMutex = key.GetValue("Mutex") as string;
+            ButtonImagePath = key.GetValue("ButtonImage") as string;
+            string product = key.GetValue("Product") as string;
+            if (!string.IsNullOrEmpty(product))
+                Product = (Products)Enum.Parse(typeof(Products), product);
+            Generation = Convert.ToUInt32(key.GetValue("Generation", 0), CultureInfo.InvariantCulture);
+            MajorVersion = Convert.ToUInt32(key.GetValue("MajorVersion", 0), CultureInfo.InvariantCulture);
+            string grades = key.GetValue("Grades") as string;
+            if (string.IsNullOrEmpty(grades))
+                grades = "0:" + Convert.ToString(key.GetValue("ProductID", 0), CultureInfo.InvariantCulture);
+            foreach (string grade in grades.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                info.Product = (Products)Enum.Parse(typeof(Products), (string)key.GetValue("Product"));
-                info.Generation = Convert.ToUInt32(key.GetValue("Generation"), CultureInfo.InvariantCulture);
-                info.MajorVersion = Convert.ToUInt32(key.GetValue("MajorVersion"), CultureInfo.InvariantCulture);
-                info.GradeDefInfoList = new List<GradeDefInfo>();
-                foreach (string grade in ((string)key.GetValue("Grades")).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    string[] pair = grade.Split(':');
-                    info.GradeDefInfoList.Add(new GradeDefInfo(uint.Parse(pair[0], CultureInfo.InvariantCulture), uint.Parse(pair[1], CultureInfo.InvariantCulture),
-                        pair.Length > 2 ? pair[2] : "Obtato-" + info.Product));
-                }
-                string minimum = key.GetValue("MinimumDate") as string;
-                if (!string.IsNullOrEmpty(minimum))
-                    info.MinimumDate = DateTime.ParseExact(minimum, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                string[] part = grade.Split(':');
+                GradeDefInfoList.Add(new GradeDefInfo(uint.Parse(part[0], CultureInfo.InvariantCulture), uint.Parse(part[1], CultureInfo.InvariantCulture),
+                    part.Length > 2 ? part[2] : "Obtato-" + Product));
             }
-            catch (Exception ex)
-            {
-                throw new InvalidDataException("モジュール定義情報が正しくありません。" + key.Name, ex);
-            }
-            if (string.IsNullOrEmpty(info.ID) || string.IsNullOrEmpty(info.ApplicationMutex) || info.GradeDefInfoList.Count == 0)
-                throw new InvalidDataException("モジュール定義情報が不足しています。" + key.Name);
-            return info;
+            string minimum = key.GetValue("MinimumDate") as string;
+            if (!string.IsNullOrEmpty(minimum))
+                MinimumDate = DateTime.ParseExact(minimum, "yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -11,45 +13,49 @@ using Obtato.IxroTo.BizLogic.Registration;
 namespace Obtato.IxroTo.BizLogic.ProductApp
 {
     /// <summary>
-    /// インストールされた製品と、そのライセンス情報です。
-    /// 製品はレジストリのモジュール登録(ExePath)から探し、ライセンス情報は LicenseRecord に保持します。
-    /// この端末だけで到達できる認証状態は 未認証・モジュール定義読込失敗 だけで、
-    /// 認証済み・試用の状態は認証サーバーの応答なしには作られません。
+    /// 製品の実行ファイルと、それをインストールしたモジュールのレジストリ情報から得る製品情報です。
+    /// 登録番号などのライセンス情報は LicenseRecord に保持します。
+    /// 認証はライセンスサーバーの応答でしか記録されず、この端末には記録がないため、認証状態は常に未認証です。
     /// </summary>
     public class ProductInfo
     {
         private const string ObtatoRegNoKey = "ObtatoRegNo";
         private const string SerialNoKey = "SerialNo";
-        private const string CustomerNoKey = "CustomerNo";
         private const string GuidedCountKey = "OfflineUserRegistGuidedCount";
 
-        private readonly InstalledModule _module;
-        private LicenseRecord _record;
+        private readonly string keyPath;
+        private long productID;
+        private DateTime? agreementTermEnd;
+        private LicenseRecord record;
 
-        /// <summary>
-        /// 実行ファイルのパスから製品情報を作成します。
-        /// </summary>
-        /// <exception cref="ArgumentException">登録されていない製品の場合</exception>
+        /// <summary>製品の実行ファイルのパスから読み込みます。登録されていない製品なら例外を投げます。</summary>
         public ProductInfo(string exePath)
         {
-            string full = Path.GetFullPath(exePath);
-            _module = InstalledModule.LoadFromRegistry(
-                m => !string.IsNullOrEmpty(m.ExePath) && string.Equals(Path.GetFullPath(m.ExePath), full, StringComparison.OrdinalIgnoreCase))
-                .FirstOrDefault();
-            if (_module == null)
-                throw new ArgumentException("インストールされていない製品です。" + exePath, "exePath");
+            if (!File.Exists(exePath))
+                throw new FileNotFoundException("製品が見つかりません。", exePath);
 
-            ModulePath = _module.ExePath;
-            try
+            ModulePath = Path.GetFullPath(exePath);
+            InstalledModule module = InstalledModule.LoadFromRegistry(m => !string.IsNullOrEmpty(m.ExePath)
+                && string.Equals(Path.GetFullPath(m.ExePath), ModulePath, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+            if (module == null)
+                throw new InvalidOperationException("インストールされていない製品です。" + exePath);
+
+            keyPath = InstalledModule.RootKeyPath
+                + (string.IsNullOrEmpty(module.Category) ? "" : "\\" + module.Category)
+                + "\\Module" + module.ModuleID.ToString("D10");
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath))
             {
-                using (RegistryKey key = OpenModuleKey())
-                {
-                    ModuleDefInfo = ModuleDefInfo.Load(key);
-                }
+                if (key == null)
+                    keyPath = InstalledModule.RootKeyPath + "\\Module" + module.ModuleID.ToString("D10");
             }
-            catch (InvalidDataException)
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath))
             {
-                ModuleDefInfo = null;
+                string[] gathering = key.GetValue("GatheringCategory") as string[];
+                ModuleDefInfo = new ModuleDefInfo(
+                    module.ModuleID,
+                    @"HKLM\" + keyPath,
+                    gathering != null ? gathering.ToList() : new[] { module.Category }.ToList());
+                ModuleDefInfo.LoadDefinition(key);
             }
             Reload();
         }
@@ -57,19 +63,16 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
         /// <summary>製品の実行ファイルのパス</summary>
         public string ModulePath { get; private set; }
 
-        /// <summary>モジュール定義情報(読み込めなかった場合は null)</summary>
+        /// <summary>モジュール定義情報</summary>
         public ModuleDefInfo ModuleDefInfo { get; private set; }
+
+        /// <summary>口座情報(未登録なら null)</summary>
+        public AccountInfo AccountInfo { get; private set; }
 
         /// <summary>ダイアログのキャプション(製品名)</summary>
         public string Caption
         {
-            get { return ModuleDefInfo != null ? ModuleDefInfo.ApplicationName : _module.Name; }
-        }
-
-        /// <summary>お客様番号の情報</summary>
-        public AccountInfo AccountInfo
-        {
-            get { return new AccountInfo(_record == null ? null : _record[CustomerNoKey]); }
+            get { return ModuleDefInfo.ApplicationName; }
         }
 
         /// <summary>登録されている製品シリアル番号(ない場合は null)</summary>
@@ -77,33 +80,35 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
         {
             get
             {
-                string s = _record == null ? null : _record[SerialNoKey];
+                string s = record == null ? null : record[SerialNoKey];
                 return s == null ? null : SerialNo.Parse(s);
             }
         }
 
-        /// <summary>ライセンス情報を読み直します。</summary>
+        /// <summary>レジストリとライセンス情報を読み直します。</summary>
         public void Reload()
         {
-            _record = ModuleDefInfo == null ? null : LicenseRecord.Open(ModuleDefInfo.ID);
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath))
+            {
+                object accountNo = key.GetValue("AccountNo");
+                AccountInfo = accountNo != null ? new AccountInfo(Convert.ToInt64(accountNo, CultureInfo.InvariantCulture), key.GetValue("Password") as string) : null;
+                productID = Convert.ToInt64(key.GetValue("ProductID", 0), CultureInfo.InvariantCulture);
+                string end = key.GetValue("AgreementTermEnd") as string;
+                agreementTermEnd = string.IsNullOrEmpty(end) ? (DateTime?)null : DateTime.Parse(end, CultureInfo.InvariantCulture);
+            }
+            record = LicenseRecord.Open(ModuleDefInfo.ID.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
         /// 製品の起動準備をします。ライセンス情報がなければ作成します。
         /// </summary>
         /// <param name="isCreateActivationInfo">ライセンス情報を新しく作成した場合 true</param>
-        /// <exception cref="InvalidOperationException">モジュール定義情報がない製品の場合</exception>
         public void StartupProduct(out bool isCreateActivationInfo)
         {
-            isCreateActivationInfo = false;
-            if (ModuleDefInfo == null)
-                return;
             Reload();
-            if (_record == null)
-            {
-                _record = LicenseRecord.Create(ModuleDefInfo.ID);
-                isCreateActivationInfo = true;
-            }
+            isCreateActivationInfo = record == null;
+            if (record == null)
+                record = LicenseRecord.Create(ModuleDefInfo.ID.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>製品の起動準備をします。</summary>
@@ -113,53 +118,55 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
             StartupProduct(out created);
         }
 
-        /// <summary>認証状態を返します。</summary>
+        /// <summary>
+        /// ライセンス認証状態。認証はライセンスサーバーの応答でしか記録されず、この端末には記録がないため未認証です。
+        /// </summary>
         public ActivateStatus GetActivateStatus()
         {
-            if (ModuleDefInfo == null)
-                return ActivateStatus.ModuleDefInfoNG;
-            return ActivateStatus.NotWarranty;
+            return ActivateStatus.NotActivated;
         }
 
-        /// <summary>現在のグレードの定義情報を返します。</summary>
+        /// <summary>現在のグレードの定義情報(登録番号の製品番号に合うグレード、なければ最初のグレード)</summary>
         public ModuleDefInfo.GradeDefInfo GetCurrentGradeDefInfo()
         {
             ObtatoRegNo regNo = GetRegisteredObtatoRegNo();
-            if (regNo != null)
-            {
-                var grade = ModuleDefInfo.GradeDefInfoList.FirstOrDefault(g => g.ProductID == regNo.ProductID);
-                if (grade != null)
-                    return grade;
-            }
-            return ModuleDefInfo.GradeDefInfoList[0];
+            var grade = regNo == null ? null : ModuleDefInfo.GradeDefInfoList.FirstOrDefault(g => g.ProductID == regNo.ProductID);
+            return grade ?? ModuleDefInfo.GradeDefInfoList.FirstOrDefault();
+        }
+
+        /// <summary>実行ファイルのファイルバージョン</summary>
+        public Version GetProductFileVersion()
+        {
+            FileVersionInfo info = FileVersionInfo.GetVersionInfo(ModulePath);
+            return new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
+        }
+
+        /// <summary>契約期間の情報</summary>
+        public AgreementTermInfo GetAgreementTermInfo()
+        {
+            return new AgreementTermInfo(agreementTermEnd, DateTime.Today);
+        }
+
+        /// <summary>試用期間の情報。ライセンスサーバーが試用を与えていないため残りは 0 日です。</summary>
+        public TrialTermInfo GetTrialTermInfo()
+        {
+            return new TrialTermInfo(0);
         }
 
         /// <summary>登録されている弥生製品登録番号(ない場合は null)</summary>
         public ObtatoRegNo GetRegisteredObtatoRegNo()
         {
-            string s = _record == null ? null : _record[ObtatoRegNoKey];
+            string s = record == null ? null : record[ObtatoRegNoKey];
             return s == null || !ObtatoRegNo.CheckAllTableSource(s) ? null : ObtatoRegNo.Parse(s);
         }
 
         /// <summary>弥生製品登録番号の登録を取り消します。</summary>
         public void UnregistObtatoRegNo()
         {
-            if (_record == null)
+            if (record == null)
                 return;
-            _record[ObtatoRegNoKey] = null;
-            _record.Save();
-        }
-
-        /// <summary>契約期間の情報を返します。この端末には契約期間の情報はありません。</summary>
-        public AgreementTermInfo GetAgreementTermInfo()
-        {
-            return new AgreementTermInfo(null, DateTime.Today);
-        }
-
-        /// <summary>試用期間の情報を返します。認証サーバーが試用を与えていないため残りは 0 日です。</summary>
-        public TrialTermInfo GetTrialTermInfo()
-        {
-            return new TrialTermInfo(0);
+            record[ObtatoRegNoKey] = null;
+            record.Save();
         }
 
         /// <summary>
@@ -178,56 +185,44 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
         }
 
         /// <summary>
-        /// 入力なしでオンライン認証を始められるか(登録番号とシリアル番号またはお客様番号が登録済みか)を返します。
+        /// 入力なしでオンライン認証を始められるか(登録番号と、シリアル番号またはお客様番号が登録済みか)を返します。
         /// </summary>
         public bool CanExecOnlineActivation(bool isAuto)
         {
-            return GetRegisteredObtatoRegNo() != null && (SerialNo != null || AccountInfo.CustomerNo != null);
+            return GetRegisteredObtatoRegNo() != null && (SerialNo != null || AccountInfo != null);
         }
 
         /// <summary>オフライン時のユーザー登録案内を表示した回数</summary>
         public int GetOfflineUserRegistGuidedCount()
         {
             int count;
-            return _record != null && int.TryParse(_record[GuidedCountKey], out count) ? count : 0;
+            return record != null && int.TryParse(record[GuidedCountKey], out count) ? count : 0;
         }
 
         /// <summary>オフライン時のユーザー登録案内を表示した回数を1増やします。</summary>
         public void IncrementOfflineUserRegistGuidedCount()
         {
-            if (_record == null)
+            if (record == null)
                 return;
-            _record[GuidedCountKey] = (GetOfflineUserRegistGuidedCount() + 1).ToString();
-            _record.Save();
+            record[GuidedCountKey] = (GetOfflineUserRegistGuidedCount() + 1).ToString(CultureInfo.InvariantCulture);
+            record.Save();
         }
 
         internal void SaveSerialNo(SerialNo serialNo)
         {
-            RequireRecord();
-            _record[SerialNoKey] = serialNo.ToString();
-            _record.Save();
-        }
-
-        internal void SaveCustomerNo(string customerNo)
-        {
-            RequireRecord();
-            _record[CustomerNoKey] = customerNo;
-            _record.Save();
-        }
-
-        private void RequireRecord()
-        {
-            if (_record == null)
+            if (record == null)
                 throw new InvalidOperationException("製品の起動準備が済んでいません。");
+            record[SerialNoKey] = serialNo.ToString();
+            record.Save();
         }
 
-        private RegistryKey OpenModuleKey()
+        internal void SaveAccountNo(long accountNo)
         {
-            string path = _module.KeyPath.Substring(_module.KeyPath.IndexOf('\\') + 1);
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(path);
-            if (key == null)
-                throw new InvalidDataException("モジュールのレジストリキーがありません。" + path);
-            return key;
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath, true))
+            {
+                key.SetValue("AccountNo", accountNo, RegistryValueKind.QWord);
+            }
+            Reload();
         }
     }
 }

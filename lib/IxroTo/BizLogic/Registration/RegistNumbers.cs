@@ -23,7 +23,7 @@ namespace Obtato.IxroTo.BizLogic.Registration
             long number;
             if (s.Length != 7 || !long.TryParse(s, out number) || number < 0)
                 throw new FormatException("お客様番号が正しくありません。");
-            product.SaveCustomerNo(s);
+            product.SaveAccountNo(number);
         }
     }
 }
