@@ -63,3 +63,7 @@ namespace Evteria.Downloader.Downloaders
 
 
 }
+
+namespace Evteria.Downloader.Ipc
+{
+}

@@ -1457,7 +1457,7 @@ namespace Evteria.Downloader.Downloaders
             }
             finally
             {
-                if (requests != null && requests[0] is BinaryRequest)
+                if (requests != null && requests[0] is WriteDataTables)
                     (requests[0] as WriteDataTables).OnProgressStatusChanged -= EnhancedPlcDownloader_OnProgressStatusChanged;
             }
         }

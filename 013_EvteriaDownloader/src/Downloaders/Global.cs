@@ -26,6 +26,7 @@ namespace Evteria.Downloader.Downloaders
         Boot,
         PreBootFull,
         PreBootHalf,
+        Mdb,
     }
 
     public static class Global
@@ -322,6 +323,7 @@ namespace Evteria.Downloader.Downloaders
         public enum eFlashStatus
         {
             Idle = 0,
+            NotActive = 0,
             Erasing = 1,
             Programing = 2,
             /// <summary>
@@ -430,6 +432,12 @@ namespace Evteria.Downloader.Downloaders
             RegularDownload = 0x01,
             WithDLUsBackup = 0x02,
             WithUploadData = 0x04,
+            // Downloader sets the two bits under these names and EnhancedPlcDownloader reads them
+            // under the short ones.
+            BurnApplication = WithDLUsBackup,
+            Burn = WithDLUsBackup,
+            UpdateDownload = WithUploadData,
+            Vlp = WithUploadData,
         }
         public enum FlashStatusOptions
         {

@@ -46,6 +46,9 @@ namespace Evteria.Downloader.Downloaders
             if (Result)
             {
                 m_Props.Plc_Description = determinePlcModel(m_PlcRespond);
+                var osVersion = m_Props.plc.Version.OSVersion.Split('.');
+                int.TryParse(osVersion[0], out m_Props.Plc_Description.Version.Major);
+                int.TryParse(osVersion[1], out m_Props.Plc_Description.Version.Minor);
 
                 if (m_Props.Plc_Description.PlcModel == PlcModel.M90)
                 {
