@@ -37,8 +37,6 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
             public string CenterUserAgent { get; private set; }
         }
 
-        private BitmapFrame[] _buttonImageFrames;
-
         public ModuleDefInfo(long id, string applicationRegkey, List<string> gatheringCategory)
         {
             ID = id;
@@ -73,17 +71,13 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
         /// <summary>製品ボタン画像のパス</summary>
         public string ButtonImagePath { get; private set; }
 
-        /// <summary>製品ボタン画像</summary>
+        /// <summary>製品ボタン画像(呼ばれるたびに ButtonImagePath から読み込みます)</summary>
         public BitmapFrame[] ButtonImageFrames
         {
             get
             {
-                if (_buttonImageFrames == null)
-                {
-                    var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                    _buttonImageFrames = decoder.Frames.ToArray();
-                }
-                return _buttonImageFrames;
+                var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                return decoder.Frames.ToArray();
             }
         }
 

@@ -1,0 +1,51 @@
+using System;
+using Obtato.IxroTo.BizLogic.ProductApp;
+using Obtato.IxroTo.BizLogic.Registration;
+using Xunit;
+
+namespace YmActivate.Tests
+{
+    public class RegistrationNumberTests
+    {
+        [Fact]
+        public void ObtatoRegNo_AcceptsWellFormedNumber_AndRejectsBadCheckDigitOrLength()
+        {
+            Assert.True(ObtatoRegNo.CheckAllTableSource("1234 0512 3456 7898"));
+            Assert.False(ObtatoRegNo.CheckAllTableSource("1234051234567890"));
+            Assert.False(ObtatoRegNo.CheckAllTableSource("123405123456789"));
+            Assert.False(ObtatoRegNo.CheckAllTableSource("12340512345678A8"));
+            Assert.Throws<FormatException>(() => ObtatoRegNo.Parse("1234051234567890"));
+        }
+
+        [Fact]
+        public void RegistSerialNo_StoresWellFormedNumber_AndRejectsBadCheckDigit()
+        {
+            using (var product = new RegisteredProduct(9900000011))
+            {
+                var info = new ProductInfo(product.ExePath);
+                info.StartupProduct();
+
+                Assert.Throws<FormatException>(() => RegistNumbers.RegistSerialNo(info, "12345678900"));
+                Assert.Null(info.SerialNo);
+
+                RegistNumbers.RegistSerialNo(info, "12345678903");
+                info.Reload();
+                Assert.Equal("12345678903", info.SerialNo.ToString());
+            }
+        }
+
+        [Fact]
+        public void RegistAccountNo_RejectsNumberThatIsNotSevenDigits()
+        {
+            using (var product = new RegisteredProduct(9900000012))
+            {
+                var info = new ProductInfo(product.ExePath);
+                Assert.Throws<FormatException>(() => RegistNumbers.RegistAccountNo(info, "123456"));
+                Assert.Null(info.AccountInfo);
+
+                RegistNumbers.RegistAccountNo(info, "0012345");
+                Assert.Equal("0012345", info.AccountInfo.CustomerNo);
+            }
+        }
+    }
+}
