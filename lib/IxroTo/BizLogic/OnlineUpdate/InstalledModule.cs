@@ -69,7 +69,7 @@ namespace Obtato.IxroTo.BizLogic.OnlineUpdate
         private static bool IsModuleKeyName(string name)
         {
             long id;
-            return name.StartsWith(ModuleKeyPrefix, StringComparison.Ordinal)
+            return name.StartsWith(ModuleKeyPrefix, StringComparison.OrdinalIgnoreCase)
                 && long.TryParse(name.Substring(ModuleKeyPrefix.Length), out id);
         }
 
