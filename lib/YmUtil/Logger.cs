@@ -83,6 +83,16 @@ namespace Obtato.YmUtil
             Write("INFO", null, string.Format("{0} Version {1}", path, version), null);
         }
 
+        /// <summary>
+        /// サーバーへのアクセスをログに出力する
+        /// </summary>
+        /// <param name="url">アクセス先</param>
+        /// <param name="name">アクセスの名前</param>
+        public void ServerAccessLog(string url, string name)
+        {
+            Write("INFO", null, string.Format("サーバーアクセス [{0}] {1}", name, url), null);
+        }
+
         private static void Write(string level, MaintenanceCode mc, string message, Exception ex)
         {
             StringBuilder line = new StringBuilder();

@@ -23,6 +23,8 @@ namespace Obtato.YmWorkflow.UpdateFireworks
             Client = client;
             Product = product;
             Settings = new FireworkSettings();
+            if (mode == FireworkMode.UrgencyUpdate)
+                new UpdateListFireworks().Fire(this);
         }
 
         public FireworkMode Mode { get; private set; }
@@ -66,6 +68,25 @@ namespace Obtato.YmWorkflow.UpdateFireworks
                     return new Version(SelfUpdateList.Modules.First().version);
                 Assembly entry = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
                 return entry.GetName().Version;
+            }
+        }
+
+        /// <summary>
+        /// 緊急の更新プログラムがあるかどうか。更新リストに緊急のモジュールがあれば true です。
+        /// </summary>
+        public bool IsUrgencyUpdate
+        {
+            get { return UpdateList != null && UpdateList.Modules.Any(m => m.IsUrgent); }
+        }
+
+        /// <summary>緊急の更新プログラムの案内文(ない場合は null)</summary>
+        public string UrgencyMessage
+        {
+            get
+            {
+                if (!IsUrgencyUpdate)
+                    return null;
+                return string.Join(Environment.NewLine, UpdateList.Modules.Where(m => m.IsUrgent).Select(m => m.module_name).ToArray());
             }
         }
 

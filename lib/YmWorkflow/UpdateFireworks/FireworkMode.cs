@@ -19,5 +19,7 @@ namespace Obtato.YmWorkflow.UpdateFireworks
         Background,
         /// <summary>更新通知</summary>
         UpdateNotificationFireworkMode,
+        /// <summary>製品起動時の緊急の更新プログラムの確認</summary>
+        UrgencyUpdate,
     }
 }

@@ -3,7 +3,8 @@
  * servers reads: periodic server checks, the online-middleware link, the response timeout, the
  * proxy mode with an HTTP and an HTTPS proxy, and the Expect: 100-continue header. They live as
  * values of one key under HKEY_CURRENT_USER; a value that is not there yet reads as its default.
- * The proxy passwords are stored encrypted for the current user.
+ * The proxy passwords are stored encrypted for the current user. Each product keeps its own
+ * information-display settings in a subkey named after its product ID.
  */
 using System;
 using System.Security.Cryptography;
@@ -32,6 +33,9 @@ namespace Obtato.IxroTo.BizLogic.NetworkSettingDialog
             ProxyServerSetting = ProxyServerSetting.WindowsProxy;
             IsHttpsSettingSameHttpSetting = true;
             IsSendExpect100Continue = true;
+            IsCenterAutoReload = true;
+            IsShowObtatoInfo = true;
+            IsShowFAQ = true;
         }
 
         #region 設定値
@@ -62,7 +66,74 @@ namespace Obtato.IxroTo.BizLogic.NetworkSettingDialog
         // 「Expect : 100-continue ヘッダーの送信を行う」
         public bool IsSendExpect100Continue { get; set; }
 
+        // 製品ごとの設定（製品IDのサブキー）
+        // 「常に最新の情報を表示」
+        public bool IsCenterAutoReload { get; set; }
+        public bool IsShowObtatoInfo { get; set; }
+        public bool IsShowAllInfo { get; set; }
+        public bool IsShowFAQ { get; set; }
+        public bool IsShiwakeAdvisorMode { get; set; }
+        public bool IsQuickNavigatorClassicalMode { get; set; }
+
         #endregion
+
+        /// <summary>
+        /// 「契約元サーバの応答を待つ時間」（秒）を返す
+        /// </summary>
+        public static int GetTimeoutSec()
+        {
+            var registry = new NetworkSettingRegistry();
+            registry.NetworkConfigLoad();
+            return registry.TimeOutSec;
+        }
+
+        /// <summary>
+        /// ネットワーク設定と製品ごとの設定を読み込む
+        /// </summary>
+        /// <param name="productId">製品ID</param>
+        public void Load(string productId)
+        {
+            NetworkConfigLoad();
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryKeyPath + "\\" + productId))
+            {
+                if (key == null)
+                {
+                    return;
+                }
+                IsCenterAutoReload = ReadBool(key, "IsCenterAutoReload", IsCenterAutoReload);
+                IsShowObtatoInfo = ReadBool(key, "IsShowObtatoInfo", IsShowObtatoInfo);
+                IsShowAllInfo = ReadBool(key, "IsShowAllInfo", IsShowAllInfo);
+                IsShowFAQ = ReadBool(key, "IsShowFAQ", IsShowFAQ);
+                IsShiwakeAdvisorMode = ReadBool(key, "IsShiwakeAdvisorMode", IsShiwakeAdvisorMode);
+                IsQuickNavigatorClassicalMode = ReadBool(key, "IsQuickNavigatorClassicalMode", IsQuickNavigatorClassicalMode);
+            }
+        }
+
+        /// <summary>
+        /// ネットワーク設定とモジュール ID の製品の設定を読み込む
+        /// </summary>
+        /// <param name="moduleId">モジュール ID</param>
+        public void Load(long moduleId)
+        {
+            Load(moduleId.ToString());
+        }
+
+        /// <summary>
+        /// 製品ごとの設定を保存する
+        /// </summary>
+        /// <param name="productId">製品ID</param>
+        public void Save(string productId)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryKeyPath + "\\" + productId))
+            {
+                WriteBool(key, "IsCenterAutoReload", IsCenterAutoReload);
+                WriteBool(key, "IsShowObtatoInfo", IsShowObtatoInfo);
+                WriteBool(key, "IsShowAllInfo", IsShowAllInfo);
+                WriteBool(key, "IsShowFAQ", IsShowFAQ);
+                WriteBool(key, "IsShiwakeAdvisorMode", IsShiwakeAdvisorMode);
+                WriteBool(key, "IsQuickNavigatorClassicalMode", IsQuickNavigatorClassicalMode);
+            }
+        }
 
         /// <summary>
         /// レジストリからネットワーク設定を読み込む
