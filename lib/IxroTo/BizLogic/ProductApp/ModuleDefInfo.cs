@@ -37,7 +37,9 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
             public string CenterUserAgent { get; private set; }
         }
 
-        private BitmapFrame[] _buttonImageFrames;
+        // object, not BitmapFrame[]: a WPF field type would keep the class from loading where WPF is
+        // missing (Mono), even for callers that never ask for the image.
+        private object _buttonImageFrames;
 
         public ModuleDefInfo(long id, string applicationRegkey, List<string> gatheringCategory)
         {
@@ -83,7 +85,7 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
                     var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                     _buttonImageFrames = decoder.Frames.ToArray();
                 }
-                return _buttonImageFrames;
+                return (BitmapFrame[])_buttonImageFrames;
             }
         }
 
