@@ -10,8 +10,6 @@ using Evteria.ComDriver;
 
 namespace Evteria.ComConfig.WPF.ViewModels
 {
-	public delegate void OnPlcComConfigObjectRequiredDelegate(object sender, out PlcComConfig plcComConfig);
-	public delegate void OnExceptionDelegate(string exceptionMessage);
     public class FavoritesViewModel : ViewModelBase
     {
         #region Delegates
@@ -93,6 +91,8 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
 				// Getting the PC's special folder
 				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
+				if (specialFolder == "") // Mono on Linux has no such folder
+					specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 				// unify
 				string sep = Path.DirectorySeparatorChar.ToString();
@@ -180,6 +180,8 @@ namespace Evteria.ComConfig.WPF.ViewModels
 			{
 				// Getting the PC's special folder
 				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
+				if (specialFolder == "") // Mono on Linux has no such folder
+					specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 				// unify
 				string sep = Path.DirectorySeparatorChar.ToString();
@@ -226,6 +228,8 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
 				// Getting the PC's special folder
 				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
+				if (specialFolder == "") // Mono on Linux has no such folder
+					specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 				// unify
 				string sep = Path.DirectorySeparatorChar.ToString();
@@ -373,7 +377,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 		#endregion
 
 		#region File-System and serialization
-		private const string FAVS = @"Evteria\Favorites";
+		private static readonly string FAVS = Path.Combine("Evteria", "Favorites");
 		private const string Favorites_File = @"Favorites.xml";
 
 		#region Load - Save

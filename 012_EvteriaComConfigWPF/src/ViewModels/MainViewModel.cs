@@ -41,7 +41,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
             this.FavoritesViewModel.OnException += new OnExceptionDelegate(FavoritesViewModel_OnException);
             this.FavoritesViewModel.OnLoadChannelViewModelFromFavoritesRequest += new FavoritesViewModel.LoadChannelViewModelFromFavoritesDelegate(FavoritesViewModel_OnLoadChannelViewModelFromFavoritesRequest);
 
-            this.SupportedChannels = (eChannels.Ethernet | eChannels.EthernetListen | eChannels.Serial);
+            this.SupportedChannels = (eChannels.Ethernet | eChannels.EthernetListener | eChannels.Serial);
         }
         #endregion
 
