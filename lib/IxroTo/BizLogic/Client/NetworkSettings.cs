@@ -1,9 +1,13 @@
+using System;
+using System.Net.NetworkInformation;
+using System.Threading;
 using Obtato.IxroTo.BizLogic.NetworkSettingDialog;
 
 namespace Obtato.IxroTo.BizLogic.Client
 {
     /// <summary>
-    /// 各種設定画面(YmSettingUI)で保存されたネットワーク設定のうち、オンライン処理の可否と自動インストールです。
+    /// 各種設定画面(YmSettingUI)で保存されたネットワーク設定のうち、オンライン処理の可否と自動インストール、
+    /// およびネットワークの接続状態です。
     /// </summary>
     public class NetworkSettings
     {
@@ -12,6 +16,12 @@ namespace Obtato.IxroTo.BizLogic.Client
 
         /// <summary>アップデートを自動でインストールするかどうか</summary>
         public bool IsAutoInstallUpdater { get; private set; }
+
+        /// <summary>ネットワークに接続されているかどうか</summary>
+        public bool IsNetworkAvailable
+        {
+            get { return NetworkInterface.GetIsNetworkAvailable(); }
+        }
 
         /// <summary>NetworkSettingRegistry が保存した設定を読み込みます。</summary>
         public static NetworkSettings Load()
@@ -23,6 +33,12 @@ namespace Obtato.IxroTo.BizLogic.Client
                 IsOnline = registry.IsOnlineModuleExec,
                 IsAutoInstallUpdater = registry.IsUpdateAutoMode,
             };
+        }
+
+        /// <summary>別スレッドでネットワークの接続を確認し、結果をコールバックに渡します。</summary>
+        public void AsyncOnlineCheck(Action<bool> callback)
+        {
+            ThreadPool.QueueUserWorkItem(state => callback(IsNetworkAvailable));
         }
     }
 }

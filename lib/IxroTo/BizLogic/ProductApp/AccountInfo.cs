@@ -16,5 +16,11 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
 
         /// <summary>パスワード</summary>
         public string Password { get; private set; }
+
+        /// <summary>お客様番号(口座番号の7桁表記)</summary>
+        public string CustomerNo
+        {
+            get { return Number.HasValue ? Number.Value.ToString("D7") : null; }
+        }
     }
 }
