@@ -37,6 +37,10 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
             public string CenterUserAgent { get; private set; }
         }
 
+        // object, not BitmapFrame[]: a WPF field type would keep the class from loading where WPF is
+        // missing (Mono), even for callers that never ask for the image.
+        private object _buttonImageFrames;
+
         public ModuleDefInfo(long id, string applicationRegkey, List<string> gatheringCategory)
         {
             ID = id;
@@ -71,13 +75,17 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
         /// <summary>製品ボタン画像のパス</summary>
         public string ButtonImagePath { get; private set; }
 
-        /// <summary>製品ボタン画像(呼ばれるたびに ButtonImagePath から読み込みます)</summary>
+        /// <summary>製品ボタン画像</summary>
         public BitmapFrame[] ButtonImageFrames
         {
             get
             {
-                var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                return decoder.Frames.ToArray();
+                if (_buttonImageFrames == null)
+                {
+                    var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                    _buttonImageFrames = decoder.Frames.ToArray();
+                }
+                return (BitmapFrame[])_buttonImageFrames;
             }
         }
 
