@@ -7,5 +7,8 @@ namespace Obtato.YmWorkflow.Services
     {
         /// <summary>ネットワーク設定のタイムアウトを使うかどうか</summary>
         public static bool IsUseNetworkSettingTimeout { get; set; }
+
+        /// <summary>プロキシファイルの設定を使うかどうか</summary>
+        public static bool UseProxyFile { get; set; }
     }
 }

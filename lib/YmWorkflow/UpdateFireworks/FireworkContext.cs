@@ -5,6 +5,7 @@ using Microsoft.Win32;
 using Obtato.IxroTo.BizLogic.Client;
 using Obtato.IxroTo.BizLogic.OnlineUpdate;
 using Obtato.IxroTo.BizLogic.ProductApp;
+using Obtato.YmServer;
 using Obtato.YmWorkflow.Services;
 
 namespace Obtato.YmWorkflow.UpdateFireworks
@@ -107,6 +108,28 @@ namespace Obtato.YmWorkflow.UpdateFireworks
             if (UpdateList != null)
                 collection.AddUpdateModules(UpdateList.Modules);
             return collection;
+        }
+
+        /// <summary>手動要求の業務 URL を取得します。</summary>
+        public UrlList GetUrlList()
+        {
+            return GetUrlList(BizGroup.ManualRequest);
+        }
+
+        /// <summary>業務 URL を取得して UrlList に記録します。</summary>
+        public UrlList GetUrlList(BizGroup group)
+        {
+            UrlList = new UrlList { COUIF04020 = UpdateServer.GetModuleUrl("COUIF04020") };
+            return UrlList;
+        }
+
+        /// <summary>未導入の緊急モジュールがあるかどうかを、製品が読めるように保存します。</summary>
+        public void SaveUrgencyUpdateFlag(bool isUrgencyUpdate)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(TimestampKeyPath + "\\" + Product.ModuleDefInfo.ID))
+            {
+                key.SetValue("UrgencyUpdate", isUrgencyUpdate ? 1 : 0, RegistryValueKind.DWord);
+            }
         }
 
         public void SaveCheckLicenseTimestamp()

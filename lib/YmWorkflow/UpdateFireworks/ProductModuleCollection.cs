@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Obtato.IxroTo.BizLogic.OnlineUpdate;
 using Obtato.IxroTo.BizLogic.ProductApp;
+using Obtato.YmWorkflow.Downloader;
 
 namespace Obtato.YmWorkflow.UpdateFireworks
 {
@@ -32,6 +33,16 @@ namespace Obtato.YmWorkflow.UpdateFireworks
             var installed = new HashSet<long>(InstalledModule.LoadFromRegistry(null).Select(m => m.ModuleID));
             var result = new ProductModuleCollection(Product, UserSegment);
             result.AddUpdateModules(UpdateModules.Where(m => !installed.Contains(m.module_id)));
+            return result;
+        }
+
+        /// <summary>
+        /// バックグラウンドでダウンロードするモジュール: 未導入で、利用者の契約ランクで導入でき、まだダウンロードしていないものです。
+        /// </summary>
+        public ProductModuleCollection ToBackgroundDownloadableModules()
+        {
+            var result = new ProductModuleCollection(Product, UserSegment);
+            result.AddUpdateModules(ToUninstallModules().UpdateModules.Where(m => m.IsInstallableSegment(UserSegment) && !ModuleDownloader.IsDownloaded(m)));
             return result;
         }
 

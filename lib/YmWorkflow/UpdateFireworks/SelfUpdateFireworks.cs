@@ -1,6 +1,3 @@
-using System.Linq;
-using Obtato.YmServer;
-
 namespace Obtato.YmWorkflow.UpdateFireworks
 {
     /// <summary>
@@ -10,14 +7,7 @@ namespace Obtato.YmWorkflow.UpdateFireworks
     {
         public override void Fire(FireworkContext context)
         {
-            var entries = UpdateServer.GetSelfUpdateList(context.Product.GetCurrentGradeDefInfo().ProductID);
-            context.SelfUpdateList = new SelfUpdateList(entries.Select(e => new SelfUpdateModule
-            {
-                module_id = e.module_id,
-                module_name = e.module_name,
-                version = e.version,
-                file_name = e.file_name,
-            }));
+            FireworkContextExtendedService.GetSelfUpdateList(context);
         }
     }
 }

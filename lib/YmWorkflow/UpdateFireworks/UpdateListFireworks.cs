@@ -1,8 +1,3 @@
-using System.Linq;
-using Obtato.IxroTo.BizLogic.OnlineUpdate;
-using Obtato.YmServer;
-using Obtato.YmWorkflow.Services;
-
 namespace Obtato.YmWorkflow.UpdateFireworks
 {
     /// <summary>
@@ -12,10 +7,9 @@ namespace Obtato.YmWorkflow.UpdateFireworks
     {
         public override void Fire(FireworkContext context)
         {
-            long productId = context.Product.GetCurrentGradeDefInfo().ProductID;
-            context.UrlList = new UrlList { COUIF04020 = UpdateServer.GetModuleUrl("COUIF04020") };
-            context.UserSegment = Segment.Parse(UpdateServer.GetUserSegment(productId));
-            context.UpdateList = new UpdateList(UpdateServer.GetUpdateList(productId).Select(e => new UpdateModuleInfo(e)));
+            context.GetUrlList();
+            FireworkContextExtendedService.GetUserSegment(context);
+            FireworkContextExtendedService.GetUpdateList(context);
         }
     }
 }
