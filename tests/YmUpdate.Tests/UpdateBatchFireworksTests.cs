@@ -37,7 +37,7 @@ namespace YmUpdate.Tests
             {
                 UserSegment = Segment.C,
                 UrlList = new UrlList { COUIF04020 = "file:///notice" },
-                UpdateList = new UpdateList(new UpdateModuleInfo[0]),
+                UpdateList = new UpdateList(new[] { new UpdateModuleInfo { module_id = 91001, module_name = "更新", required = 1, segment = "M", FileName = "m.exe", MSKBInfo = new MSKBInfo { MSKBName = "KB1" } } }),
             };
             WCFSecurityToken.SetToken("token");
 
@@ -51,8 +51,9 @@ namespace YmUpdate.Tests
 
         // 008 writes the context file and starts the batch program; the host runs YmUpdateBatch's
         // start (AppFireworks) in its own process, since Mono has no WPF to run YmUpdateBatch.exe.
-        // The batch reads the file, the product and its mutex, and deletes the file; then opening
-        // its progress window needs WPF, which fails here, and App's code for a failure comes back.
+        // The batch reads the file (module list and token), the product and its mutex, and deletes
+        // the file; then opening its progress window needs WPF, which fails here, and App's code
+        // for a failure comes back.
         [Fact]
         public void TheBatchReadsTheContextFileDeletesItAndItsExitCodeComesBack()
         {
