@@ -1,11 +1,11 @@
 namespace Obtato.MessageCenter.Client.Model
 {
     /// <summary>
-    /// 製品のライセンス認証状態
+    /// 製品のライセンス認証状態（YmStartupProxy の ActivateStatus と同じ値）
     /// </summary>
     public enum CustomActivateStatus
     {
-        Activated,
-        ErrorStatus,
+        Activated = 0,
+        ErrorStatus = -1,
     }
 }
