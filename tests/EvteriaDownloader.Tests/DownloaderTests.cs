@@ -124,5 +124,20 @@ namespace EvteriaDownloader.Tests
             Assert.Contains("Application Download - Failed to download DLUs", actions);
             Assert.StartsWith("Task cannot be completed", actions.Last());
         }
+
+        [Fact]
+        public void M90OsDownloadStopsOnAnOsUpTo160()
+        {
+            string udc = UdcFile.Write(tempFile(".udc"), 101, (byte)Global.Plc_Type.M90_JAZZ,
+                UdcFile.CommSettings(0, 0, 0, 0, 0, 0, 0), new byte[0], new uint[0],
+                os: System.Text.Encoding.Unicode.GetBytes(new string('0', 256)));
+            var device = new PlcSimulator("M90") { AsciiId = "7M90", OsVersion = "1.60" };
+
+            var (result, actions) = run(udc, device);
+
+            Assert.False(result);
+            Assert.Contains("OS Download - Only O/S version higher then 1.60 support this operation", actions);
+            Assert.DoesNotContain("CCB", device.Log);
+        }
     }
 }

@@ -11,15 +11,17 @@ namespace EvteriaDownloader.Tests
     internal static class UdcFile
     {
         public static string Write(string path, byte version, byte plcType, byte[] commSettings, byte[] app,
-            uint[] approvedIds, byte burnApp = 0, byte withUpload = 0)
+            uint[] approvedIds, byte burnApp = 0, byte withUpload = 0, byte[] os = null)
         {
             int headerSize = version > 101 ? 1880 : 1874;
-            int commOffset = headerSize, appOffset = commOffset + commSettings.Length, endOffset = appOffset + app.Length;
+            os = os ?? new byte[0];
+            int commOffset = headerSize, appOffset = commOffset + commSettings.Length, osOffset = appOffset + app.Length,
+                endOffset = osOffset + os.Length;
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
             w.Write(0); w.Write(version); w.Write(plcType); w.Write((short)0);
             w.Write(commOffset); w.Write(appOffset);
-            w.Write(endOffset); w.Write(0);              // OS offset, CRC
+            w.Write(osOffset); w.Write(0);               // OS offset, CRC
             w.Write(endOffset); w.Write(0);              // Boot
             w.Write(endOffset); w.Write(0);              // FPGA
             w.Write(endOffset); w.Write(endOffset); w.Write(endOffset); // palette, fonts, images
@@ -29,6 +31,7 @@ namespace EvteriaDownloader.Tests
             if (version > 101) { w.Write((short)0); w.Write(endOffset); }
             w.Write(commSettings);
             w.Write(app);
+            w.Write(os);
             foreach (uint id in approvedIds)
                 w.Write(id);
             File.WriteAllBytes(path, XceedCompressedStreamEx.Compress(ms.ToArray()));
