@@ -227,9 +227,9 @@ namespace Obtato.YmActivate
 
         /// <summary>最後発生したセンターダウンロードステータスを返します。</summary>
         /// <returns>最後発生したセンターダウンロードステータス</returns>
-        public CenterDownloadStatus GetLastStatusOnCenterDownload()
+        public int GetLastStatusOnCenterDownload()
         {
-            return _lastDownloadStatus;
+            return (int)_lastDownloadStatus;
         }
 
         /// <summary>

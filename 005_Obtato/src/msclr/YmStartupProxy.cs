@@ -7,11 +7,11 @@ namespace msclr
 {
     namespace interop
     {
-        internal class marshal_context : context_node_base, IDisposable
+        internal class BstrStringHolder : context_node_base, IDisposable
         {
             private IntPtr _ip;
 
-            public unsafe marshal_context(char **_to_object, String from)
+            public unsafe BstrStringHolder(char **_to_object, String from)
             {
                 IntPtr h = Marshal.StringToBSTR(from);
                 _ip = h;

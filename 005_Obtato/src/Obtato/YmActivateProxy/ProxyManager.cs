@@ -18,7 +18,7 @@ namespace Obtato.YmActivateProxy
     /// <summary>
     /// ライセンス認証 プロキシマネージャークラスです。
     /// </summary>
-    class ProxyManager
+    partial class ProxyManager
     {
         /// <summary>
         /// LoadMethodInfo(object, Type) binds these to the ProxyEntryPoint instance. Each target

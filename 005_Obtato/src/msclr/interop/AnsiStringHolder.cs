@@ -8,7 +8,7 @@ namespace msclr.interop
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal class AnsiStringHolder : context_node_base, IDisposable
+    internal partial class AnsiStringHolder : context_node_base, IDisposable
     {
         /// <summary>
         /// Null means nothing is held, and the release step is skipped.
