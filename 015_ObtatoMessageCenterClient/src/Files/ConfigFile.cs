@@ -27,7 +27,7 @@ namespace Obtato.MessageCenter.Client.Files
         public class NotificationSettings
         {
             /// <summary>
-            /// 通知のレベル（0: すべて、1: 重要のみ、2: 通知しない）
+            /// 通知のレベル（2: 重要な情報のみ、それ以外: すべての情報）
             /// </summary>
             public int Level { get; set; }
         }
