@@ -26,7 +26,7 @@ namespace YmActivate.Tests
         [Fact]
         public void StatusQueries_ForRegisteredProduct_ReportNotActivated()
         {
-            using (var product = new RegisteredProduct(9900000001))
+            using (var product = new RegisteredProduct())
             {
                 var entry = EntryPointFor(product);
 
@@ -41,7 +41,7 @@ namespace YmActivate.Tests
         [Fact]
         public void RegistrationNumber_IsMaskedOnlyForSkipNumbers_AndGivesNoLicenceWhileNotActivated()
         {
-            using (var product = new RegisteredProduct(9900000002))
+            using (var product = new RegisteredProduct())
             {
                 var entry = EntryPointFor(product);
                 string number;
@@ -63,7 +63,7 @@ namespace YmActivate.Tests
         {
             const string centreKey = @"Software\Obtato";
             int port = 18000 + Environment.TickCount % 1000;
-            using (var product = new RegisteredProduct(9900000003))
+            using (var product = new RegisteredProduct())
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -11,8 +11,15 @@ namespace YmActivate.Tests
     {
         public const string Category = "YmActivateTests";
 
-        public RegisteredProduct(long moduleId)
+        static readonly Random random = new Random();
+
+        // A module id of its own for each product, so that test runs side by side on one machine
+        // (one Mono registry) do not meet.
+        public RegisteredProduct()
         {
+            long moduleId;
+            lock (random)
+                moduleId = 9900000000L + random.Next(0, 99999999);
             ModuleId = moduleId;
             Folder = Path.Combine(Path.GetTempPath(), "YmActivateTests_" + moduleId);
             Directory.CreateDirectory(Folder);

@@ -20,7 +20,7 @@ namespace YmActivate.Tests
         [Fact]
         public void RegistSerialNo_StoresWellFormedNumber_AndRejectsBadCheckDigit()
         {
-            using (var product = new RegisteredProduct(9900000011))
+            using (var product = new RegisteredProduct())
             {
                 var info = new ProductInfo(product.ExePath);
                 info.StartupProduct();
@@ -37,7 +37,7 @@ namespace YmActivate.Tests
         [Fact]
         public void RegistAccountNo_RejectsNumberThatIsNotSevenDigits()
         {
-            using (var product = new RegisteredProduct(9900000012))
+            using (var product = new RegisteredProduct())
             {
                 var info = new ProductInfo(product.ExePath);
                 Assert.Throws<FormatException>(() => RegistNumbers.RegistAccountNo(info, "123456"));

@@ -22,7 +22,7 @@ namespace YmStartupProxy.Tests
         [Fact]
         public void WithoutLicenceManagerModule_InitializeEndsInNotInstalledStartupException()
         {
-            using (var product = new RegisteredProduct(9900000021))
+            using (var product = new RegisteredProduct())
             {
                 Exception ex = Record.Exception(() => StartupProxy.InitializeStartupProxy(product.ExePath));
 
@@ -38,7 +38,7 @@ namespace YmStartupProxy.Tests
         [Fact]
         public void BoundToProxyEntryPoint_ReportsTheProductNotActivated()
         {
-            using (var product = new RegisteredProduct(9900000022))
+            using (var product = new RegisteredProduct())
             {
                 var entry = (ProxyEntryPoint)FormatterServices.GetUninitializedObject(typeof(ProxyEntryPoint));
                 typeof(ProxyEntryPoint).GetField("productInfo", BindingFlags.NonPublic | BindingFlags.Instance)
