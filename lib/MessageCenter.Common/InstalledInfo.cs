@@ -1,10 +1,12 @@
 namespace Obtato.MessageCenter.Common
 {
+    using System;
     using System.Collections.Generic;
     using Microsoft.Win32;
 
     /// <summary>
-    /// インストール済みモジュールの情報（HKLM\SOFTWARE\Obtato\Modules の各サブキー）
+    /// インストール済みモジュールの情報（HKLM\SOFTWARE\Obtato\Modules の Module&lt;ID&gt; キー。
+    /// カテゴリのキーの下にあるものも含む）
     /// </summary>
     public class InstalledInfo
     {
@@ -12,6 +14,8 @@ namespace Obtato.MessageCenter.Common
         /// モジュールのレジストリキー
         /// </summary>
         public const string ModulesKey = @"SOFTWARE\Obtato\Modules";
+
+        private const string ModuleKeyPrefix = "Module";
 
         /// <summary>
         /// カテゴリ
@@ -24,12 +28,17 @@ namespace Obtato.MessageCenter.Common
         public string ModuleID { get; set; }
 
         /// <summary>
+        /// 製品コード（GUID）
+        /// </summary>
+        public string ProductCode { get; set; }
+
+        /// <summary>
         /// 実行ファイルのパス
         /// </summary>
         public string ExePath { get; set; }
 
         /// <summary>
-        /// スタートアップ（YmStartupUI）のパス
+        /// スタートアップ（YmStartupUI.exe）のパス
         /// </summary>
         public string StartupPath { get; set; }
 
@@ -46,22 +55,50 @@ namespace Obtato.MessageCenter.Common
                     return infos;
                 }
 
+                Read(modules, infos);
                 foreach (var name in modules.GetSubKeyNames())
                 {
-                    using (var key = modules.OpenSubKey(name))
+                    if (!IsModuleKeyName(name))
                     {
-                        infos.Add(new InstalledInfo
+                        using (var category = modules.OpenSubKey(name))
                         {
-                            ModuleID = (key.GetValue("ModuleID") as string) ?? name,
-                            Category = key.GetValue("Category") as string,
-                            ExePath = key.GetValue("ExePath") as string,
-                            StartupPath = key.GetValue("StartupPath") as string,
-                        });
+                            Read(category, infos);
+                        }
                     }
                 }
             }
 
             return infos;
+        }
+
+        private static bool IsModuleKeyName(string name)
+        {
+            long id;
+            return name.StartsWith(ModuleKeyPrefix, StringComparison.OrdinalIgnoreCase)
+                && long.TryParse(name.Substring(ModuleKeyPrefix.Length), out id);
+        }
+
+        private static void Read(RegistryKey parent, List<InstalledInfo> infos)
+        {
+            foreach (var name in parent.GetSubKeyNames())
+            {
+                if (!IsModuleKeyName(name))
+                {
+                    continue;
+                }
+
+                using (var key = parent.OpenSubKey(name))
+                {
+                    infos.Add(new InstalledInfo
+                    {
+                        ModuleID = name.Substring(ModuleKeyPrefix.Length),
+                        Category = key.GetValue("Category") as string,
+                        ProductCode = key.GetValue("ProductCode") as string,
+                        ExePath = key.GetValue("ExePath") as string,
+                        StartupPath = key.GetValue("StartupPath") as string,
+                    });
+                }
+            }
         }
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Launch targets of the products from generation 15 on: each installed module whose module ID is a
+ * Launch targets of the products from generation 15 on: each installed module whose product code is a
  * product GUID known to GuidTable becomes one entry with that module's executable path.
  */
 namespace Obtato.MessageCenter.Client.Model.Launcher
@@ -39,7 +39,7 @@ namespace Obtato.MessageCenter.Client.Model.Launcher
             {
                 Guid guid;
                 ProductInfoItem item;
-                if (!string.IsNullOrEmpty(i.ExePath) && Guid.TryParse(i.ModuleID, out guid) && GuidTable.Instance.Table.TryGetValue(guid, out item))
+                if (!string.IsNullOrEmpty(i.ExePath) && Guid.TryParse(i.ProductCode, out guid) && GuidTable.Instance.Table.TryGetValue(guid, out item))
                 {
                     var info = new LauncherInfo15(guid, new ProductInfoItem(item.Code, item.Generation, item.Category, item.Name, item.FaqVersionCode, item.AdditionalFaqVersionCode));
                     info.ProductPath = i.ExePath;
