@@ -65,6 +65,7 @@ namespace Obtato.MessageCenter.Client
             this.AEServiceViewModel = new AEServiceViewModel(this);
             this.OnlineServiceViewModel = new OnlineServiceViewModel(this);
             this.OpenDataViewModel = new OpenDataViewModel();
+            this.OpenDataViewModel.ShowMainWindow = () => this.Host.WindowManager.ShowWindow();
             this.HomeViewModel = new HomeViewModel(this, this.ProductTabData, this.ProductLauncherViewModel, this.ProductToolMenuViewModel, this.MessageModel, this.MyPageMessageModel);
 
             this.OpenProductCommand = new DelegateCommand<object>(this.OpenProduct);
@@ -81,6 +82,7 @@ namespace Obtato.MessageCenter.Client
             MessageReadSender.Singleton.Start();
             SuggestWatcher.Instance.Run(startupState);
             this.Refresher.Start();
+            this.Refresher.AsyncRefresh(RefreshMode.Manual);
         }
 
         #region 構成要素
@@ -250,12 +252,15 @@ namespace Obtato.MessageCenter.Client
         }
 
         /// <summary>
-        /// ログインユーザーが変わったことを各画面とプラグインへ知らせます。
+        /// ログインユーザーが変わったことをプラグインへ知らせ、ログインしていれば共有データのアップロード監視を始めます。
         /// </summary>
         public void UpdateLoginUserInfo()
         {
             this.NotifyLoginToPlugins();
-            this.OnPropertyChanged("IsLoggedIn");
+            if (AppModel.Singleton.IsLoggedIn)
+            {
+                this.OpenDataViewModel.StartUploadMonitor();
+            }
         }
 
         /// <summary>
