@@ -227,9 +227,9 @@ namespace Obtato.YmActivate
 
         /// <summary>最後発生したセンターダウンロードステータスを返します。</summary>
         /// <returns>最後発生したセンターダウンロードステータス</returns>
-        public CenterDownloadStatus GetLastStatusOnCenterDownload()
+        public int GetLastStatusOnCenterDownload()
         {
-            return _lastDownloadStatus;
+            return (int)_lastDownloadStatus;
         }
 
         /// <summary>
@@ -332,7 +332,8 @@ namespace Obtato.YmActivate
             {
                 mc = new MaintenanceCode(19010);
                 logger.Info(mc, "ネットワーク設定ダイアログを表示します。");
-                SelectShowDialog dialog = new SelectShowDialog();
+                SelectShowDialog dialog = new SelectShowDialog(productInfo.ModuleDefInfo.ID.ToString(), productInfo.ModuleDefInfo.Generation,
+                    new NetworkSettingDialog.Model.HelpParameter { HelpPath = helpPath, ContextId = contextID });
                 dialog.ShowDialog();
             }
             catch (Exception ex)
