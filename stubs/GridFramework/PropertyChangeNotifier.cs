@@ -13,5 +13,6 @@ namespace Infragistics
 		public virtual Infragistics.Windows.DataPresenter.RecordType get_RecordType() { return default; }
 		internal virtual Infragistics.Windows.DataPresenter.RecordCollectionBase get_ChildRecordsInternal() { return default; }
 		internal virtual bool get_HasChildrenInternal() { return default; }
+		public Infragistics.Windows.DataPresenter.RecordFilterCollection GetRecordFiltersResolved(Infragistics.Windows.DataPresenter.FieldLayout p0) { return default; }
 	}
 }

@@ -874,7 +874,7 @@ namespace Infragistics.Windows.DataPresenter
 					{
 						this._gridViewOrientation = generator.LogicalOrientation;
 
-						if (generator.CellPresentation == CellPresentation.Grid)
+						if (generator.CellPresentation == CellPresentation.GridView)
 							this._isGridView = true;
 					}
 				}

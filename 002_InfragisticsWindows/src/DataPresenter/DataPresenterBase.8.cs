@@ -899,7 +899,7 @@ namespace Infragistics.Windows.DataPresenter
 
 					if (field.FixedLocation != newValue && field.IsFixedLocationAllowed(newValue))
 					{
-						FieldPositionChangeReason reason = newValue == FixedFieldLocation.Scrollable ? FieldPositionChangeReason.CommandUnfixed : FieldPositionChangeReason.CommandFixed;
+						FieldPositionChangeReason reason = newValue == FixedFieldLocation.Scrollable ? FieldPositionChangeReason.Unfixed : FieldPositionChangeReason.Fixed;
 						Events.FieldPositionChangingEventArgs args = new Events.FieldPositionChangingEventArgs(field, reason);
 						this.RaiseFieldPositionChanging(args);
 

@@ -651,7 +651,7 @@ namespace Infragistics.Windows.DataPresenter
             // The cached auto-fit extents are data dependent, so only use them for virtualized
             // data records and not for template data records.
             // 
-            if (null != dr && DataRecord.DataRecordType.VirtualizedDataRecord == dr.RecordType)
+            if (null != dr && RecordType.DataRecord == dr.RecordType)
 			{
 				FieldLayout fl = dr.FieldLayout;
 				if (null != fl && fl.IsAutoFit)
@@ -771,7 +771,7 @@ namespace Infragistics.Windows.DataPresenter
 			// Keep the layout's autofit extent cache in sync with the new extent of a virtualized record.
 			// 
 			DataRecord dr = drp.Record as DataRecord;
-			if ( null != dr && DataRecord.DataRecordType.VirtualizedDataRecord == dr.RecordType )
+			if ( null != dr && RecordType.DataRecord == dr.RecordType )
 			{
 				FieldLayout fl = dr.FieldLayout;
 				if ( null != fl )

@@ -277,6 +277,7 @@ namespace Infragistics.Windows.DataPresenter
 		Copy = 1,
 		Paste = 2,
 		ClearContents = 3,
+		Delete = 4,
 	}
 
 	/// <summary>
@@ -682,12 +683,15 @@ namespace Infragistics.Windows.DataPresenter
 		MinHeight = 3,
 		PreferredHeight = 4,
 		MaxHeight = 5,
+		ItemWidth = 6,
+		ItemHeight = 7,
 	}
 
 	internal enum LayoutManagerType
 	{
 		Header = 0,
 		Record = 1,
+		Cell = 2,
 	}
 
 	public enum NonSpecificNotificationBehavior

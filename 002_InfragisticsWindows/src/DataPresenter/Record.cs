@@ -2597,6 +2597,8 @@ namespace Infragistics.Windows.DataPresenter
 			NoAction		= 0x40, // Filtered out record is not hidden and not disabled
 
             FilterSuspended = 0x80, // flag used to temporarily mark a record as no longer needing to be filtered
+			Unknown			= 0,
+			CachesFilterCriteria = FilteredOut | FilteredIn,
         }
 		#endregion FilterState Enum
 

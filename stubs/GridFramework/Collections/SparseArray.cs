@@ -12,11 +12,11 @@ namespace Infragistics.Collections
 		internal void Sort(Infragistics.Windows.DataPresenter.RecordManager.RecordsSortComparer p0) { }
 		public int Count { get; set; }
 		public void AddRange(Infragistics.Windows.DataPresenter.Record[] p0) { }
-		public Infragistics.Windows.DataPresenter.Record[] ToArray(bool p0) { return default; }
+		public Infragistics.Windows.DataPresenter.Record[] ToArray(object p0) { return default; }
 		public void RemoveAt(int p0) { }
 		public Infragistics.Windows.DataPresenter.Record GetItem(int p0, bool p1) { return default; }
 		public int IndexOf(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
-		public void Insert(int p0, Infragistics.Windows.DataPresenter.DataRecord p1) { }
+		public void Insert(int p0, Infragistics.Windows.DataPresenter.Record p1) { }
 		public void Clear() { }
 		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.DataRecord> NonNullItems { get; set; }
 	}

@@ -11,7 +11,7 @@ namespace Infragistics.Windows
 		public static readonly object VisibilityVisibleBox = Visibility.Visible;
 		public static readonly object VisibilityCollapsedBox = Visibility.Collapsed;
 
-		public static object FromValue(bool value)
+		public static object FromValue(object value)
 		{
 			return value ? TrueBox : FalseBox;
 		}

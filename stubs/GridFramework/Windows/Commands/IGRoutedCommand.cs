@@ -7,6 +7,6 @@ namespace Infragistics.Windows.Commands
 	public partial class IGRoutedCommand : System.Windows.Input.RoutedCommand
 	{
 		public IGRoutedCommand() { }
-		public IGRoutedCommand(string p0, System.Type p1, int p2, long p3) { }
+		public IGRoutedCommand(string p0, System.Type p1, long p2, long p3) { }
 	}
 }

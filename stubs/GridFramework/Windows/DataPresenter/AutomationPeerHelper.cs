@@ -7,6 +7,6 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class AutomationPeerHelper
 	{
 		public AutomationPeerHelper() { }
-		public static void InvalidateChildren(Infragistics.Windows.Automation.Peers.DataPresenter.RecordAutomationPeer p0) { }
+		public static void InvalidateChildren(object p0) { }
 	}
 }

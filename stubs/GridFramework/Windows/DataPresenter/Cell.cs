@@ -33,7 +33,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsTabStop { get; set; }
 		public void EndEditMode(bool p0, bool p1) { }
 		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
-		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
+		public Infragistics.Windows.DataPresenter.DataRecord Record { get; set; }
 		public bool IsInEditMode { get; set; }
 		public void OnActiveCellChanged() { }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;

@@ -9,9 +9,9 @@ namespace Infragistics.Windows.DataPresenter
 		public CellCollection() { }
 		public int Count { get; set; }
 		public CellCollection(Infragistics.Windows.DataPresenter.DataRecord p0) { }
-		public Infragistics.Windows.DataPresenter.Cell GetCellIfAllocated(Infragistics.Windows.DataPresenter.Field p0) { return default; }
-		public bool IsCellAllocated(Infragistics.Windows.DataPresenter.Field p0) { return default; }
+		public Infragistics.Windows.DataPresenter.Cell GetCellIfAllocated(object p0) { return default; }
+		public bool IsCellAllocated(object p0) { return default; }
 		public void CloneAssociatedCellSettings(Infragistics.Windows.DataPresenter.CellCollection p0) { }
-		public Infragistics.Windows.DataPresenter.Cell this[Infragistics.Windows.DataPresenter.Field p0] { get { return default; } set { } }
+		public Infragistics.Windows.DataPresenter.FilterCell this[Infragistics.Windows.DataPresenter.Field p0] { get { return default; } set { } }
 	}
 }

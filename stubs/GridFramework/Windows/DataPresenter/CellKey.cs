@@ -8,7 +8,7 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		public CellKey() { }
 		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
-		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
+		public Infragistics.Windows.DataPresenter.DataRecord Record { get; set; }
 		public CellKey(Infragistics.Windows.DataPresenter.DataRecord p0, Infragistics.Windows.DataPresenter.Field p1) { }
 	}
 }

@@ -10,7 +10,7 @@ namespace Infragistics.Windows.DataPresenter
 		public int RecordCount { get; set; }
 		public int FieldCount { get; set; }
 		public Infragistics.Windows.DataPresenter.DataRecord GetRecord(int p0) { return default; }
-		public int IndexOf(Infragistics.Windows.DataPresenter.Field p0) { return default; }
+		public int IndexOf(object p0) { return default; }
 		public Infragistics.Windows.DataPresenter.Field GetField(int p0) { return default; }
 		public Infragistics.Windows.DataPresenter.Cell GetCell(int p0, int p1) { return default; }
 	}

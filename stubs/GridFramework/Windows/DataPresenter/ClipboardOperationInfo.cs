@@ -19,6 +19,6 @@ namespace Infragistics.Windows.DataPresenter
 		public static bool ShouldSkipFieldModification(Infragistics.Windows.DataPresenter.Field p0) { return default; }
 		public static Infragistics.Windows.DataPresenter.ClipboardOperation? GetClipboardOperation(object p0) { return default; }
 		public static bool IsSameDataItem(object p0, object p1) { return default; }
-		public static bool IsDeleted(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
+		public static bool IsDeleted(object p0) { return default; }
 	}
 }

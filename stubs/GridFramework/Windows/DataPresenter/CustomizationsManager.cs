@@ -11,6 +11,6 @@ namespace Infragistics.Windows.DataPresenter
 		public void ClearCustomizations(Infragistics.Windows.DataPresenter.CustomizationType p0) { }
 		public string SaveCustomizations() { return default; }
 		public void SaveCustomizations(System.IO.Stream p0) { }
-		public void LoadCustomizations(System.IO.Stream p0) { }
+		public void LoadCustomizations(object p0) { }
 	}
 }

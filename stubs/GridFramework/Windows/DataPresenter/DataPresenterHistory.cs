@@ -11,9 +11,9 @@ namespace Infragistics.Windows.DataPresenter
 		public int UndoLimit { get; set; }
 		public void Clear() { }
 		public bool PerformUndoRedo(bool p0) { return default; }
-		internal void AddUndoActionInternal(Infragistics.Windows.DataPresenter.DeleteRecordsAction p0) { }
+		internal void AddUndoActionInternal(Infragistics.Windows.DataPresenter.DataPresenterAction p0) { }
 		internal Infragistics.Windows.DataPresenter.DescendantRecordInfo CreateUndeleteDescendantInfo(Infragistics.Windows.DataPresenter.DataRecord[] p0) { return default; }
-		internal bool PerformAction(Infragistics.Windows.DataPresenter.DeleteRecordsAction p0, object p1) { return default; }
+		internal bool PerformAction(Infragistics.Windows.DataPresenter.DataPresenterAction p0, object p1) { return default; }
 		public void FixGroupExpansionHistory(object p0) { }
 		public void FixHistoryAfterUndelete(System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.DataRecord> p0) { }
 	}

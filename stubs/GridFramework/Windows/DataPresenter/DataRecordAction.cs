@@ -9,5 +9,6 @@ namespace Infragistics.Windows.DataPresenter
 		public DataRecordAction() { }
 		public DataRecordAction(Infragistics.Windows.DataPresenter.DataRecord p0) { }
 		protected internal virtual Infragistics.Windows.Helpers.ActionHistory.ActionBase Perform(object context) { return default; }
+		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
 	}
 }

@@ -24,6 +24,6 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.ViewableRecordCollection ViewableRecords { get; set; }
 		public DataRecordCollection(Infragistics.Windows.DataPresenter.ExpandableFieldRecord p0, Infragistics.Windows.DataPresenter.RecordManager p1, Infragistics.Windows.DataPresenter.FieldLayout p2, bool p3) { }
 		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.Record> GetEnumerator() { yield break; }
-		public Infragistics.Windows.DataPresenter.Record this[int p0] { get { return default; } set { } }
+		public Infragistics.Windows.DataPresenter.DataRecord this[int p0] { get { return default; } set { } }
 	}
 }

@@ -115,5 +115,6 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsSelectable { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; set; }
 		public int NestingDepth { get; set; }
+		public void RaisePropertyChangedEvent(string p0) { }
 	}
 }

@@ -68,7 +68,7 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.ChildRecordsDisplayOrder ChildRecordsDisplayOrderResolved { get; set; }
 		public Infragistics.Windows.DataPresenter.Field PrimaryField { get; set; }
 		public Infragistics.Windows.DataPresenter.AutoFitMode AutoFitModeResolved { get; set; }
-		public Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.DataPresenter.Record p0) { return default; }
+		public Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.Selection.ISelectableItem p0) { return default; }
 		public Infragistics.Windows.DataPresenter.AllowRecordFixing AllowRecordFixingResolved { get; set; }
 		public void EnsureStyleGeneratorInitialized() { }
 		public Infragistics.Windows.DataPresenter.ExpansionIndicatorDisplayMode ExpansionIndicatorDisplayModeResolved { get; set; }
@@ -109,7 +109,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsAutoFitHeight { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayoutSettings Settings { get; set; }
 		public bool HasSettings { get; set; }
-		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.Field> Fields { get; set; }
+		public Infragistics.Windows.DataPresenter.SelectedFieldCollection Fields { get; set; }
 		public bool IsHorizontal { get; set; }
 		public Infragistics.Windows.DataPresenter.DataPresenterBase DataPresenter { get; set; }
 		public bool UseCellPresenters { get; set; }

@@ -7,12 +7,12 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class FieldLayoutItemBase
 	{
 		public FieldLayoutItemBase() { }
-		public virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeWidth { get; set; }
-		public virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeHeight { get; set; }
-		public virtual void SetPreferredWidth(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
-		public virtual void SetPreferredHeight(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
+		internal virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeWidth { get; set; }
+		internal virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeHeight { get; set; }
+		internal virtual void SetPreferredWidth(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
+		internal virtual void SetPreferredHeight(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
 		public virtual Infragistics.Windows.DataPresenter.DataRecordSizingMode RecordSizingMode { get; set; }
-		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
+		internal virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
 		public virtual Infragistics.Windows.DataPresenter.FixedFieldLocation FixedLocation { get; set; }
 		internal double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
 		internal double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }

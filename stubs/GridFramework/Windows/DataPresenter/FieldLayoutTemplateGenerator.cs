@@ -28,5 +28,6 @@ namespace Infragistics.Windows.DataPresenter
 		public virtual Infragistics.Windows.DataPresenter.CellContentAlignment DefaultCellContentAlignment { get; set; }
 		protected virtual Infragistics.Windows.DataPresenter.AutoArrangePrimaryFieldReservation DefaultAutoArrangePrimaryFieldReservation { get; set; }
 		public virtual Infragistics.Windows.DataPresenter.AutoArrangeCells DefaultAutoArrangeCells { get; set; }
+		public void InvalidateGeneratedTemplates() { }
 	}
 }

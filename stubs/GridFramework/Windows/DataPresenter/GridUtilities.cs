@@ -59,9 +59,9 @@ namespace Infragistics.Windows.DataPresenter
 
 		public delegate void MethodDelegate();
 		public static Infragistics.Windows.DataPresenter.RecordManager GetFieldRecordManager(System.Windows.FrameworkElement p0, Infragistics.Windows.DataPresenter.Field p1, bool p2) { return default; }
-		public static Infragistics.Windows.DataPresenter.FieldLayout GetFieldLayout(Infragistics.Windows.DataPresenter.ISelectableItem p0) { return default; }
+		public static Infragistics.Windows.DataPresenter.FieldLayout GetFieldLayout(Infragistics.Windows.Selection.ISelectableItem p0) { return default; }
 		public static System.Windows.ValidateValueCallback ValidateNonNegativeInt { get; }
-		public static Infragistics.Windows.DataPresenter.ExpansionIndicator GetExpansionIndicator(Infragistics.Windows.DataPresenter.DataRecordPresenter p0) { return default; }
+		public static Infragistics.Windows.DataPresenter.ExpansionIndicator GetExpansionIndicator(Infragistics.Windows.DataPresenter.RecordPresenter p0) { return default; }
 		public static bool IsVariableHeightRecordMode(Infragistics.Windows.DataPresenter.DataRecordSizingMode p0) { return default; }
 		public static int GetCount(object p0) { return default; }
 		public static object CreateGridBagLayoutManager(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1) { return default; }
@@ -84,16 +84,16 @@ namespace Infragistics.Windows.DataPresenter
 		public static object GetTrivialDescendantOfType(Infragistics.Windows.DataPresenter.SummaryButton p0, System.Type p1, bool p2) { return default; }
 		public static object CoerceFieldElementVisibility { get; }
 		public static bool IsObjectOfType(object p0, System.Type p1) { return default; }
-		public static void ValidateNotNull(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.Record> p0, string p1) { }
+		public static void ValidateNotNull(object p0, string p1) { }
 		public static System.Windows.Data.BindingBase CreateRecordContentMarginBinding(Infragistics.Windows.DataPresenter.FieldLayout p0, bool p1, System.Type p2) { return default; }
 		public static bool AreKeysEqual(string p0, string p1) { return default; }
 		public static Infragistics.Windows.DataPresenter.RecordCollectionBase GetParentCollection(Infragistics.Windows.DataPresenter.RecordCollectionBase p0) { return default; }
-		public static bool CompareLists(Infragistics.Collections.WeakList<Infragistics.Windows.DataPresenter.DataRecord> p0, System.Collections.Generic.List<Infragistics.Windows.DataPresenter.DataRecord> p1) { return default; }
-		public static void ValidateNotNull(Infragistics.Windows.DataPresenter.LayoutItem p0) { }
+		public static bool CompareLists(object p0, object p1) { return default; }
+		public static void ValidateNotNull(object p0) { }
 		public static T[] RemoveAll<T>(T[] p0, object p1) { return default; }
 		public static System.Collections.Generic.ICollection<T2> GetConvertedCollection<T1, T2>(System.Collections.ICollection p0, int p1, System.Converter<T1, T2> p2) { return default; }
 		public static System.Collections.Generic.List<T> ToList<T>(System.Collections.Generic.IEnumerable<T> p0, bool p1) { return default; }
-		public static T[] ToArray<T>(System.Collections.Generic.Dictionary<Infragistics.Windows.DataPresenter.Field, Infragistics.Windows.DataPresenter.ItemLayoutInfo>.ValueCollection p0) { return default; }
+		public static T[] ToArray<T>(System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.ItemLayoutInfo> p0) { return default; }
 		public static System.Collections.Generic.IEnumerable<T> Filter<T>(System.Collections.Generic.IEnumerable<T> p0, Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria p1) { return default; }
 	}
 }

@@ -13,7 +13,7 @@ namespace Infragistics.Windows.DataPresenter
 		void ReplaceRecord(int p0, Infragistics.Windows.DataPresenter.DataRecord p1);
 		Infragistics.Windows.DataPresenter.Field GetField(int p0);
 		int FieldCount { get; }
-		Infragistics.Windows.DataPresenter.Record GetRecord(int p0);
+		Infragistics.Windows.DataPresenter.DataRecord GetRecord(int p0);
 		int RecordCount { get; }
 	}
 }

@@ -38,5 +38,15 @@ namespace Infragistics.Windows.DataPresenter
 		internal virtual string GetRecordDescription() { return default; }
 		internal virtual System.Windows.Controls.ControlTemplate GetDefaultTemplateProperty(System.Windows.DependencyProperty templateProperty) { return default; }
 		public void PrepareContainerForItem(object p0) { }
+		public void InitializeNestedContent(System.Windows.FrameworkElement p0) { }
+		public void InitializeGroupByRecordContentVisibility(bool p0) { }
+		public void InitializeHeaderContent(bool p0) { }
+		public bool TreatAsCollapsed { get; set; }
+		public bool IsClearingBindings { get; set; }
+		public bool ShouldDisplayGroupByRecordContent { get; set; }
+		public bool IsDeactivated { get; set; }
+		public bool IsArrangedInView { get; set; }
+		public void InvalidateStyle() { }
+		public void InvalidateGridViewPanelFlat() { }
 	}
 }

@@ -11,7 +11,7 @@ namespace Infragistics.Windows.DataPresenter
 		public object Owner { get; set; }
 		public void Remove(Infragistics.Windows.DataPresenter.Cell p0) { }
 		public void InternalClear() { }
-		public bool Contains(Infragistics.Windows.DataPresenter.ISelectableItem p0) { return default; }
+		public bool Contains(Infragistics.Windows.Selection.ISelectableItem p0) { return default; }
 		public void Clear() { }
 		public void Initialize(Infragistics.Windows.DataPresenter.DataPresenterBase.SelectedItemHolder p0) { }
 		public SelectedCellCollection(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }

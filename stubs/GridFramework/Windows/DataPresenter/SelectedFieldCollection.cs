@@ -11,7 +11,7 @@ namespace Infragistics.Windows.DataPresenter
 		public object Owner { get; set; }
 		public void Remove(Infragistics.Windows.DataPresenter.Field p0) { }
 		public void InternalClear() { }
-		public bool Contains(Infragistics.Windows.DataPresenter.ISelectableItem p0) { return default; }
+		public bool Contains(Infragistics.Windows.Selection.ISelectableItem p0) { return default; }
 		public void Clear() { }
 		public void Initialize(Infragistics.Windows.DataPresenter.DataPresenterBase.SelectedItemHolder p0) { }
 		public SelectedFieldCollection(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }
@@ -19,5 +19,8 @@ namespace Infragistics.Windows.DataPresenter
 		public int Count { get; set; }
 		public void InternalAdd(Infragistics.Windows.DataPresenter.Field p0) { }
 		public Infragistics.Windows.DataPresenter.Field this[int p0] { get { return default; } set { } }
+		public int ExpandableFieldsCount { get; set; }
+		public object FieldsWithDataValueChangedScopeSetToAllRecords { get; set; }
+		public int NotCollapsedExpandableFieldsCount { get; set; }
 	}
 }

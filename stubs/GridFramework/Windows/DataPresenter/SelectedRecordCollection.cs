@@ -11,18 +11,18 @@ namespace Infragistics.Windows.DataPresenter
 		public void InternalInsert(int p0, Infragistics.Windows.DataPresenter.Record p1) { }
 		public System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.Record> ToArray() { return default; }
 		public object Owner { get; set; }
-		public bool Contains(Infragistics.Windows.DataPresenter.ISelectableItem p0) { return default; }
+		public bool Contains(Infragistics.Windows.Selection.ISelectableItem p0) { return default; }
 		public void Clear() { }
 		public void Initialize(Infragistics.Windows.DataPresenter.DataPresenterBase.SelectedItemHolder p0) { }
 		public SelectedRecordCollection(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }
 		public void InternalRemove(Infragistics.Windows.DataPresenter.Record p0) { }
 		public void InternalAddRange(System.Collections.Generic.List<Infragistics.Windows.DataPresenter.Record> p0, bool p1) { }
-		public void Remove(Infragistics.Windows.DataPresenter.DataRecord p0) { }
+		public void Remove(Infragistics.Windows.DataPresenter.Record p0) { }
 		public void InternalClear() { }
 		public void RemoveAt(int p0) { }
 		public void InternalAddRange(Infragistics.Windows.DataPresenter.SelectedRecordCollection p0) { }
 		public int Count { get; set; }
 		public void InternalAdd(Infragistics.Windows.DataPresenter.Record p0) { }
-		public Infragistics.Windows.DataPresenter.ISelectableItem this[int p0] { get { return default; } set { } }
+		public Infragistics.Windows.DataPresenter.Record this[int p0] { get { return default; } set { } }
 	}
 }

@@ -38,7 +38,7 @@ namespace Infragistics.Windows.DataPresenter
 		public void DirtyFixedRecordOrder() { }
 		public void VerifyFixedRecordLists() { }
 		public void RemoveRecordAtUnsortedIndex(int p0, bool p1) { }
-		public void RemoveRecord(Infragistics.Windows.DataPresenter.DataRecord p0, bool p1) { }
+		public void RemoveRecord(Infragistics.Windows.DataPresenter.Record p0, bool p1) { }
 		public void InsertDataRecordInGroupBySlot(Infragistics.Windows.DataPresenter.DataRecord p0) { }
 		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.ExpandableFieldRecord> GetEnumerator() { yield break; }
 		public Infragistics.Windows.DataPresenter.Record this[int p0] { get { return default; } set { } }

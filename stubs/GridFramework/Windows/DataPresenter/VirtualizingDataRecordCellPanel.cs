@@ -15,7 +15,7 @@ namespace Infragistics.Windows.DataPresenter
 		public static void ApplyTemplateRecursively(System.Windows.Controls.Control p0) { }
 		internal bool TryGetPreferredExtent(Infragistics.Windows.DataPresenter.CellLayoutItem p0, object p1, bool p2, out double p3) { p3 = default; return default; }
 		public void EnsureCellIsCreated(Infragistics.Windows.DataPresenter.Cell p0) { }
-		public Infragistics.Windows.DataPresenter.Field GetNearestCompatibleField(Infragistics.Windows.DataPresenter.ISelectableItem p0, System.Windows.Point p1, Infragistics.Windows.DataPresenter.Field p2, Infragistics.Windows.DataPresenter.Record p3) { return default; }
+		public Infragistics.Windows.DataPresenter.Field GetNearestCompatibleField(Infragistics.Windows.Selection.ISelectableItem p0, System.Windows.Point p1, Infragistics.Windows.DataPresenter.Field p2, Infragistics.Windows.DataPresenter.Record p3) { return default; }
 		public System.Windows.Rect GetInViewRect() { return default; }
 		public Infragistics.Windows.DataPresenter.VirtualizingDataRecordCellPanel GetResizeLayoutManager() { return default; }
 		public static object CoerceCellClip { get; set; }

@@ -8,7 +8,7 @@ namespace Infragistics.Windows.Helpers
 	{
 		public HashSet() { }
 		public void AddItems(object p0) { }
-		public bool Exists(System.Windows.RoutedEvent p0) { return default; }
-		public System.Collections.Generic.IEnumerable<T> ToArray<T>() { return default; }
+		public bool Exists(object p0) { return default; }
+		public Infragistics.Windows.DataPresenter.GridUtilities.MethodDelegate[] ToArray<T>() { return default; }
 	}
 }

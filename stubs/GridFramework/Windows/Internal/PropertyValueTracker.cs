@@ -13,11 +13,11 @@ namespace Infragistics.Windows.Internal
 			public PropertyValueChangedHandler() { }
 			public PropertyValueChangedHandler(object p0) { }
 		}
-		public PropertyValueTracker(Infragistics.Windows.DataPresenter.DataPresenterBase p0, System.Windows.DependencyProperty p1, object p2) { }
+		public PropertyValueTracker(object p0, object p1, object p2) { }
 		public System.Windows.Threading.DispatcherPriority AsynchronousDispatcherPriority { get; set; }
 		public bool ThrottleFirstInvoke { get; set; }
 		public void Deactivate() { }
 		public int ThrottleTime { get; set; }
-		public PropertyValueTracker(Infragistics.Windows.DataPresenter.SummaryResult p0, string p1, object p2, bool p3) { }
+		public PropertyValueTracker(object p0, string p1, object p2, bool p3) { }
 	}
 }

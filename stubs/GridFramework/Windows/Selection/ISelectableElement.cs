@@ -6,6 +6,6 @@ namespace Infragistics.Windows.Selection
 {
 	public interface ISelectableElement
 	{
-		Infragistics.Windows.DataPresenter.ISelectableItem SelectableItem { get; }
+		Infragistics.Windows.Selection.ISelectableItem SelectableItem { get; }
 	}
 }

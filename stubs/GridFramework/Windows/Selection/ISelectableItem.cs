@@ -10,5 +10,7 @@ namespace Infragistics.Windows.Selection
 		bool IsSelectable { get; }
 		bool IsTabStop { get; }
 		bool IsDraggable { get; }
+		int NestingDepth { get; }
+		Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; }
 	}
 }

@@ -7,19 +7,19 @@ namespace Infragistics.Windows.Selection
 	public interface ISelectionHost
 	{
 		Infragistics.Windows.Selection.ISelectableItem GetPivotItem(Infragistics.Windows.Selection.ISelectableItem p0);
-		Infragistics.Windows.DataPresenter.ISelectableItem GetNearestCompatibleItem(Infragistics.Windows.DataPresenter.ISelectableItem p0, System.Windows.Input.MouseEventArgs p1);
+		Infragistics.Windows.Selection.ISelectableItem GetNearestCompatibleItem(Infragistics.Windows.Selection.ISelectableItem p0, System.Windows.Input.MouseEventArgs p1);
 		Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.DataPresenter.Cell p0);
 		bool IsItemSelectableWithCurrentSelection(Infragistics.Windows.Selection.ISelectableItem item);
 		void SetPivotItem(Infragistics.Windows.DataPresenter.Field p0, bool p1);
-		Infragistics.Windows.DataPresenter.ISelectableItem GetPivotItem(Infragistics.Windows.DataPresenter.ISelectableItem item);
-		Infragistics.Windows.Scrolling.AutoScrollInfo GetAutoScrollInfo(Infragistics.Windows.DataPresenter.ISelectableItem item);
-		void EnterSnakingMode(Infragistics.Windows.DataPresenter.ISelectableItem item);
-		void DoAutoScrollVertical(Infragistics.Windows.DataPresenter.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
-		void DoAutoScrollHorizontal(Infragistics.Windows.DataPresenter.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
-		bool DeselectRange(Infragistics.Windows.DataPresenter.ISelectableItem item);
-		bool DeselectItem(Infragistics.Windows.DataPresenter.ISelectableItem item);
+		Infragistics.Windows.Selection.ISelectableItem GetPivotItem(Infragistics.Windows.Selection.ISelectableItem item);
+		Infragistics.Windows.Scrolling.AutoScrollInfo GetAutoScrollInfo(Infragistics.Windows.Selection.ISelectableItem item);
+		void EnterSnakingMode(Infragistics.Windows.Selection.ISelectableItem item);
+		void DoAutoScrollVertical(Infragistics.Windows.Selection.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
+		void DoAutoScrollHorizontal(Infragistics.Windows.Selection.ISelectableItem item, Infragistics.Windows.Scrolling.ScrollDirection direction, Infragistics.Windows.Scrolling.ScrollSpeed speed);
+		bool DeselectRange(Infragistics.Windows.Selection.ISelectableItem item);
+		bool DeselectItem(Infragistics.Windows.Selection.ISelectableItem item);
 		void ClearSnapshot();
-		bool ActivateItem(Infragistics.Windows.DataPresenter.ISelectableItem item, bool preventScrollItemIntoView);
+		bool ActivateItem(Infragistics.Windows.Selection.ISelectableItem item, bool preventScrollItemIntoView);
 		Infragistics.Windows.Selection.ISelectableItem TranslateItem(Infragistics.Windows.Selection.ISelectableItem item);
 		void SnapshotSelection(Infragistics.Windows.Selection.ISelectableItem item);
 		void SetPivotItem(Infragistics.Windows.Selection.ISelectableItem item, bool isRangeSelect);

@@ -7,5 +7,6 @@ namespace Infragistics.Windows.Controls.Events
 	public partial class CancelableRoutedEventArgs : System.Windows.RoutedEventArgs
 	{
 		public CancelableRoutedEventArgs() { }
+		public bool Cancel { get; set; }
 	}
 }

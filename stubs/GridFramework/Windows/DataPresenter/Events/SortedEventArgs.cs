@@ -7,6 +7,6 @@ namespace Infragistics.Windows.DataPresenter.Events
 	public partial class SortedEventArgs : System.Windows.RoutedEventArgs
 	{
 		public SortedEventArgs() { }
-		public SortedEventArgs(Infragistics.Windows.DataPresenter.FieldLayout p0, Infragistics.Windows.DataPresenter.Field p1) { }
+		public SortedEventArgs(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1) { }
 	}
 }
