@@ -7,7 +7,7 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class AutoSizeFieldHelper
 	{
 		public AutoSizeFieldHelper() { }
-		public System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> GetPreferredSizes(Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager p0, System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.FieldLayoutItemBase> p1) { return default; }
+		internal System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> GetPreferredSizes(Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager p0, System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.FieldLayoutItemBase> p1) { return default; }
 		internal bool Calculate(Infragistics.Windows.DataPresenter.RecordCollectionBase p0, int p1, Infragistics.Windows.DataPresenter.AutoSizeCalculationFlags p2, object p3) { return default; }
 		public bool ExitEditModeIfNeeded() { return default; }
 		public static int GetNestingDepth(Infragistics.Windows.DataPresenter.RecordManager p0) { return default; }

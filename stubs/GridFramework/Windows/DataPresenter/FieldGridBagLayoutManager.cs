@@ -7,10 +7,10 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class FieldGridBagLayoutManager : Infragistics.Controls.Layouts.Primitives.LayoutManagerBase
 	{
 		public FieldGridBagLayoutManager() { }
-		public System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> ResizeItem(Infragistics.Controls.Layouts.Primitives.ILayoutContainer p0, System.Windows.Rect p1, Infragistics.Windows.DataPresenter.FieldLayoutItemBase p2, double p3, double p4, object p5, object p6, object p7, out System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p8, out System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p9) { p8 = default; p9 = default; return default; }
+		internal System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> ResizeItem(Infragistics.Controls.Layouts.Primitives.ILayoutContainer p0, System.Windows.Rect p1, Infragistics.Windows.DataPresenter.FieldLayoutItemBase p2, double p3, double p4, object p5, object p6, object p7, out System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p8, out System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p9) { p8 = default; p9 = default; return default; }
 		public void InitializePanelReference(Infragistics.Windows.DataPresenter.VirtualizingDataRecordCellPanel p0) { }
-		public void GetResizeRange(Infragistics.Controls.Layouts.Primitives.ILayoutContainer p0, System.Windows.Rect p1, Infragistics.Windows.DataPresenter.FieldLayoutItemBase p2, out double p3, out double p4, out double p5, out double p6, object p7, object p8, object p9) { p3 = default; p4 = default; p5 = default; p6 = default; }
-		public static object ConvertLayoutItems(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.FieldLayoutItemBase> p0) { return default; }
+		internal void GetResizeRange(Infragistics.Controls.Layouts.Primitives.ILayoutContainer p0, System.Windows.Rect p1, Infragistics.Windows.DataPresenter.FieldLayoutItemBase p2, out double p3, out double p4, out double p5, out double p6, object p7, object p8, object p9) { p3 = default; p4 = default; p5 = default; p6 = default; }
+		internal static object ConvertLayoutItems(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.FieldLayoutItemBase> p0) { return default; }
 		public void ResizeItems(System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> p0, bool p1, Infragistics.Windows.DataPresenter.Record p2, bool p3, object p4, System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p5) { }
 		internal System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> PerformAutoSize(Infragistics.Windows.DataPresenter.CalcSizeLayoutContainer p0, System.Windows.Rect p1, System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, System.Windows.Size> p2, object p3, object p4, out System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p5, out System.Collections.Generic.Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, bool> p6) { p5 = default; p6 = default; return default; }
 		public Infragistics.Windows.DataPresenter.DataRecordSizingMode RecordSizingMode { get; set; }
@@ -20,7 +20,7 @@ namespace Infragistics.Windows.DataPresenter
 		public void VerifyLayout() { }
 		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
 		public void InvalidateLayout() { }
-		public Infragistics.Windows.DataPresenter.FieldLayoutItemBase GetLayoutItem(Infragistics.Windows.DataPresenter.Field p0, bool p1) { return default; }
+		internal Infragistics.Windows.DataPresenter.FieldLayoutItemBase GetLayoutItem(Infragistics.Windows.DataPresenter.Field p0, bool p1) { return default; }
 		public System.Collections.Generic.IEnumerable<Infragistics.Controls.Layouts.Primitives.ILayoutItem> LayoutItems { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager Clone() { return default; }
 	}

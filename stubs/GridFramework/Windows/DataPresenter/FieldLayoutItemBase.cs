@@ -4,21 +4,21 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class FieldLayoutItemBase
+	internal partial class FieldLayoutItemBase
 	{
 		public FieldLayoutItemBase() { }
-		internal virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeWidth { get; set; }
-		internal virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeHeight { get; set; }
-		internal virtual void SetPreferredWidth(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
-		internal virtual void SetPreferredHeight(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
+		public virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeWidth { get; set; }
+		public virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeHeight { get; set; }
+		public virtual void SetPreferredWidth(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
+		public virtual void SetPreferredHeight(double p0, Infragistics.Windows.DataPresenter.ItemSizeType p1) { }
 		public virtual Infragistics.Windows.DataPresenter.DataRecordSizingMode RecordSizingMode { get; set; }
-		internal virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
+		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
 		public virtual Infragistics.Windows.DataPresenter.FixedFieldLocation FixedLocation { get; set; }
-		internal double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
-		internal double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		public double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		public double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
 		public bool IsLabel { get; set; }
-		internal double GetSynchronizedSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
-		internal static bool ShouldSynchronize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, Infragistics.Windows.DataPresenter.Field p1) { return default; }
+		public double GetSynchronizedSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		public static bool ShouldSynchronize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, Infragistics.Windows.DataPresenter.Field p1) { return default; }
 		public void OnWidthChanged() { }
 		public void OnHeightChanged() { }
 		public FieldLayoutItemBase(Infragistics.Windows.DataPresenter.Field p0, bool p1) { }

@@ -9,14 +9,14 @@ namespace Infragistics.Windows.DataPresenter
 		public FieldLayoutSettings() { }
 		public static System.Windows.DependencyProperty RecordSelectorStyleSelectorProperty { get; set; }
 		public static System.Windows.DependencyProperty RecordSelectorStyleProperty { get; set; }
-		public System.Windows.DependencyProperty HeaderPrefixAreaStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty HeaderPrefixAreaStyleProperty { get; set; }
 		public static System.Windows.DependencyProperty DataRecordPresenterStyleSelectorProperty { get; set; }
 		public static System.Windows.DependencyProperty DataRecordPresenterStyleProperty { get; set; }
 		public static System.Windows.DependencyProperty DataRecordCellAreaStyleSelectorProperty { get; set; }
 		public static System.Windows.DependencyProperty DataRecordCellAreaStyleProperty { get; set; }
 		public Infragistics.Windows.DataPresenter.HighlightPrimaryField HighlightPrimaryField { get; set; }
-		public System.Windows.DependencyProperty HeaderLabelAreaStyleProperty { get; set; }
-		public System.Windows.DependencyProperty HeaderPresenterStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty HeaderLabelAreaStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty HeaderPresenterStyleProperty { get; set; }
 		public bool ShouldSerialize() { return default; }
 		public bool? AllowAddNew { get; set; }
 		public System.Windows.Style RecordListControlStyle { get; set; }

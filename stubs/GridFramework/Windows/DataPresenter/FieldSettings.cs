@@ -13,21 +13,21 @@ namespace Infragistics.Windows.DataPresenter
 		public static System.Windows.DependencyProperty GroupByRecordPresenterStyleProperty { get; set; }
 		public System.Windows.Style LabelPresenterStyle { get; set; }
 		public System.Windows.Controls.StyleSelector LabelPresenterStyleSelector { get; set; }
-		public System.Windows.DependencyProperty LabelPresenterStyleSelectorProperty { get; set; }
-		public System.Windows.DependencyProperty ExpandedCellStyleSelectorProperty { get; set; }
-		public System.Windows.DependencyProperty ExpandedCellStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty LabelPresenterStyleSelectorProperty { get; set; }
+		public static System.Windows.DependencyProperty ExpandedCellStyleSelectorProperty { get; set; }
+		public static System.Windows.DependencyProperty ExpandedCellStyleProperty { get; set; }
 		public System.Windows.Style EditorStyle { get; set; }
 		public System.Windows.Controls.StyleSelector EditorStyleSelector { get; set; }
-		public System.Windows.DependencyProperty EditorStyleSelectorProperty { get; set; }
-		public System.Windows.DependencyProperty EditorStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty EditorStyleSelectorProperty { get; set; }
+		public static System.Windows.DependencyProperty EditorStyleProperty { get; set; }
 		public System.Windows.Style CellValuePresenterStyle { get; set; }
 		public System.Windows.Controls.StyleSelector CellValuePresenterStyleSelector { get; set; }
-		public System.Windows.DependencyProperty CellValuePresenterStyleSelectorProperty { get; set; }
-		public System.Windows.DependencyProperty CellValuePresenterStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty CellValuePresenterStyleSelectorProperty { get; set; }
+		public static System.Windows.DependencyProperty CellValuePresenterStyleProperty { get; set; }
 		public System.Windows.Style CellPresenterStyle { get; set; }
 		public System.Windows.Controls.StyleSelector CellPresenterStyleSelector { get; set; }
-		public System.Windows.DependencyProperty CellPresenterStyleSelectorProperty { get; set; }
-		public System.Windows.DependencyProperty CellPresenterStyleProperty { get; set; }
+		public static System.Windows.DependencyProperty CellPresenterStyleSelectorProperty { get; set; }
+		public static System.Windows.DependencyProperty CellPresenterStyleProperty { get; set; }
 		public bool ShouldSerialize() { return default; }
 		public static System.Windows.DependencyProperty LabelPresenterStyleProperty { get; set; }
 		public static object FilterCellEditorStyleProperty { get; set; }

@@ -4,14 +4,14 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class LayoutItem
+	internal partial class LayoutItem
 	{
 		public LayoutItem() { }
-		internal virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
+		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
 		public virtual double PreferredHeight { get; set; }
 		public virtual double PreferredWidth { get; set; }
-		internal virtual void SetPreferredWidth(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
-		internal virtual void SetPreferredHeight(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
+		public virtual void SetPreferredWidth(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
+		public virtual void SetPreferredHeight(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
 		protected virtual System.Windows.Visibility GetVisibility() { return default; }
 	}
 }

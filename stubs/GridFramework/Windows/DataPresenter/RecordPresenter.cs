@@ -25,7 +25,7 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.DataPresenterBase DataPresenter { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; set; }
 		internal virtual void PrepareContainerForItem(object p0, bool p1) { }
-		public System.Windows.DependencyProperty RecordProperty { get; set; }
+		public static System.Windows.DependencyProperty RecordProperty { get; set; }
 		internal virtual void UpdateAutoFitProperties() { }
 		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
 		protected virtual void OnRecordPropertyChanged(System.ComponentModel.PropertyChangedEventArgs p0) { }

@@ -12,11 +12,8 @@ namespace Infragistics.Windows.DataPresenter
 		internal override void SortChildren() { }
 		public override Infragistics.Windows.DataPresenter.Record GetAssociatedRecord() { return default; }
 		internal override Infragistics.Windows.DataPresenter.RecordPresenter CreateRecordPresenter() { return default; }
-		internal override bool get_HasChildrenInternal() { return default; }
-		internal override bool HasChildrenInternal { get; set; }
-		internal override Infragistics.Windows.DataPresenter.RecordCollectionBase get_ChildRecordsInternal() { return default; }
-		internal override Infragistics.Windows.DataPresenter.RecordCollectionBase ChildRecordsInternal { get; set; }
-		public override Infragistics.Windows.DataPresenter.RecordType get_RecordType() { return default; }
-		public override Infragistics.Windows.DataPresenter.RecordType RecordType { get; set; }
+		internal override bool HasChildrenInternal { get { return default; } }
+		internal override Infragistics.Windows.DataPresenter.RecordCollectionBase ChildRecordsInternal { get { return default; } }
+		public override Infragistics.Windows.DataPresenter.RecordType RecordType { get { return default; } }
 	}
 }
