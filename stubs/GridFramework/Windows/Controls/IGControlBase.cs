@@ -7,8 +7,6 @@ namespace Infragistics.Windows.Controls
 	public partial class IGControlBase : System.Windows.Controls.Control
 	{
 		public IGControlBase() { }
-		public object AutoSizeFieldLayoutInfo { get; set; }
-		public object FilterOperatorVisibility { get; set; }
 		protected internal virtual Infragistics.Windows.Commands.CommandsBase Commands { get; set; }
 	}
 }

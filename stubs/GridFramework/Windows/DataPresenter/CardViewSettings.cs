@@ -7,7 +7,7 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class CardViewSettings : System.Windows.DependencyObject
 	{
 		public CardViewSettings() { }
-		public object Padding { get; set; }
+		public System.Windows.Thickness Padding { get; set; }
 		public System.Windows.Controls.Orientation Orientation { get; set; }
 		public double CardHeight { get; set; }
 		public double CardWidth { get; set; }

@@ -16,7 +16,6 @@ namespace Infragistics.Windows.DataPresenter
 		public void SelectCells(Infragistics.Windows.DataPresenter.DataPresenterBase p0, System.Collections.Generic.List<Infragistics.Windows.DataPresenter.CellKey> p1, bool p2, bool p3) { }
 		public void SelectFields(Infragistics.Windows.DataPresenter.DataPresenterBase p0, System.Collections.Generic.List<Infragistics.Windows.DataPresenter.CellKey> p1, Infragistics.Windows.DataPresenter.ICellValueProvider p2, bool p3, bool p4) { }
 		public void SelectRecords(Infragistics.Windows.DataPresenter.DataPresenterBase p0, object p1, bool p2, bool p3) { }
-		public object UndoManager { get; set; }
 		public DataPresenterAction(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }
 		public object GetRecordDataItem(Infragistics.PropertyChangeNotifier p0) { return default; }
 		public bool ProcessRecordUndeleted(System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.DataRecord> p0, ref object p1, ref Infragistics.Windows.DataPresenter.Record p2) { return default; }
@@ -24,5 +23,6 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsValid(Infragistics.Windows.DataPresenter.Field p0) { return default; }
 		protected internal virtual Infragistics.Windows.Helpers.ActionHistory.ActionBase Perform(object context) { return default; }
 		protected internal virtual bool CanPerform(object context) { return default; }
+		public object UndoManager { get; set; }
 	}
 }

@@ -9,7 +9,7 @@ namespace Infragistics.Windows.DataPresenter
 		public DataPresenterExportControlBase() { }
 		public Infragistics.Windows.DataPresenter.FieldLayout GetClonedFieldLayout(Infragistics.Windows.DataPresenter.FieldLayout p0) { return default; }
 		public Infragistics.Windows.DataPresenter.Field GetClonedField(object p0) { return default; }
-		public object SourceDataPresenter { get; set; }
+		public Infragistics.Windows.DataPresenter.DataPresenterBase SourceDataPresenter { get; set; }
 		public int ReportVersion { get; set; }
 	}
 }

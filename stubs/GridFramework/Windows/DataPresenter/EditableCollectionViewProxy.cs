@@ -20,7 +20,7 @@ namespace Infragistics.Windows.DataPresenter
 		public object AddNew() { return default; }
 		public EditableCollectionViewProxy(System.Windows.Data.CollectionView p0) { }
 		public System.Windows.Data.CollectionView View { get; set; }
-		public static object IEditableCollectionViewType { get; set; }
+		public static System.Type IEditableCollectionViewType { get; set; }
 		public bool CanRemove { get; set; }
 		public bool CanAddNew { get; set; }
 	}

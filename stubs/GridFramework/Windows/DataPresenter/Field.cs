@@ -39,8 +39,8 @@ namespace Infragistics.Windows.DataPresenter
 		internal Infragistics.Windows.DataPresenter.FilterCellElementKey FilterCellElementKey { get; set; }
 		public int TemplateCellIndex { get; set; }
 		internal virtual void InitializeFrom(Infragistics.Windows.DataPresenter.Field p0) { }
-		public static bool IsUnboundPropertyKey { get; set; }
-		public static object DataTypeProperty { get; set; }
+		public static System.Windows.DependencyPropertyKey IsUnboundPropertyKey { get; set; }
+		public static System.Windows.DependencyProperty DataTypeProperty { get; set; }
 		internal Infragistics.Windows.DataPresenter.CellElementKey CellElementKey { get; set; }
 		internal Infragistics.Windows.DataPresenter.CellTextConverterInfo _cachedCellTextConverterInfo { get; set; }
 		public Infragistics.Windows.DataPresenter.DataValueChangedScope DataValueChangedScopeResolved { get; set; }
@@ -59,7 +59,7 @@ namespace Infragistics.Windows.DataPresenter
 		public System.Windows.Visibility VisibilityInCellArea { get; set; }
 		public object GetConverterParameterResolved(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
 		public System.Type DataType { get; set; }
-		public object Converter { get; set; }
+		public System.Windows.Data.IValueConverter Converter { get; set; }
 		public bool DataValueChangedNotificationsActiveResolved { get; set; }
 		public bool SupportDataErrorInfoResolved { get; set; }
 		public virtual bool IsUnbound { get; set; }
@@ -106,7 +106,7 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.FieldLayout Owner { get; set; }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 		public float GetAutoFitWeight(bool p0, bool p1, Infragistics.Windows.DataPresenter.AutoFitMode p2) { return default; }
-		public object GetResizeSize(bool p0, bool p1) { return default; }
+		internal Infragistics.Windows.DataPresenter.FieldSize GetResizeSize(bool p0, bool p1) { return default; }
 		public int LayoutItemVersion { get; set; }
 		public bool SyncCellLabelWidth { get; set; }
 		public bool SyncCellLabelHeight { get; set; }

@@ -13,5 +13,7 @@ namespace Infragistics.Windows.DataPresenter
 		public int ExpandableFieldsCount { get; set; }
 		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.Field> GetEnumerator() { yield break; }
 		public Infragistics.Windows.DataPresenter.Field this[int p0] { get { return default; } set { } }
+		public object FieldsWithDataValueChangedScopeSetToAllRecords { get; set; }
+		public int NotCollapsedExpandableFieldsCount { get; set; }
 	}
 }

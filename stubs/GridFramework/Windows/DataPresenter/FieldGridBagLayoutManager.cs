@@ -21,7 +21,9 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
 		public void InvalidateLayout() { }
 		internal Infragistics.Windows.DataPresenter.FieldLayoutItemBase GetLayoutItem(Infragistics.Windows.DataPresenter.Field p0, bool p1) { return default; }
-		public System.Collections.Generic.IEnumerable<Infragistics.Controls.Layouts.Primitives.ILayoutItem> LayoutItems { get; set; }
+		public Infragistics.Controls.Layouts.Primitives.LayoutItemsCollection LayoutItems { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager Clone() { return default; }
+		public double[] RowHeights { get; set; }
+		public double[] ColumnWidths { get; set; }
 	}
 }

@@ -9,6 +9,6 @@ namespace Infragistics.Windows.DataPresenter
 		public FilterRecord() { }
 		public bool HasActiveFilters { get; set; }
 		public void ClearActiveFilters(bool p0) { }
-		public object Filters { get; set; }
+		public Infragistics.Windows.DataPresenter.RecordFilterCollection Filters { get; set; }
 	}
 }

@@ -64,11 +64,41 @@ namespace Infragistics.Windows.DataPresenter
 		public static Infragistics.Windows.DataPresenter.ExpansionIndicator GetExpansionIndicator(Infragistics.Windows.DataPresenter.RecordPresenter p0) { return default; }
 		public static bool IsVariableHeightRecordMode(Infragistics.Windows.DataPresenter.DataRecordSizingMode p0) { return default; }
 		public static int GetCount(object p0) { return default; }
-		public static object CreateGridBagLayoutManager(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1) { return default; }
+		public static Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager CreateGridBagLayoutManager(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1) { return default; }
 		public static Infragistics.Windows.DataPresenter.Field GetFieldFromControl(System.Windows.Controls.Control p0) { return default; }
 		public static bool IsRecordOfType(Infragistics.Windows.DataPresenter.Record p0, Infragistics.Windows.DataPresenter.RecordType p1) { return default; }
 		public static int Compare(object p0, object p1) { return default; }
-		public static object Antirecursion { get; }
+		// Guards against re-entering an operation for the same item: Enter returns false while the
+		// same item and flag are already entered.
+		public static class Antirecursion
+		{
+			[System.ThreadStatic]
+			private static System.Collections.Generic.Dictionary<System.Tuple<object, string>, int> _entered;
+
+			public static bool Enter(object item, string flagId, bool disallowMultipleEntries)
+			{
+				if (_entered == null)
+					_entered = new System.Collections.Generic.Dictionary<System.Tuple<object, string>, int>();
+				var key = System.Tuple.Create(item, flagId);
+				int count;
+				_entered.TryGetValue(key, out count);
+				if (count > 0 && disallowMultipleEntries)
+					return false;
+				_entered[key] = count + 1;
+				return true;
+			}
+
+			public static void Exit(object item, string flagId)
+			{
+				var key = System.Tuple.Create(item, flagId);
+				int count;
+				if (_entered != null && _entered.TryGetValue(key, out count))
+				{
+					if (count > 1) _entered[key] = count - 1;
+					else _entered.Remove(key);
+				}
+			}
+		}
 		public static void SwapValues(ref int p0, ref int p1) { }
 		public static void SetValue(bool[] p0, object p1, object p2, bool p3) { }
 		public static void MoveFixedRecords(Infragistics.Windows.DataPresenter.Record[] p0) { }

@@ -8,5 +8,6 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		public GroupInfo() { }
 		public Infragistics.Windows.DataPresenter.GroupByRecord GroupByRecord { get; set; }
+		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
 	}
 }

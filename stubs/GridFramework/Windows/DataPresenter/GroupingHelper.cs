@@ -12,7 +12,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool ProcessTryReGroup(Infragistics.Windows.DataPresenter.Field p0, int p1) { return default; }
 		public void ProcessApplyGrouping(Infragistics.Windows.DataPresenter.Field p0, int p1, bool p2) { }
 		public bool ProcessTryGrouping(Infragistics.Windows.DataPresenter.Field p0, int p1) { return default; }
-		public object Groups { get; set; }
+		public System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.GroupInfo> Groups { get; set; }
 		public void ProcessApplyUnGroup(Infragistics.Windows.DataPresenter.Field p0, bool p1) { }
 		public bool ProcessTryUnGroup(Infragistics.Windows.DataPresenter.Field p0) { return default; }
 		public GroupingHelper(Infragistics.Windows.DataPresenter.FieldLayout p0) { }

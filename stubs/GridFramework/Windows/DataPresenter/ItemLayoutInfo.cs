@@ -14,7 +14,7 @@ namespace Infragistics.Windows.DataPresenter
 		public int RowBottom { get; set; }
 		public bool Contains(int p0, int p1) { return default; }
 		public static bool AreEqual(Infragistics.Windows.DataPresenter.ItemLayoutInfo p0, Infragistics.Windows.DataPresenter.ItemLayoutInfo p1) { return default; }
-		public object _explicitSetPositionTimeStamp { get; set; }
+		public int _explicitSetPositionTimeStamp { get; set; }
 		public Infragistics.Windows.DataPresenter.FixedFieldLocation _fixedLocation { get; set; }
 		public ItemLayoutInfo(object p0, object p1, object p2, object p3) { }
 		public bool IsCollapsed { get; set; }

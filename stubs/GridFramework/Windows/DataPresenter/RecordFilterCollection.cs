@@ -13,5 +13,6 @@ namespace Infragistics.Windows.DataPresenter
 		public bool ShouldSerialize() { return default; }
 		public RecordFilterCollection(Infragistics.Windows.DataPresenter.RecordManager p0) { }
 		public Infragistics.Windows.DataPresenter.RecordFilter this[Infragistics.Windows.DataPresenter.Field p0] { get { return default; } set { } }
+		public Infragistics.Windows.DataPresenter.RecordFilterScope GetRecordFilterScopeResolved(Infragistics.Windows.DataPresenter.FieldLayout p0) { return default; }
 	}
 }

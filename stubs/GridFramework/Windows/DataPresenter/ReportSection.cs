@@ -7,6 +7,6 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class ReportSection
 	{
 		public ReportSection() { }
-		public object Report { get; set; }
+		public Infragistics.Windows.Reporting.Report Report { get; set; }
 	}
 }

@@ -15,7 +15,7 @@ namespace Infragistics.Windows.DataPresenter
 		public void Clear() { }
 		public void Initialize(Infragistics.Windows.DataPresenter.DataPresenterBase.SelectedItemHolder p0) { }
 		public SelectedFieldCollection(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }
-		public void InternalAddRange(Infragistics.Windows.DataPresenter.SelectedFieldCollection p0) { }
+		public void InternalAddRange(object p0) { }
 		public int Count { get; set; }
 		public void InternalAdd(Infragistics.Windows.DataPresenter.Field p0) { }
 		public Infragistics.Windows.DataPresenter.Field this[int p0] { get { return default; } set { } }

@@ -12,6 +12,6 @@ namespace Infragistics.Windows.Themes
 		{
 			public Locator() { }
 		}
-		public static object Instance { get; set; }
+		public static System.Windows.ResourceDictionary Instance { get; set; }
 	}
 }

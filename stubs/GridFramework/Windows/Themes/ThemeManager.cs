@@ -8,8 +8,8 @@ namespace Infragistics.Windows.Themes
 	{
 		public ThemeManager() { }
 		public static void RegisterGroupings(System.Type p0, object p1, object p2, object p3) { }
-		public static object ThemeChangedEvent { get; set; }
-		public static object ThemeProperty { get; set; }
+		public static System.Windows.RoutedEvent ThemeChangedEvent { get; set; }
+		public static System.Windows.DependencyProperty ThemeProperty { get; set; }
 		public static System.Windows.ResourceDictionary GetResourceSet(string p0, object p1) { return default; }
 	}
 }

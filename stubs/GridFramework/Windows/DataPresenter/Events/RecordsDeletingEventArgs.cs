@@ -8,7 +8,7 @@ namespace Infragistics.Windows.DataPresenter.Events
 	{
 		public RecordsDeletingEventArgs() { }
 		public Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy UndeleteStrategy { get; set; }
-		public object Records { get; set; }
+		public System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.DataRecord> Records { get; set; }
 		public bool DisplayPromptMessage { get; set; }
 		public bool Cancel { get; set; }
 		public RecordsDeletingEventArgs(Infragistics.Windows.DataPresenter.DataRecord[] p0, bool p1) { }
