@@ -14,6 +14,6 @@ namespace Infragistics
 		public static void RemoveAll<T>(System.Collections.Generic.List<T> p0, object p1) { }
 		internal static void SortMergeGeneric<T>(T[] p0, T[] p1, Infragistics.Windows.DataPresenter.RecordManager.SameFieldRecordsSortComparer p2, int p3, int p4) { }
 		public static void SortMergeGeneric<T>(object p0, object p1) { }
-		public static T[] CreateComparer<T>(System.Comparison<T> p0) { return default; }
+		public static System.Collections.Generic.IComparer<T> CreateComparer<T>(System.Comparison<T> comparison) { return System.Collections.Generic.Comparer<T>.Create(comparison); }
 	}
 }

@@ -497,7 +497,7 @@ namespace Infragistics.Windows.DataPresenter
 				return true;
 			}
 
-			internal bool IsCellInRange(Record record, Field field, bool excludePivot, bool excludeEndRange)
+			internal bool IsCellInRange(Record record, Field field, bool excludePivot = false, bool excludeEndRange = false)
 			{
 				if (record == null ||
 					field == null ||
@@ -610,7 +610,7 @@ namespace Infragistics.Windows.DataPresenter
 					return strategy;
 			}
 
-			FieldLayout fl = this.GetFieldLayoutForSelectableItem(item);
+			FieldLayout fl = GetFieldLayoutForSelectableItem(item);
 
 			if (null != fl)
 				strategy = fl.GetSelectionStrategyForItem(item);
@@ -1133,13 +1133,13 @@ namespace Infragistics.Windows.DataPresenter
 				else if (routedCommand == DataPresenterCommands.ClearCellContents)
 					return this.ClipboardOperationInfo.CanPerformOperation(Infragistics.Windows.DataPresenter.ClipboardOperation.ClearContents);
 				else if (routedCommand == DataPresenterCommands.ToggleRecordIsExpanded)
-					return this.CanToggleIsExpanded(commandInfo);
+					return CanToggleIsExpanded(commandInfo);
 				else if (routedCommand == DataPresenterCommands.AutoSizeField)
 					return this.CanAutoSizeField(commandInfo);
 				else if (routedCommand == DataPresenterCommands.ToggleCardCollapsedState)
-					return this.CanToggleCardCollapsedState(commandInfo);
+					return CanToggleCardCollapsedState(commandInfo);
 				else if (routedCommand == DataPresenterCommands.ToggleEmptyCardCellsCollapsedState)
-					return this.CanToggleEmptyCardCellsCollapsedState(commandInfo);
+					return CanToggleEmptyCardCellsCollapsedState(commandInfo);
 
 				if (fixedFieldLocation.HasValue)
 				{

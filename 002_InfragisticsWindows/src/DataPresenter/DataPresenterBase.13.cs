@@ -251,7 +251,7 @@ namespace Infragistics.Windows.DataPresenter
                 return true;
             }
 
-            CalcSizeLayoutContainer calcSizeLayoutContainer = CalcSizeLayoutContainer.Instance;
+            CalcSizeLayoutContainer calcSizeLayoutContainer = (CalcSizeLayoutContainer)CalcSizeLayoutContainer.Instance;
             FieldGridBagLayoutManager layoutManager = panel.GetResizeLayoutManager();
             Dictionary<Infragistics.Controls.Layouts.Primitives.ILayoutItem, Size> preferredSizes = fieldAutoSizeHelper.GetPreferredSizes(layoutManager, layoutItems);
 

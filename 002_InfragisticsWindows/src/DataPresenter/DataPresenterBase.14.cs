@@ -768,7 +768,7 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			#region Internal Methods
 
-			internal bool IsFieldInRange(	Field field, bool excludePivot, bool excludeEndRange )
+			internal bool IsFieldInRange(	Field field, bool excludePivot = false, bool excludeEndRange = false )
 			{
 				if ( field == null)
 					return false;
@@ -802,13 +802,13 @@ namespace Infragistics.Windows.DataPresenter
 				}
 				else 
 				{
-					bool result = this.IsPositionInFieldRectangle( ref _pivotFieldPosition, ref _endOfRangeFieldPosition, ref pos );
+					bool result = IsPositionInFieldRectangle( ref _pivotFieldPosition, ref _endOfRangeFieldPosition, ref pos );
 
 					return result;
 				}
 			}
 
-			internal bool IsRecordInRange(Record record, bool excludePivot, bool excludeEndRange)
+			internal bool IsRecordInRange(Record record, bool excludePivot = false, bool excludeEndRange = false)
 			{
 				if (record == null)
 					return false;

@@ -850,7 +850,7 @@ namespace Infragistics.Windows.DataPresenter
 
 						FilterCellValuePresenter cvp = fc.AssociatedCellValuePresenter as FilterCellValuePresenter;
 
-						if (cvp != null && cvp.Field != null && cvp.Field.FilterOperatorVisibilityResolved == FilterOperatorVisibility.Visible)
+						if (cvp != null && cvp.Field != null && cvp.Field.FilterOperatorVisibilityResolved == Visibility.Visible)
 						{
 							cvp.IsOperatorDropDownOpen = !cvp.IsOperatorDropDownOpen;
 							ret = true;

@@ -18,6 +18,6 @@ namespace Infragistics.Collections
 		public int IndexOf(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
 		public void Insert(int p0, Infragistics.Windows.DataPresenter.Record p1) { }
 		public void Clear() { }
-		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.DataRecord> NonNullItems { get; set; }
+		public System.Collections.IEnumerable NonNullItems { get; set; }
 	}
 }

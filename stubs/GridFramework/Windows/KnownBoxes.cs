@@ -11,9 +11,14 @@ namespace Infragistics.Windows
 		public static readonly object VisibilityVisibleBox = Visibility.Visible;
 		public static readonly object VisibilityCollapsedBox = Visibility.Collapsed;
 
-		public static object FromValue(object value)
+		public static object FromValue(bool value)
 		{
 			return value ? TrueBox : FalseBox;
+		}
+
+		public static object FromValue(System.Windows.Controls.ScrollBarVisibility value)
+		{
+			return value;
 		}
 	}
 }

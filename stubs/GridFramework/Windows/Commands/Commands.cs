@@ -8,7 +8,7 @@ namespace Infragistics.Windows.Commands
 	{
 		public Commands() { }
 		public static bool IsMinimumStatePresentForCommand(T p0, System.Windows.Input.RoutedCommand p1) { return default; }
-		public virtual virtual bool ProcessKeyboardInput(System.Windows.Input.KeyEventArgs p0, Infragistics.Windows.Commands.ICommandHost p1) { return default; }
+		public virtual bool ProcessKeyboardInput(System.Windows.Input.KeyEventArgs p0, Infragistics.Windows.Commands.ICommandHost p1) { return default; }
 		public static void Initialize(Infragistics.Windows.Commands.CommandWrapper[] p0) { }
 	}
 }

@@ -6,7 +6,7 @@ namespace Infragistics.Windows.Commands
 {
 	public interface ICommandHost
 	{
-		object GetCurrentState(long p0);
+		long GetCurrentState(long statesToQuery);
 		bool Execute(Infragistics.Windows.Commands.ExecuteCommandInfo commandInfo);
 		bool CanExecute(Infragistics.Windows.Commands.ExecuteCommandInfo commandInfo);
 	}

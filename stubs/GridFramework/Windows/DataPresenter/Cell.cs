@@ -28,10 +28,10 @@ namespace Infragistics.Windows.DataPresenter
 		public void InternalSetDataChanged(bool p0) { }
 		public void ClearDataValueChangedHistory(object p0) { }
 		public System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.DataValueInfo> DataValueInfoHistoryCache { get; set; }
-		public void EndEditMode() { }
+		public bool EndEditMode() { return default; }
 		public bool IsDataChanged { get; set; }
 		public bool IsTabStop { get; set; }
-		public void EndEditMode(bool p0, bool p1) { }
+		public bool EndEditMode(bool p0, bool p1) { return default; }
 		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
 		public Infragistics.Windows.DataPresenter.DataRecord Record { get; set; }
 		public bool IsInEditMode { get; set; }

@@ -12,6 +12,6 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.Cell GetCellIfAllocated(object p0) { return default; }
 		public bool IsCellAllocated(object p0) { return default; }
 		public void CloneAssociatedCellSettings(Infragistics.Windows.DataPresenter.CellCollection p0) { }
-		public Infragistics.Windows.DataPresenter.FilterCell this[Infragistics.Windows.DataPresenter.Field p0] { get { return default; } set { } }
+		public Infragistics.Windows.DataPresenter.Cell this[Infragistics.Windows.DataPresenter.Field p0] { get { return default; } set { } }
 	}
 }

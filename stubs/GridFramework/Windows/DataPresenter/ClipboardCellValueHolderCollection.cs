@@ -4,8 +4,9 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class ClipboardCellValueHolderCollection
+	public partial class ClipboardCellValueHolderCollection : CellValueHolderCollection
 	{
 		public ClipboardCellValueHolderCollection() { }
+		public Infragistics.Windows.DataPresenter.CellValueHolder GetLabel(Infragistics.Windows.DataPresenter.Field p0) { return default; }
 	}
 }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class CollectionViewGroupInfo
+	public partial class CollectionViewGroupInfo : GroupInfo
 	{
 		public CollectionViewGroupInfo() { }
 		public void Dispose() { }

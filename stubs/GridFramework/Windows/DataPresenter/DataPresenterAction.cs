@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class DataPresenterAction : Infragistics.Windows.Helpers.ActionHistory.ActionBase
+	internal partial class DataPresenterAction : Infragistics.Windows.Helpers.ActionHistory.ActionBase
 	{
 		public DataPresenterAction() { }
 		public Infragistics.Windows.Helpers.ActionHistory.ActionBase PerformInternal(object p0) { return default; }
@@ -23,6 +23,5 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsValid(Infragistics.Windows.DataPresenter.Field p0) { return default; }
 		protected internal virtual Infragistics.Windows.Helpers.ActionHistory.ActionBase Perform(object context) { return default; }
 		protected internal virtual bool CanPerform(object context) { return default; }
-		public object UndoManager { get; set; }
 	}
 }

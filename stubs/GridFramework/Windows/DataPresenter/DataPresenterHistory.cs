@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class DataPresenterHistory
+	public partial class DataPresenterHistory : DataHistory
 	{
 		public DataPresenterHistory() { }
 		public DataPresenterHistory(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class DataPresenterReportControl : DataPresenterExportControlBase
+	public partial class DataPresenterReportControl : DataPresenterExportControlBase, Infragistics.Windows.Reporting.IEmbeddedVisualPaginator
 	{
 		public DataPresenterReportControl() { }
 		public DataPresenterReportControl(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }

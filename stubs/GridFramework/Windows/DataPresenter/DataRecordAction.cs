@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class DataRecordAction : DataPresenterAction
+	internal partial class DataRecordAction : DataPresenterAction
 	{
 		public DataRecordAction() { }
 		public DataRecordAction(Infragistics.Windows.DataPresenter.DataRecord p0) { }

@@ -14,5 +14,6 @@ namespace Infragistics.Windows.DataPresenter
 		public int Count { get; set; }
 		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.ExpandableFieldRecord> GetEnumerator() { yield break; }
 		public Infragistics.Windows.DataPresenter.ExpandableFieldRecord this[int p0] { get { return default; } set { } }
+		public Infragistics.Windows.DataPresenter.ExpandableFieldRecord this[Infragistics.Windows.DataPresenter.Field field] { get { return default; } }
 	}
 }

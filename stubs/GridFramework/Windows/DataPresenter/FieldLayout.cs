@@ -77,7 +77,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsEmptyCellCollapsingSupportedByView { get; set; }
 		public Infragistics.Windows.DataPresenter.AutoSizeFieldLayoutInfo AutoSizeInfo { get; set; }
 		public void BumpSortVersion() { }
-		public sbyte MaxRecordManagerDepth { get; set; }
+		public int MaxRecordManagerDepth { get; set; }
 		public void BumpLayoutManagerVersion() { }
 		public Infragistics.Windows.DataPresenter.SummaryDefinitionCollection SummaryDefinitionsIfAllocated { get; set; }
 		public Infragistics.Windows.DataPresenter.RecordFilterCollection RecordFilters { get; set; }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	internal partial class FieldLayoutItemBase
+	internal partial class FieldLayoutItemBase : Infragistics.Controls.Layouts.Primitives.ILayoutItem
 	{
 		public FieldLayoutItemBase() { }
 		public virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeWidth { get; set; }
@@ -24,5 +24,6 @@ namespace Infragistics.Windows.DataPresenter
 		public FieldLayoutItemBase(Infragistics.Windows.DataPresenter.Field p0, bool p1) { }
 		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
 		protected virtual System.Windows.Visibility GetVisibility() { return default; }
+		public System.Windows.Visibility Visibility { get; set; }
 	}
 }

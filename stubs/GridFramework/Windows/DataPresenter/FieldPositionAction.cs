@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class FieldPositionAction : DataPresenterAction
+	internal partial class FieldPositionAction : DataPresenterAction
 	{
 		public FieldPositionAction() { }
 		public FieldPositionAction(Infragistics.Windows.DataPresenter.Field[] p0, object p1, object p2, object p3) { }

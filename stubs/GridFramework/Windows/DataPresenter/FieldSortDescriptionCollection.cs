@@ -8,6 +8,7 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		public FieldSortDescriptionCollection() { }
 		public int Count { get; set; }
+		public bool Contains(Infragistics.Windows.DataPresenter.Field field) { return default; }
 		public void RemoveAt(int p0) { }
 		public void EndUpdate() { }
 		public void BeginUpdate() { }

@@ -6,7 +6,8 @@ namespace Infragistics.Windows.DataPresenter
 {
 	public partial class FilterRecord : DataRecord
 	{
-		public FilterRecord() { }
+		public FilterRecord() : base(null, null) { }
+		public new FilterCellCollection Cells { get; set; }
 		public bool HasActiveFilters { get; set; }
 		public void ClearActiveFilters(bool p0) { }
 		public Infragistics.Windows.DataPresenter.RecordFilterCollection Filters { get; set; }

@@ -8,21 +8,33 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		public GridUtilities() { }
 
-		public partial class MeetsCriteria_Type
+		public partial class MeetsCriteria_Type : IMeetsCriteria
 		{
 			public MeetsCriteria_Type() { }
 			public MeetsCriteria_Type(System.Type p0, bool p1) { }
+			public bool MeetsCriteria(object item) { return default; }
 		}
 
-		public partial class EnumeratorCollection<T>
+		public partial class EnumeratorCollection<T> : System.Collections.Generic.ICollection<T>
 		{
 			public EnumeratorCollection() { }
 			public EnumeratorCollection(Infragistics.Windows.DataPresenter.GridUtilities.EmptyEnumerable<Infragistics.Windows.DataPresenter.DataRecord> p0, int p1) { }
+			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return this.GetEnumerator(); }
+			public System.Collections.Generic.IEnumerator<T> GetEnumerator() { yield break; }
+			public bool IsReadOnly { get; set; }
+			public int Count { get; set; }
+			public bool Remove(T item) { return default; }
+			public void CopyTo(T[] array, int arrayIndex) { }
+			public bool Contains(T item) { return default; }
+			public void Clear() { }
+			public void Add(T item) { }
 		}
 
-		public partial class EmptyEnumerable<T>
+		public partial class EmptyEnumerable<T> : System.Collections.Generic.IEnumerable<T>
 		{
 			public EmptyEnumerable() { }
+			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return this.GetEnumerator(); }
+			public System.Collections.Generic.IEnumerator<T> GetEnumerator() { yield break; }
 		}
 
 		public partial class AggregateComparer<T>
@@ -31,15 +43,17 @@ namespace Infragistics.Windows.DataPresenter
 			public AggregateComparer(System.Collections.Generic.IComparer<Infragistics.Windows.DataPresenter.ItemLayoutInfo>[] p0) { }
 		}
 
-		public partial class MeetsCriteriaComplement
+		public partial class MeetsCriteriaComplement : IMeetsCriteria
 		{
 			public MeetsCriteriaComplement() { }
 			public MeetsCriteriaComplement(Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria p0) { }
+			public bool MeetsCriteria(object item) { return default; }
 		}
 
-		public partial class MeetsCriteria_FilteredInRecords
+		public partial class MeetsCriteria_FilteredInRecords : IMeetsCriteria
 		{
 			public MeetsCriteria_FilteredInRecords() { }
+			public bool MeetsCriteria(object item) { return default; }
 		}
 
 		public partial class MeetsCriteria_RecordVisible
@@ -47,14 +61,16 @@ namespace Infragistics.Windows.DataPresenter
 			public MeetsCriteria_RecordVisible() { }
 		}
 
-		public partial class MeetsCriteriaChain
+		public partial class MeetsCriteriaChain : IMeetsCriteria
 		{
 			public MeetsCriteriaChain() { }
 			public MeetsCriteriaChain(Infragistics.Windows.DataPresenter.GridUtilities.MeetsCriteria_RecordVisible p0, Infragistics.Windows.DataPresenter.GridUtilities.MeetsCriteria_FilteredInRecords p1, bool p2) { }
+			public bool MeetsCriteria(object item) { return default; }
 		}
 
 		public interface IMeetsCriteria
 		{
+			bool MeetsCriteria(object item);
 		}
 
 		public delegate void MethodDelegate();
@@ -63,7 +79,7 @@ namespace Infragistics.Windows.DataPresenter
 		public static System.Windows.ValidateValueCallback ValidateNonNegativeInt { get; }
 		public static Infragistics.Windows.DataPresenter.ExpansionIndicator GetExpansionIndicator(Infragistics.Windows.DataPresenter.RecordPresenter p0) { return default; }
 		public static bool IsVariableHeightRecordMode(Infragistics.Windows.DataPresenter.DataRecordSizingMode p0) { return default; }
-		public static int GetCount(object p0) { return default; }
+		public static int GetCount(System.Collections.IEnumerable items) { int count = 0; if (items != null) foreach (object item in items) count++; return count; }
 		public static Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager CreateGridBagLayoutManager(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1) { return default; }
 		public static Infragistics.Windows.DataPresenter.Field GetFieldFromControl(System.Windows.Controls.Control p0) { return default; }
 		public static bool IsRecordOfType(Infragistics.Windows.DataPresenter.Record p0, Infragistics.Windows.DataPresenter.RecordType p1) { return default; }
@@ -112,7 +128,7 @@ namespace Infragistics.Windows.DataPresenter
 		public static Infragistics.Windows.DataPresenter.FieldLayout GetFieldLayout(Infragistics.Windows.DataPresenter.Record p0, Infragistics.Windows.DataPresenter.Field p1, Infragistics.Windows.DataPresenter.RecordCollectionBase p2, Infragistics.Windows.DataPresenter.RecordManager p3) { return default; }
 		public static bool AreEqual(object p0, object p1) { return default; }
 		public static object GetTrivialDescendantOfType(Infragistics.Windows.DataPresenter.SummaryButton p0, System.Type p1, bool p2) { return default; }
-		public static object CoerceFieldElementVisibility { get; }
+		public static object CoerceFieldElementVisibility(System.Windows.DependencyObject d, object value) { return value; }
 		public static bool IsObjectOfType(object p0, System.Type p1) { return default; }
 		public static void ValidateNotNull(object p0, string p1) { }
 		public static System.Windows.Data.BindingBase CreateRecordContentMarginBinding(Infragistics.Windows.DataPresenter.FieldLayout p0, bool p1, System.Type p2) { return default; }
@@ -122,8 +138,9 @@ namespace Infragistics.Windows.DataPresenter
 		public static void ValidateNotNull(object p0) { }
 		public static T[] RemoveAll<T>(T[] p0, object p1) { return default; }
 		public static System.Collections.Generic.ICollection<T2> GetConvertedCollection<T1, T2>(System.Collections.ICollection p0, int p1, System.Converter<T1, T2> p2) { return default; }
-		public static System.Collections.Generic.List<T> ToList<T>(System.Collections.Generic.IEnumerable<T> p0, bool p1) { return default; }
-		public static T[] ToArray<T>(System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.ItemLayoutInfo> p0) { return default; }
-		public static System.Collections.Generic.IEnumerable<T> Filter<T>(System.Collections.Generic.IEnumerable<T> p0, Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria p1) { return default; }
+		public static System.Collections.Generic.List<T> ToList<T>(System.Collections.IEnumerable items, bool skipNulls) { var list = new System.Collections.Generic.List<T>(); if (items != null) foreach (object item in items) if (item != null || !skipNulls) list.Add((T)item); return list; }
+		public static T[] ToArray<T>(System.Collections.Generic.IEnumerable<T> items) { return new System.Collections.Generic.List<T>(items).ToArray(); }
+		public static System.Collections.Generic.IEnumerable<T> Filter<T>(System.Collections.Generic.IEnumerable<T> items, Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria criteria) { foreach (T item in items) if (criteria.MeetsCriteria(item)) yield return item; }
+		public static System.Collections.IEnumerable Filter(System.Collections.IEnumerable items, Infragistics.Windows.DataPresenter.GridUtilities.IMeetsCriteria criteria) { foreach (object item in items) if (criteria.MeetsCriteria(item)) yield return item; }
 	}
 }

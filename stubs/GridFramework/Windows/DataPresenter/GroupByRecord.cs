@@ -6,14 +6,14 @@ namespace Infragistics.Windows.DataPresenter
 {
 	public partial class GroupByRecord : Record
 	{
-		public GroupByRecord() { }
+		public GroupByRecord() : base(null, null) { }
 		public object Value { get; set; }
 		public bool DoesRecordMatchGroup(Infragistics.Windows.DataPresenter.DataRecord p0) { return default; }
 		public void DirtyDescriptionWithSummaries() { }
 		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.SummaryResult> GetSummaryResults() { return default; }
 		public Infragistics.Windows.DataPresenter.RecordCollectionBase ChildRecords { get; set; }
 		public object CommonValueInternal { get; set; }
-		public GroupByRecord(object p0, Infragistics.Windows.DataPresenter.RecordCollectionBase p1, Infragistics.Windows.DataPresenter.GroupInfo p2) { }
+		public GroupByRecord(object p0, Infragistics.Windows.DataPresenter.RecordCollectionBase p1, Infragistics.Windows.DataPresenter.GroupInfo p2) : base(p0 as Infragistics.Windows.DataPresenter.FieldLayout, p1) { }
 		public static bool ShouldDisplaySummaries(Infragistics.Windows.DataPresenter.GroupByRecord p0) { return default; }
 		public Infragistics.Windows.DataPresenter.Field GroupByField { get; set; }
 		public string DescriptionWithSummaries { get; set; }

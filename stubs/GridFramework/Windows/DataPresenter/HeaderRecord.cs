@@ -6,7 +6,7 @@ namespace Infragistics.Windows.DataPresenter
 {
 	public partial class HeaderRecord : Record
 	{
-		public HeaderRecord() { }
+		public HeaderRecord() : base(null, null) { }
 		public Infragistics.Windows.DataPresenter.Record AttachedToRecord { get; set; }
 		internal override void SortChildren() { }
 		public override Infragistics.Windows.DataPresenter.Record GetAssociatedRecord() { return default; }

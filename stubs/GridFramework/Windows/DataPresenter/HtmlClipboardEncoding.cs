@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class HtmlClipboardEncoding
+	public partial class HtmlClipboardEncoding : ClipboardEncoding
 	{
 		public HtmlClipboardEncoding() { }
 	}

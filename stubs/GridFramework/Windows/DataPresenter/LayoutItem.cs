@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	internal partial class LayoutItem
+	internal partial class LayoutItem : Infragistics.Controls.Layouts.Primitives.ILayoutItem
 	{
 		public LayoutItem() { }
 		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
@@ -13,5 +13,6 @@ namespace Infragistics.Windows.DataPresenter
 		public virtual void SetPreferredWidth(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
 		public virtual void SetPreferredHeight(double value, Infragistics.Windows.DataPresenter.ItemSizeType type) { }
 		protected virtual System.Windows.Visibility GetVisibility() { return default; }
+		public System.Windows.Visibility Visibility { get; set; }
 	}
 }

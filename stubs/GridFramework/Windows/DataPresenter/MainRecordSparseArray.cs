@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class MainRecordSparseArray
+	public partial class MainRecordSparseArray : RecordSparseArrayBase
 	{
 		public MainRecordSparseArray() { }
 		public void DirtyScrollCount() { }

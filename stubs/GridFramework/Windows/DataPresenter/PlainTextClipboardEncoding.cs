@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class PlainTextClipboardEncoding
+	public partial class PlainTextClipboardEncoding : ClipboardEncoding
 	{
 		public PlainTextClipboardEncoding() { }
 		public PlainTextClipboardEncoding(string p0, string p1, string p2, char[] p3, string p4, System.Text.Encoding p5) { }

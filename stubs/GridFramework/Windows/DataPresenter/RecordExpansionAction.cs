@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class RecordExpansionAction : DataPresenterAction
+	internal partial class RecordExpansionAction : DataPresenterAction
 	{
 		public RecordExpansionAction() { }
 		public RecordExpansionAction(System.Collections.Generic.List<Infragistics.Windows.DataPresenter.Record> p0, bool p1) { }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class RecordFixedStateAction : DataPresenterAction
+	internal partial class RecordFixedStateAction : DataPresenterAction
 	{
 		public RecordFixedStateAction() { }
 		public RecordFixedStateAction(Infragistics.Windows.DataPresenter.Record[] p0, Infragistics.Windows.DataPresenter.FixedRecordLocation p1) { }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class RecordSparseArrayBase
+	public partial class RecordSparseArrayBase : Infragistics.Collections.SparseArray
 	{
 		public RecordSparseArrayBase() { }
 		public void Expand(int p0) { }

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class SingleCellValueAction : DataPresenterAction
+	internal partial class SingleCellValueAction : DataPresenterAction
 	{
 		public SingleCellValueAction() { }
 		public SingleCellValueAction(object p0, bool p1, Infragistics.Windows.DataPresenter.DataRecord p2, Infragistics.Windows.DataPresenter.Field p3, object p4, bool p5) { }

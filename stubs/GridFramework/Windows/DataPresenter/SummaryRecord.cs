@@ -6,9 +6,9 @@ namespace Infragistics.Windows.DataPresenter
 {
 	public partial class SummaryRecord : Record
 	{
-		public SummaryRecord() { }
+		public SummaryRecord() : base(null, null) { }
 		public System.Collections.Generic.IEnumerable<Infragistics.Windows.DataPresenter.SummaryResult> GetFixedSummaryResults(Infragistics.Windows.DataPresenter.Field p0, bool p1) { return default; }
-		public SummaryRecord(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1, object p2) { }
+		public SummaryRecord(Infragistics.Windows.DataPresenter.FieldLayout p0, object p1, object p2) : base(p0, null) { }
 		internal override void SortChildren() { }
 		public override Infragistics.Windows.DataPresenter.Record GetAssociatedRecord() { return default; }
 		internal override Infragistics.Windows.DataPresenter.RecordPresenter CreateRecordPresenter() { return default; }

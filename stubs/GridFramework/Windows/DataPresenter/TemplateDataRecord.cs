@@ -6,7 +6,7 @@ namespace Infragistics.Windows.DataPresenter
 {
 	public partial class TemplateDataRecord : DataRecord
 	{
-		public TemplateDataRecord() { }
-		public TemplateDataRecord(Infragistics.Windows.DataPresenter.FieldLayout p0, Infragistics.Windows.DataPresenter.RecordCollectionBase p1) { }
+		public TemplateDataRecord() : base(null, null) { }
+		public TemplateDataRecord(Infragistics.Windows.DataPresenter.FieldLayout p0, Infragistics.Windows.DataPresenter.RecordCollectionBase p1) : base(p0, p1) { }
 	}
 }

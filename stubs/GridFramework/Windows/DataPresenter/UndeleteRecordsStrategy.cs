@@ -19,7 +19,7 @@ namespace Infragistics.Windows.DataPresenter
 			public Infragistics.Windows.DataPresenter.RecordManager RecordManager { get; set; }
 		}
 		public bool RestoreDescendantActions { get; set; }
-		public System.Collections.Generic.Dictionary<object, Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo> ProvideDescendantMapping(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo> p0) { return default; }
+		public System.Collections.Generic.Dictionary<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo, object> ProvideDescendantMapping(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo> p0) { return default; }
 		public void ProcessUndeletedRecords(System.Collections.ObjectModel.ReadOnlyCollection<Infragistics.Windows.DataPresenter.DataRecord> p0) { }
 		public System.Collections.Generic.IDictionary<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo, object> Undelete(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo> p0) { return default; }
 		public bool CanUndelete(System.Collections.Generic.IList<Infragistics.Windows.DataPresenter.UndeleteRecordsStrategy.RecordInfo> p0) { return default; }

@@ -7,8 +7,8 @@ namespace Infragistics.Windows.DataPresenter
 	public partial class ViewBase : System.Windows.DependencyObject
 	{
 		public ViewBase() { }
-		public object VerticalScrollBarVisibility { get; set; }
-		public object HorizontalScrollBarVisibility { get; set; }
+		public System.Windows.Controls.ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
+		public System.Windows.Controls.ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
 		public object InterRecordSpacingY { get; set; }
 		public object InterRecordSpacingX { get; set; }
 		public bool IsLogicalFieldWidthResizingAllowed { get; set; }

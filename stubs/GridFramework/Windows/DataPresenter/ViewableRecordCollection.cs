@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class ViewableRecordCollection
+	public partial class ViewableRecordCollection : ReadOnlyRecordCollection
 	{
 		public ViewableRecordCollection() { }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;

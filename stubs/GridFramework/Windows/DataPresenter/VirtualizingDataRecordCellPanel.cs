@@ -9,7 +9,7 @@ namespace Infragistics.Windows.DataPresenter
 		public VirtualizingDataRecordCellPanel() { }
 		public void ReleaseCachedDimensions() { }
 		public void InitializeCachedDimensions() { }
-		public System.Windows.Point LayoutManagerSize { get; set; }
+		public System.Windows.Size LayoutManagerSize { get; set; }
 		public System.Windows.Vector GetFixedAreaOffset(Infragistics.Windows.DataPresenter.FixedFieldLocation p0, bool p1) { return default; }
 		public void GetFixedEdgeScrollState(out bool p0, out bool p1) { p0 = default; p1 = default; }
 		public static void ApplyTemplateRecursively(System.Windows.Controls.Control p0) { }
@@ -17,8 +17,8 @@ namespace Infragistics.Windows.DataPresenter
 		public void EnsureCellIsCreated(Infragistics.Windows.DataPresenter.Cell p0) { }
 		public Infragistics.Windows.DataPresenter.Field GetNearestCompatibleField(Infragistics.Windows.Selection.ISelectableItem p0, System.Windows.Point p1, Infragistics.Windows.DataPresenter.Field p2, Infragistics.Windows.DataPresenter.Record p3) { return default; }
 		public System.Windows.Rect GetInViewRect() { return default; }
-		public Infragistics.Windows.DataPresenter.VirtualizingDataRecordCellPanel GetResizeLayoutManager() { return default; }
-		public static object CoerceCellClip { get; set; }
+		public Infragistics.Windows.DataPresenter.FieldGridBagLayoutManager GetResizeLayoutManager() { return default; }
+		public static object CoerceCellClip(System.Windows.DependencyObject d, object value) { return value; }
 		public sbyte GetScrollableViewport(double p0, bool p1) { return default; }
 		public System.Collections.Generic.List<Infragistics.Windows.DataPresenter.Field> GetFieldsInView() { return default; }
 	}

@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.Editors
 {
-	public partial class SectionsCollection
+	public partial class SectionsCollection : System.Collections.Generic.List<object>
 	{
 		public SectionsCollection() { }
 	}

@@ -7,8 +7,8 @@ namespace Infragistics.Windows.Helpers
 	public partial class HashSet : System.Collections.Generic.HashSet<object>
 	{
 		public HashSet() { }
-		public void AddItems(object p0) { }
-		public bool Exists(object p0) { return default; }
-		public Infragistics.Windows.DataPresenter.GridUtilities.MethodDelegate[] ToArray<T>() { return default; }
+		public void AddItems(System.Collections.IEnumerable items) { foreach (object item in items) this.Add(item); }
+		public bool Exists(object item) { return this.Contains(item); }
+		public T[] ToArray<T>() { T[] array = new T[this.Count]; int i = 0; foreach (object item in this) array[i++] = (T)item; return array; }
 	}
 }

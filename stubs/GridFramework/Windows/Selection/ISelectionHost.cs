@@ -6,11 +6,8 @@ namespace Infragistics.Windows.Selection
 {
 	public interface ISelectionHost
 	{
-		Infragistics.Windows.Selection.ISelectableItem GetPivotItem(Infragistics.Windows.Selection.ISelectableItem p0);
 		Infragistics.Windows.Selection.ISelectableItem GetNearestCompatibleItem(Infragistics.Windows.Selection.ISelectableItem p0, System.Windows.Input.MouseEventArgs p1);
-		Infragistics.Windows.Selection.SelectionStrategyBase GetSelectionStrategyForItem(Infragistics.Windows.DataPresenter.Cell p0);
 		bool IsItemSelectableWithCurrentSelection(Infragistics.Windows.Selection.ISelectableItem item);
-		void SetPivotItem(Infragistics.Windows.DataPresenter.Field p0, bool p1);
 		Infragistics.Windows.Selection.ISelectableItem GetPivotItem(Infragistics.Windows.Selection.ISelectableItem item);
 		Infragistics.Windows.Scrolling.AutoScrollInfo GetAutoScrollInfo(Infragistics.Windows.Selection.ISelectableItem item);
 		void EnterSnakingMode(Infragistics.Windows.Selection.ISelectableItem item);

@@ -8,7 +8,7 @@ namespace Infragistics.Windows.Selection
 	{
 		public SelectionStrategyBase() { }
 		public bool IsMultiSelect { get; set; }
-		public void SelectItemViaKeyboard(object p0, bool p1, bool p2, bool p3) { }
+		public bool SelectItemViaKeyboard(object p0, bool p1, bool p2, bool p3) { return default; }
 		public bool IsSingleSelect { get; set; }
 		public bool CanItemBeNavigatedTo(Infragistics.Windows.DataPresenter.Cell p0, bool p1, bool p2) { return default; }
 	}

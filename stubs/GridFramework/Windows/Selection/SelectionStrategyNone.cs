@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.Selection
 {
-	public partial class SelectionStrategyNone
+	public partial class SelectionStrategyNone : SelectionStrategyBase
 	{
 		public SelectionStrategyNone() { }
 		public SelectionStrategyNone(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }

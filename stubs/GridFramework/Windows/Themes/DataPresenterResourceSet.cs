@@ -10,7 +10,7 @@ namespace Infragistics.Windows.Themes
 		public static System.Windows.Style ExpandableFieldRecordPresenter { get; set; }
 		public static System.Windows.Style DataRecordPresenter { get; set; }
 		public static System.Windows.Style SummaryRecordPresenter { get; set; }
-		public static Infragistics.Windows.Themes.ResourceSetLocator Location { get; set; }
+		public static Infragistics.Windows.Themes.ResourceSetLocator Location { get; } = new Infragistics.Windows.Themes.ResourceSetLocator { Grouping = "DataPresenter" };
 		public static System.Windows.Style GroupByRecordPresenter { get; set; }
 	}
 }

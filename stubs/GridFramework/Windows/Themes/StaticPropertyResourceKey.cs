@@ -4,9 +4,10 @@ using System;
 
 namespace Infragistics.Windows.Themes
 {
-	public partial class StaticPropertyResourceKey
+	public partial class StaticPropertyResourceKey : System.Windows.ResourceKey
 	{
 		public StaticPropertyResourceKey() { }
 		public StaticPropertyResourceKey(System.Type p0, string p1) { }
+		public override System.Reflection.Assembly Assembly { get { return default; } }
 	}
 }

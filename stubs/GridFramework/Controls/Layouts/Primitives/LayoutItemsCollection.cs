@@ -6,7 +6,7 @@ namespace Infragistics.Controls.Layouts.Primitives
 {
 	public class LayoutItemsCollection : List<ILayoutItem>
 	{
-		private Dictionary<ILayoutItem, object> _constraints = new Dictionary<ILayoutItem, object>();
+		private Dictionary<object, object> _constraints = new Dictionary<object, object>();
 
 		public void Add(ILayoutItem item, object constraint)
 		{

@@ -6,7 +6,6 @@ namespace Infragistics.Windows.Automation.Peers.DataPresenter
 {
 	public partial class DataPresenterBaseAutomationPeer : System.Windows.Automation.Peers.FrameworkElementAutomationPeer
 	{
-		public DataPresenterBaseAutomationPeer() { }
-		public DataPresenterBaseAutomationPeer(Infragistics.Windows.DataPresenter.DataPresenterBase p0) { }
+		public DataPresenterBaseAutomationPeer(Infragistics.Windows.DataPresenter.DataPresenterBase p0) : base(p0) { }
 	}
 }

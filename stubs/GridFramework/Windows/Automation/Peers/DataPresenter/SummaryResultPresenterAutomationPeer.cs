@@ -6,7 +6,6 @@ namespace Infragistics.Windows.Automation.Peers.DataPresenter
 {
 	public partial class SummaryResultPresenterAutomationPeer : System.Windows.Automation.Peers.FrameworkElementAutomationPeer
 	{
-		public SummaryResultPresenterAutomationPeer() { }
-		public SummaryResultPresenterAutomationPeer(Infragistics.Windows.DataPresenter.SummaryResultPresenter p0) { }
+		public SummaryResultPresenterAutomationPeer(Infragistics.Windows.DataPresenter.SummaryResultPresenter p0) : base(p0) { }
 	}
 }
