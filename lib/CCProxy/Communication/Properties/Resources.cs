@@ -36,7 +36,7 @@ namespace Obtato.CommonApp.CCProxy.Communication.Properties
         public static string MMFNameUserID { get { return "Obtato.CommonApp.UserID"; } }
 
         /// <summary>未ログイン時のユーザーフォルダ名</summary>
-        public static string NonLoginUserFolder { get { return "NonLoginUser"; } }
+        public static string NonLoginUserFolder { get { return "NotLogin"; } }
 
         /// <summary>OL連携サービスの既定 URL（この端末）</summary>
         public static string OLRenkeiSvcUrlRoot { get { return "https://localhost/OLRenkei/OLRenkeiService.svc"; } }
