@@ -6,9 +6,12 @@
 namespace Obtato.MessageCenter.Client
 {
     using System;
+    using System.Collections.Generic;
+    using System.Linq;
     using System.Windows.Threading;
     using Obtato.Drive.OLRenkei.Interface;
     using Obtato.Drive.OLRenkei.Interface.DotNet35;
+    using Obtato.MessageCenter.Client.Model;
     using Obtato.MessageCenter.Client.OLRenkei.Model;
 
     /// <summary>
@@ -45,6 +48,7 @@ namespace Obtato.MessageCenter.Client
             this.model = model;
             this.owner = owner;
             this.CloseDatailCommand = new DelegateCommand(() => this.IsSelected = false);
+            this.PostMessageCommand = new DelegateCommand<object>(this.PostMessage);
         }
 
         public event EventHandler IsExpandedChanged;
@@ -329,7 +333,13 @@ namespace Obtato.MessageCenter.Client
         {
             this.EndAutoRefreshing();
             this.autoRefreshTimer = new DispatcherTimer { Interval = AutoRefreshInterval };
-            this.autoRefreshTimer.Tick += (s, e) => this.owner.Message.RefreshDiffMessage(this.Kind.ToString(), this.DataId);
+            this.autoRefreshTimer.Tick += (s, e) =>
+            {
+                if (this.owner.Message.RefreshDiffMessage(this.Kind.ToString(), this.DataId))
+                {
+                    this.OnPropertyChanged("Messages");
+                }
+            };
             this.autoRefreshTimer.Start();
         }
 
@@ -340,6 +350,25 @@ namespace Obtato.MessageCenter.Client
                 this.autoRefreshTimer.Stop();
                 this.autoRefreshTimer = null;
             }
+        }
+
+        /// <summary>
+        /// このデータのコメント（表示のたびに取り直す写し）
+        /// </summary>
+        public IList<DataMessageDetail> Messages
+        {
+            get { return this.owner.Message.GetMessages(string.Format("{0}:{1}", this.Kind, this.DataId)).ToList(); }
+        }
+
+        /// <summary>
+        /// コメントを投稿するコマンド（引数: 入力したテキスト）
+        /// </summary>
+        public DelegateCommand<object> PostMessageCommand { get; private set; }
+
+        private void PostMessage(object text)
+        {
+            this.owner.Message.PostMessage(this.Kind.ToString(), this.DataId, new FormedMessage(text as string));
+            this.OnPropertyChanged("Messages");
         }
 
         private void Update(string userId, ObtatoDriveDataModel data)
