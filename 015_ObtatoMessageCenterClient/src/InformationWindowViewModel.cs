@@ -34,6 +34,8 @@ namespace Obtato.MessageCenter.Client
     {
         private bool isOpenDataOpened;
 
+        private string searchText;
+
         private OpenProductViewModel openProductViewModel;
 
         private IPlugin[] plugins;
@@ -171,7 +173,15 @@ namespace Obtato.MessageCenter.Client
         /// <summary>
         /// 検索の入力
         /// </summary>
-        public string SearchText { get; set; }
+        public string SearchText
+        {
+            get { return this.searchText; }
+            set
+            {
+                this.searchText = value;
+                this.OnPropertyChanged("SearchCandidates");
+            }
+        }
 
         /// <summary>
         /// 検索の候補（共有データ）
