@@ -1,12 +1,9 @@
-// Stand-in for the grid vendor's Infragistics.Windows.Controls.ItemContainerGenerationMode (its assembly is not available): the members
-// the copied grid code uses, with plain bodies.
-using System;
-
+// Stand-in for the grid vendor's Infragistics.Windows.Controls.ItemContainerGenerationMode (its assembly
+// is not available): the value the copied grid code uses.
 namespace Infragistics.Windows.Controls
 {
-	public partial class ItemContainerGenerationMode
+	public enum ItemContainerGenerationMode
 	{
-		public ItemContainerGenerationMode() { }
-		public static object Recycle { get; set; }
+		Recycle,
 	}
 }

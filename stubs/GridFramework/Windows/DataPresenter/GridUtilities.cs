@@ -76,7 +76,7 @@ namespace Infragistics.Windows.DataPresenter
 		public delegate void MethodDelegate();
 		public static Infragistics.Windows.DataPresenter.RecordManager GetFieldRecordManager(System.Windows.FrameworkElement p0, Infragistics.Windows.DataPresenter.Field p1, bool p2) { return default; }
 		public static Infragistics.Windows.DataPresenter.FieldLayout GetFieldLayout(Infragistics.Windows.Selection.ISelectableItem p0) { return default; }
-		public static System.Windows.ValidateValueCallback ValidateNonNegativeInt { get; }
+		public static bool ValidateNonNegativeInt(object value) { return value is int && (int)value >= 0; }
 		public static Infragistics.Windows.DataPresenter.ExpansionIndicator GetExpansionIndicator(Infragistics.Windows.DataPresenter.RecordPresenter p0) { return default; }
 		public static bool IsVariableHeightRecordMode(Infragistics.Windows.DataPresenter.DataRecordSizingMode p0) { return default; }
 		public static int GetCount(System.Collections.IEnumerable items) { int count = 0; if (items != null) foreach (object item in items) count++; return count; }

@@ -8,8 +8,8 @@ namespace Infragistics.Windows.Themes
 	{
 		public ThemeManager() { }
 		public static void RegisterGroupings(System.Type p0, object p1, object p2, object p3) { }
-		public static System.Windows.RoutedEvent ThemeChangedEvent { get; set; }
-		public static System.Windows.DependencyProperty ThemeProperty { get; set; }
+		public static readonly System.Windows.RoutedEvent ThemeChangedEvent = System.Windows.EventManager.RegisterRoutedEvent("ThemeChanged", System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.RoutedPropertyChangedEventHandler<string>), typeof(ThemeManager));
+		public static readonly System.Windows.DependencyProperty ThemeProperty = System.Windows.DependencyProperty.RegisterAttached("Theme", typeof(string), typeof(ThemeManager), new System.Windows.FrameworkPropertyMetadata(null, System.Windows.FrameworkPropertyMetadataOptions.Inherits));
 		public static System.Windows.ResourceDictionary GetResourceSet(string p0, object p1) { return default; }
 	}
 }
