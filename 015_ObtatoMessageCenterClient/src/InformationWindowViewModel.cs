@@ -168,23 +168,40 @@ namespace Obtato.MessageCenter.Client
         /// </summary>
         public bool IsSkipWindowActive { get; set; }
 
+        private string searchText;
+
         /// <summary>
         /// 検索の入力
         /// </summary>
-        public string SearchText { get; set; }
+        public string SearchText
+        {
+            get { return this.searchText; }
+            set
+            {
+                this.searchText = value;
+                this.OnPropertyChanged("SearchText");
+                this.OnPropertyChanged("SearchCandidates");
+            }
+        }
 
         /// <summary>
-        /// 検索の候補（共有データ）
+        /// 検索の候補：入力した語（FAQ の検索）と、名前か事業所に入力した語を含む共有データ
         /// </summary>
         public IEnumerable<SearchCandidate> SearchCandidates
         {
             get
             {
                 var text = this.SearchText ?? string.Empty;
-                return this.OpenDataViewModel.ObtatoDriveDataViewModels
+                var candidates = new List<SearchCandidate>();
+                if (text.Length > 0)
+                {
+                    candidates.Add(new SearchCandidate(text));
+                }
+
+                candidates.AddRange(this.OpenDataViewModel.ObtatoDriveDataViewModels
                     .Where(d => (d.DisplayDataName ?? string.Empty).Contains(text) || (d.DisplayOfficeName ?? string.Empty).Contains(text))
-                    .Select(d => new SearchCandidate(d))
-                    .ToList();
+                    .Select(d => new SearchCandidate(d)));
+                return candidates;
             }
         }
 
@@ -203,7 +220,7 @@ namespace Obtato.MessageCenter.Client
         public DelegateCommand<object> OpenProductCommand { get; private set; }
 
         /// <summary>
-        /// 選択した検索の候補の共有データを開く
+        /// 選択した検索の候補（選択がなければ入力した語）を開く
         /// </summary>
         public DelegateCommand SearchCommand { get; private set; }
 
@@ -312,14 +329,21 @@ namespace Obtato.MessageCenter.Client
 
         private void Search()
         {
-            var candidate = this.SelectedSearchCandidate;
-            if (candidate == null || candidate.Data == null)
+            var candidate = this.SelectedSearchCandidate ?? this.SearchCandidates.FirstOrDefault();
+            if (candidate == null)
             {
                 return;
             }
 
-            this.IsOpenDataOpened = true;
-            this.OpenDataViewModel.ShowDataAndOpenDatail(candidate.Data);
+            if (candidate.IsData)
+            {
+                this.IsOpenDataOpened = true;
+                this.OpenDataViewModel.ShowDataAndOpenDatail(candidate.Data);
+            }
+            else if (!string.IsNullOrEmpty(this.UrlManager.FAQSearchURL))
+            {
+                ShowWebUtility.ShowWeb(this.UrlManager.FAQSearchURL + Uri.EscapeDataString(candidate.Title), 61405, 2001, Properties.Resources.L61405_2000);
+            }
         }
 
         private void NotifyLoginToPlugins()

@@ -28,6 +28,14 @@ namespace Obtato.MessageCenter.Client
             get { return this.Get("CommonDataPageURL"); }
         }
 
+        /// <summary>
+        /// FAQ の検索（末尾に検索語を付ける）
+        /// </summary>
+        public string FAQSearchURL
+        {
+            get { return this.Get("FAQSearchURL"); }
+        }
+
         public string FAQURL_Aoiro
         {
             get { return this.Get("FAQURL_Aoiro"); }
