@@ -34,6 +34,8 @@ namespace Obtato.MessageCenter.Client
     {
         private bool isOpenDataOpened;
 
+        private string searchText;
+
         private OpenProductViewModel openProductViewModel;
 
         private IPlugin[] plugins;
