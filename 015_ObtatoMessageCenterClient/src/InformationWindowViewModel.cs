@@ -34,8 +34,6 @@ namespace Obtato.MessageCenter.Client
     {
         private bool isOpenDataOpened;
 
-        private string searchText;
-
         private OpenProductViewModel openProductViewModel;
 
         private IPlugin[] plugins;
