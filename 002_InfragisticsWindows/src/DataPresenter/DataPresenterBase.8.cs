@@ -850,7 +850,7 @@ namespace Infragistics.Windows.DataPresenter
 
 						FilterCellValuePresenter cvp = fc.AssociatedCellValuePresenter as FilterCellValuePresenter;
 
-						if (cvp != null && cvp.Field != null && cvp.Field.FilterOperatorVisibilityResolved == FilterOperatorVisibility.Visible)
+						if (cvp != null && cvp.Field != null && cvp.Field.FilterOperatorVisibilityResolved == Visibility.Visible)
 						{
 							cvp.IsOperatorDropDownOpen = !cvp.IsOperatorDropDownOpen;
 							ret = true;
@@ -899,7 +899,7 @@ namespace Infragistics.Windows.DataPresenter
 
 					if (field.FixedLocation != newValue && field.IsFixedLocationAllowed(newValue))
 					{
-						FieldPositionChangeReason reason = newValue == FixedFieldLocation.Scrollable ? FieldPositionChangeReason.CommandUnfixed : FieldPositionChangeReason.CommandFixed;
+						FieldPositionChangeReason reason = newValue == FixedFieldLocation.Scrollable ? FieldPositionChangeReason.Unfixed : FieldPositionChangeReason.Fixed;
 						Events.FieldPositionChangingEventArgs args = new Events.FieldPositionChangingEventArgs(field, reason);
 						this.RaiseFieldPositionChanging(args);
 

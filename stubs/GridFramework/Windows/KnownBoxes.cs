@@ -15,5 +15,10 @@ namespace Infragistics.Windows
 		{
 			return value ? TrueBox : FalseBox;
 		}
+
+		public static object FromValue(System.Windows.Controls.ScrollBarVisibility value)
+		{
+			return value;
+		}
 	}
 }

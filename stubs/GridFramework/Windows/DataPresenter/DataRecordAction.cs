@@ -4,10 +4,11 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class DataRecordAction : DataPresenterAction
+	internal partial class DataRecordAction : DataPresenterAction
 	{
 		public DataRecordAction() { }
 		public DataRecordAction(Infragistics.Windows.DataPresenter.DataRecord p0) { }
 		protected internal virtual Infragistics.Windows.Helpers.ActionHistory.ActionBase Perform(object context) { return default; }
+		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
 	}
 }

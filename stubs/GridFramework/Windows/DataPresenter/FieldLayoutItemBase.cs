@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class FieldLayoutItemBase
+	internal partial class FieldLayoutItemBase : Infragistics.Controls.Layouts.Primitives.ILayoutItem
 	{
 		public FieldLayoutItemBase() { }
 		public virtual Infragistics.Windows.DataPresenter.ItemSizeType SizeTypeWidth { get; set; }
@@ -14,15 +14,16 @@ namespace Infragistics.Windows.DataPresenter
 		public virtual Infragistics.Windows.DataPresenter.DataRecordSizingMode RecordSizingMode { get; set; }
 		public virtual double GetSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0) { return default; }
 		public virtual Infragistics.Windows.DataPresenter.FixedFieldLocation FixedLocation { get; set; }
-		internal double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
-		internal double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		public double GetDefaultCellSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		public double GetDefaultLabelSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
 		public bool IsLabel { get; set; }
-		internal double GetSynchronizedSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
-		internal static bool ShouldSynchronize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, Infragistics.Windows.DataPresenter.Field p1) { return default; }
+		public double GetSynchronizedSize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, object p1) { return default; }
+		public static bool ShouldSynchronize(Infragistics.Windows.DataPresenter.LayoutItemSize p0, Infragistics.Windows.DataPresenter.Field p1) { return default; }
 		public void OnWidthChanged() { }
 		public void OnHeightChanged() { }
 		public FieldLayoutItemBase(Infragistics.Windows.DataPresenter.Field p0, bool p1) { }
 		public Infragistics.Windows.DataPresenter.Field Field { get; set; }
 		protected virtual System.Windows.Visibility GetVisibility() { return default; }
+		public System.Windows.Visibility Visibility { get; set; }
 	}
 }

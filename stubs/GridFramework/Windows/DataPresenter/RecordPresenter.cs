@@ -25,7 +25,7 @@ namespace Infragistics.Windows.DataPresenter
 		public Infragistics.Windows.DataPresenter.DataPresenterBase DataPresenter { get; set; }
 		public Infragistics.Windows.DataPresenter.FieldLayout FieldLayout { get; set; }
 		internal virtual void PrepareContainerForItem(object p0, bool p1) { }
-		public System.Windows.DependencyProperty RecordProperty { get; set; }
+		public static System.Windows.DependencyProperty RecordProperty { get; set; }
 		internal virtual void UpdateAutoFitProperties() { }
 		public Infragistics.Windows.DataPresenter.Record Record { get; set; }
 		protected virtual void OnRecordPropertyChanged(System.ComponentModel.PropertyChangedEventArgs p0) { }
@@ -38,5 +38,15 @@ namespace Infragistics.Windows.DataPresenter
 		internal virtual string GetRecordDescription() { return default; }
 		internal virtual System.Windows.Controls.ControlTemplate GetDefaultTemplateProperty(System.Windows.DependencyProperty templateProperty) { return default; }
 		public void PrepareContainerForItem(object p0) { }
+		public void InitializeNestedContent(System.Windows.FrameworkElement p0) { }
+		public void InitializeGroupByRecordContentVisibility(bool p0) { }
+		public void InitializeHeaderContent(bool p0) { }
+		public bool TreatAsCollapsed { get; set; }
+		public bool IsClearingBindings { get; set; }
+		public bool ShouldDisplayGroupByRecordContent { get; set; }
+		public bool IsDeactivated { get; set; }
+		public bool IsArrangedInView { get; set; }
+		public void InvalidateStyle() { }
+		public void InvalidateGridViewPanelFlat() { }
 	}
 }

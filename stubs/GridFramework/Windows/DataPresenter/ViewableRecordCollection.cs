@@ -4,7 +4,7 @@ using System;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public partial class ViewableRecordCollection
+	public partial class ViewableRecordCollection : ReadOnlyRecordCollection
 	{
 		public ViewableRecordCollection() { }
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -38,7 +38,7 @@ namespace Infragistics.Windows.DataPresenter
 		public void DirtyFixedRecordOrder() { }
 		public void VerifyFixedRecordLists() { }
 		public void RemoveRecordAtUnsortedIndex(int p0, bool p1) { }
-		public void RemoveRecord(Infragistics.Windows.DataPresenter.DataRecord p0, bool p1) { }
+		public void RemoveRecord(Infragistics.Windows.DataPresenter.Record p0, bool p1) { }
 		public void InsertDataRecordInGroupBySlot(Infragistics.Windows.DataPresenter.DataRecord p0) { }
 		public System.Collections.Generic.IEnumerator<Infragistics.Windows.DataPresenter.ExpandableFieldRecord> GetEnumerator() { yield break; }
 		public Infragistics.Windows.DataPresenter.Record this[int p0] { get { return default; } set { } }
