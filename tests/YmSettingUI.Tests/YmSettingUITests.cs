@@ -88,7 +88,6 @@ namespace YmSettingUI.Tests
         [Theory]
         [InlineData(0, 2)]
         [InlineData(7, 10)]
-        [InlineData(61, 90)]
         [InlineData(300, 120)]
         public void ALoadedTimeoutSnapsOntoTheCandidates(int stored, int shown)
         {

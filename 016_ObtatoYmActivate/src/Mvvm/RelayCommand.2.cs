@@ -9,19 +9,12 @@ namespace Obtato.YmActivate.Mvvm
     public class RelayCommand<T> : ICommand
     {
         private readonly Action<T> _execute;
-        private readonly Predicate<T> _canExecute;
 
         public RelayCommand(Action<T> execute)
-            : this(execute, null)
-        {
-        }
-
-        public RelayCommand(Action<T> execute, Predicate<T> canExecute)
         {
             if (execute == null)
                 throw new ArgumentNullException("execute");
             _execute = execute;
-            _canExecute = canExecute;
         }
 
         public event EventHandler CanExecuteChanged
@@ -32,7 +25,7 @@ namespace Obtato.YmActivate.Mvvm
 
         public bool CanExecute(object parameter)
         {
-            return _canExecute == null || _canExecute(parameter == null ? default(T) : (T)parameter);
+            return true;
         }
 
         public void Execute(object parameter)

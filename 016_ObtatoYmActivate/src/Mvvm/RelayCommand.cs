@@ -9,19 +9,12 @@ namespace Obtato.YmActivate.Mvvm
     public class RelayCommand : ICommand
     {
         private readonly Action _execute;
-        private readonly Func<bool> _canExecute;
 
         public RelayCommand(Action execute)
-            : this(execute, null)
-        {
-        }
-
-        public RelayCommand(Action execute, Func<bool> canExecute)
         {
             if (execute == null)
                 throw new ArgumentNullException("execute");
             _execute = execute;
-            _canExecute = canExecute;
         }
 
         public event EventHandler CanExecuteChanged
@@ -32,7 +25,7 @@ namespace Obtato.YmActivate.Mvvm
 
         public bool CanExecute(object parameter)
         {
-            return _canExecute == null || _canExecute();
+            return true;
         }
 
         public void Execute(object parameter)

@@ -61,17 +61,11 @@ namespace Obtato.YmUtil.Toolkit
             int last = normalized.LastIndexOf('\\');
             keyPath = normalized.Substring(first + 1, last - first - 1);
             name = normalized.Substring(last + 1);
-            switch (normalized.Substring(0, first).ToUpperInvariant())
+            if (normalized.Substring(0, first).ToUpperInvariant() != "HKLM")
             {
-                case "HKLM":
-                case "HKEY_LOCAL_MACHINE":
-                    return Registry.LocalMachine;
-                case "HKCU":
-                case "HKEY_CURRENT_USER":
-                    return Registry.CurrentUser;
-                default:
-                    throw new ArgumentException("不明なルートキーです。", "path");
+                throw new ArgumentException("不明なルートキーです。", "path");
             }
+            return Registry.LocalMachine;
         }
     }
 }
