@@ -12,25 +12,16 @@ namespace Obtato.MessageCenter.Client.Model
         {
             this.Id = info.CommentId;
             this.Date = info.CommentDateTime;
-            this.GroupName = info.GroupName;
             this.UserName = info.UserName;
             this.Text = info.CommentText;
-            this.IsMine = !string.IsNullOrEmpty(myObtatoId) && info.ObtatoId == myObtatoId;
         }
 
         public Guid Id { get; private set; }
 
         public DateTime Date { get; private set; }
 
-        public string GroupName { get; private set; }
-
         public string UserName { get; private set; }
 
         public string Text { get; private set; }
-
-        /// <summary>
-        /// 自分のコメントかどうか
-        /// </summary>
-        public bool IsMine { get; private set; }
     }
 }

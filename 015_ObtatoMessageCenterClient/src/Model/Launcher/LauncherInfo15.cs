@@ -12,17 +12,14 @@ namespace Obtato.MessageCenter.Client.Model.Launcher
     {
         #region コンストラクタ(非公開)
 
-        private LauncherInfo15(Guid productGuid, ProductInfoItem productInfoItem)
+        private LauncherInfo15(ProductInfoItem productInfoItem)
             : base(productInfoItem)
         {
-            this.ProductGuid = productGuid;
         }
 
         #endregion
 
         #region プロパティ
-
-        public Guid ProductGuid { get; private set; }
 
         public override string ProductPath { get; protected set; }
 
@@ -41,7 +38,7 @@ namespace Obtato.MessageCenter.Client.Model.Launcher
                 ProductInfoItem item;
                 if (!string.IsNullOrEmpty(i.ExePath) && Guid.TryParse(i.ProductCode, out guid) && GuidTable.Instance.Table.TryGetValue(guid, out item))
                 {
-                    var info = new LauncherInfo15(guid, new ProductInfoItem(item.Code, item.Generation, item.Category, item.Name, item.FaqVersionCode, item.AdditionalFaqVersionCode));
+                    var info = new LauncherInfo15(new ProductInfoItem(item.Code, item.Generation, item.Category, item.Name, item.FaqVersionCode, item.AdditionalFaqVersionCode));
                     info.ProductPath = i.ExePath;
                     launchInfos.Add(info);
                 }
