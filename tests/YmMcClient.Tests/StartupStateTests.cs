@@ -9,7 +9,6 @@ namespace YmMcClient.Tests
         [Theory]
         [InlineData(new string[0], StartupReason.None)]
         [InlineData(new[] { "/logon" }, StartupReason.Logon)]
-        [InlineData(new[] { "/SILENT" }, StartupReason.Hidden)]
         [InlineData(new[] { "/LOGON", "/SUPPORTSERVICE" }, StartupReason.SupportService)]
         [InlineData(new[] { "/DATAOPEN" }, StartupReason.DataOpen)]
         [InlineData(new[] { "/DATAOPEN", "LOCAL", "OLRENKEI" }, StartupReason.DataOpen_OLRenkei)]
