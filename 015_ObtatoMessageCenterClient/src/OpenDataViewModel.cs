@@ -20,6 +20,9 @@ using Obtato.MessageCenter.Client.Properties;
 
 namespace Obtato.MessageCenter.Client
 {
+    // Common: the OL renkei helper class, not the namespace Obtato.MessageCenter.Common
+    using Common = Obtato.MessageCenter.Client.OLRenkei.Common;
+
     public class OpenDataViewModel : ViewModelBase
     {
         //ObtatoDrive用#-------------------------------------------------------------------
@@ -376,7 +379,7 @@ namespace Obtato.MessageCenter.Client
                 mode = (RefreshMode)param;
             }
 
-            var dt = OLRenkei.Common.Instance.DtVersion;
+            var dt = Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             //強制更新の場合、リフレッシュフラグ有効
@@ -393,7 +396,7 @@ namespace Obtato.MessageCenter.Client
         private void execGetListCommandYd(object param)
         {
             var dispatcher = (Dispatcher)param;
-            var dt = OLRenkei.Common.Instance.DtVersion;
+            var dt = Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             //GetListの実行
@@ -408,7 +411,7 @@ namespace Obtato.MessageCenter.Client
                 return;
             }
 
-            var dt = OLRenkei.Common.Instance.DtVersion;
+            var dt = Common.Instance.DtVersion;
             var ydd = (ObtatoDriveDataViewModel)param;
             var call = new DelegateCtrlProgress(CtrlProgress);
             
@@ -427,7 +430,7 @@ namespace Obtato.MessageCenter.Client
                 return;
             }
 
-            var li = OLRenkei.Common.GetLoginInfo();
+            var li = Common.GetLoginInfo();
             var ydd = (ObtatoDriveDataViewModel)param;
             var excUserObtatoId = ydd.ExclusiveUserObtatoId;
             //自分自身の場合
@@ -435,7 +438,7 @@ namespace Obtato.MessageCenter.Client
             {
                 if (MessageBox.Show(Obtato.MessageCenter.Client.Properties.Resources.M003, "サンプル マイポータル", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) != MessageBoxResult.No)
                 {
-                    var dt = OLRenkei.Common.Instance.DtVersion;
+                    var dt = Common.Instance.DtVersion;
                     var call = new DelegateCtrlProgress(CtrlProgress);
 
                     //GrabLockからOpenの呼出が安全なのでGrabLockに対して処理を行っています。
@@ -461,7 +464,7 @@ namespace Obtato.MessageCenter.Client
             }
 
             var ydd = (ObtatoDriveDataViewModel)param;
-            var dt = OLRenkei.Common.Instance.DtVersion;
+            var dt = Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             var bts = new BackTemporarySave(dt, ydd, this.UpdateOLData, call);
@@ -478,7 +481,7 @@ namespace Obtato.MessageCenter.Client
             }
 
             var ydd = (ObtatoDriveDataViewModel)param;
-            var dt = OLRenkei.Common.Instance.DtVersion;
+            var dt = Common.Instance.DtVersion;
             var call = new DelegateCtrlProgress(CtrlProgress);
 
             var dl = new Download(dt, ydd, call);
@@ -563,7 +566,7 @@ namespace Obtato.MessageCenter.Client
 
             if (MessageBox.Show(string.Format(Obtato.MessageCenter.Client.Properties.Resources.M002, ydd.ExclusiveUserLastName, ydd.ExclusiveUserFirstName), "サンプル マイポータル", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.Yes)
             {
-                var dt = OLRenkei.Common.Instance.DtVersion;
+                var dt = Common.Instance.DtVersion;
                 var call = new DelegateCtrlProgress(CtrlProgress);
 
                 var disCmd = new Discard(dt, ydd, this.UpdateOLData, call);
@@ -600,7 +603,7 @@ namespace Obtato.MessageCenter.Client
         /// </summary>
         public void UpdateList(object sender, BgUpdateEventArgs e)
         {
-            var lInfo = OLRenkei.Common.GetLoginInfo();
+            var lInfo = Common.GetLoginInfo();
 
             if (e.OlydLstDataList != null)  //Obtato Drive一覧
             {
@@ -695,7 +698,7 @@ namespace Obtato.MessageCenter.Client
                 //Upload中で変化があったものを更新する
                 lock (this.obtatoDriveDataViewModels)
                 {
-                    foreach (ConfigFileData data in ConfigFileInfo.GetDataList(OLRenkei.Common.EncodeString(lInfo.UserId)).Where(t => t.UploadRequest != null).ToList())
+                    foreach (ConfigFileData data in ConfigFileInfo.GetDataList(Common.EncodeString(lInfo.UserId)).Where(t => t.UploadRequest != null).ToList())
                     {
                         foreach (ObtatoDriveDataViewModel item in this.obtatoDriveDataViewModels)
                         {
@@ -718,7 +721,7 @@ namespace Obtato.MessageCenter.Client
         {
             if ((this.isUploadStart == false) && Application.Current.MainWindow != null )
             {
-                var dt = OLRenkei.Common.Instance.DtVersion;
+                var dt = Common.Instance.DtVersion;
                 var call = new DelegateCtrlProgress(CtrlProgress);
 
                 this.isUploadStart = true;
@@ -917,7 +920,7 @@ namespace Obtato.MessageCenter.Client
         public void UpdateOLData(object sender, BgUpdateEventArgs e)
         {
             var olData = ToYDDM(e.OlydData);
-            var userId = OLRenkei.Common.GetLoginInfo().UserId;
+            var userId = Common.GetLoginInfo().UserId;
             lock (this.obtatoDriveDataViewModels)
             {
                 foreach (var ydd in this.obtatoDriveDataViewModels)
@@ -949,7 +952,7 @@ namespace Obtato.MessageCenter.Client
                 groupKey = string.Format("{0}-{1}", e.OlydLstDataList[0].Kind, e.OlydLstDataList[0].BusinessGroupId);
             }
 
-            var userId = OLRenkei.Common.GetLoginInfo().UserId;
+            var userId = Common.GetLoginInfo().UserId;
             lock (this.obtatoDriveDataViewModels)
             {
                 foreach (var ydd in this.obtatoDriveDataViewModels)

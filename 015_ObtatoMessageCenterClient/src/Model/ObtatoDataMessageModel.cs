@@ -18,6 +18,9 @@ using Obtato.MessageCenter.Client.Properties;
 
 namespace Obtato.MessageCenter.Client.Model
 {
+    // Common: the OL renkei helper class, not the namespace Obtato.MessageCenter.Common
+    using Common = Obtato.MessageCenter.Client.OLRenkei.Common;
+
     public class ObtatoDataMessageModel
     {
         //ObtatoDriveAPIのStatusCode定数（200:正常終了）
@@ -237,7 +240,7 @@ namespace Obtato.MessageCenter.Client.Model
 
                 // The old threads are cleared only after the call and the parsing succeed, so a
                 // failed full fetch keeps what was loaded before.
-                var data = OLRenkei.Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
+                var data = Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
 
                 //全件取得で最新の内容をセットするため、取得済みの情報をクリアする
                 this.messages.Clear();
@@ -266,7 +269,7 @@ namespace Obtato.MessageCenter.Client.Model
                     throw new Exception(string.Format("ObtatoDriveApi.GetSabunComment {0}", GetObtatoDriveApiErrorString(res.HeaderInfo)));
                 }
 
-                var data = OLRenkei.Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
+                var data = Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
 
                 this.UpdateMessageInfo(myObtatoId, data);
             }
@@ -290,7 +293,7 @@ namespace Obtato.MessageCenter.Client.Model
                     throw new Exception(string.Format("ObtatoDriveApi.GetThreadComment {0}", GetObtatoDriveApiErrorString(res.HeaderInfo)));
                 }
 
-                var data = OLRenkei.Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
+                var data = Common.JsonDeserialize<BodyInfo>(res.BodyInfo);
 
                 //メッセージ情報・アクセスユーザの既読情報の取得
                 this.UpdateMessageInfo(myObtatoId, data);
