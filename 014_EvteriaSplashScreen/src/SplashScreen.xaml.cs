@@ -3,7 +3,7 @@ namespace Evteria.SplashScreen
     using System.Windows;
 
     /// <summary>
-    /// Splasher が表示するスプラッシュ画面。製品情報とメッセージを表示する。
+    /// The splash window that Splasher shows: product info and a message.
     /// </summary>
     public partial class SplashScreen : Window
     {

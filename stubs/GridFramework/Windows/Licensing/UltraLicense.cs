@@ -7,23 +7,9 @@ namespace Infragistics.Windows.Licensing
 {
 	public class UltraLicense : License
 	{
-		private string _productName;
-		private string _key;
-
-		public UltraLicense(string productName, string key)
-		{
-			_productName = productName;
-			_key = key;
-		}
-
-		public string ProductName
-		{
-			get { return _productName; }
-		}
-
 		public override string LicenseKey
 		{
-			get { return _key; }
+			get { return null; }
 		}
 
 		public override void Dispose()
