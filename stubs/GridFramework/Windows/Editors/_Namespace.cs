@@ -1,4 +1,0 @@
-// Stand-in for the grid vendor's namespace Infragistics.Windows.Editors: the copied grid code imports it; no type of it is called.
-namespace Infragistics.Windows.Editors
-{
-}
