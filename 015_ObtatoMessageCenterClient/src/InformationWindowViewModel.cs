@@ -52,7 +52,6 @@ namespace Obtato.MessageCenter.Client
             this.CenterData = new CenterData();
             this.MessageModel = new ObtatoMessageModel();
             this.MyPageMessageModel = new MyPageMessageModel();
-            this.FeedbackUploadScheduler = new FeedbackUploadScheduler();
 
             this.CommonModuleData = new CommonModuleData();
             this.ProductTabData = new ProductTabData(() => this.IsOpenDataOpened = false);
@@ -97,8 +96,6 @@ namespace Obtato.MessageCenter.Client
         public ShowWebWithAuth ShowWebWithAuth { get; private set; }
 
         public Refresher Refresher { get; private set; }
-
-        public FeedbackUploadScheduler FeedbackUploadScheduler { get; private set; }
 
         public CenterData CenterData { get; private set; }
 
