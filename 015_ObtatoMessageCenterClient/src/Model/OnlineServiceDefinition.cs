@@ -21,14 +21,6 @@ namespace Obtato.MessageCenter.Client.Model
         }
 
         /// <summary>
-        /// サービスを登録します。
-        /// </summary>
-        public void Add(string svcId, string svcMenuId, OnlineServiceInfo info)
-        {
-            this.table[svcId + "/" + svcMenuId] = info;
-        }
-
-        /// <summary>
         /// サービスID・メニューIDに対応するサービス。定義されていない場合は null。
         /// </summary>
         public OnlineServiceInfo this[string svcId, string svcMenuId]

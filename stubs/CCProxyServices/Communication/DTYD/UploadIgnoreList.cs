@@ -14,14 +14,6 @@ namespace Obtato.CommonApp.CCProxy.Communication.DTYD
             get { return instance; }
         }
 
-        public void Add(long fileId)
-        {
-            lock (this.fileIds)
-            {
-                this.fileIds.Add(fileId);
-            }
-        }
-
         public bool ContainsFileId(long fileId)
         {
             lock (this.fileIds)
