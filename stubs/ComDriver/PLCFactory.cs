@@ -20,6 +20,9 @@ namespace Evteria.ComDriver
 
         public static PLC GetPLC(PlcComConfig plcComConfig)
         {
+            // The connection's password stands for the channel's when the channel carries none.
+            if (string.IsNullOrEmpty(plcComConfig.Channel.Password))
+                plcComConfig.Channel.Password = plcComConfig.Password;
             PLC plc = GetPLC(plcComConfig.Channel, plcComConfig.UnitID, false);
             if (plcComConfig.RequirePlcName && plcComConfig.PlcName != plc.PlcName)
                 throw new System.ApplicationException("PLC name mismatch");

@@ -98,5 +98,20 @@ namespace EvteriaComConfigWPF.Tests
             var last = new MainViewModel();
             Assert.IsType<EthernetViewModel>(last.FavoritesViewModel.FilteredChannelsList.Single());
         }
+
+        [Fact]
+        public void PasswordTypedForASerialConnectionReachesThePlc()
+        {
+            // As PlcInformationViewModel reads the PLC (its Dispatcher.Invoke(Action) is not in Mono).
+            var device = new Evteria.ComDriver.Simulation.PlcSimulator { ChannelPassword = "1234" };
+            Evteria.ComDriver.Simulation.PlcSimulator.Device = device;
+            var editor = new ComConfigViewModel();
+            editor.Channels.SelectedIndex = 0;
+            editor.Password = "1234";
+
+            Assert.Equal(device.Model, PLCFactory.GetPLC(editor.GetPlcComConfig()).Version.OPLCModel);
+            editor.Password = "9999";
+            Assert.Throws<UnauthorizedAccessException>(() => PLCFactory.GetPLC(editor.GetPlcComConfig()));
+        }
     }
 }
