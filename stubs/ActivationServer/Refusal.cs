@@ -18,10 +18,17 @@ namespace Obtato.ActivationServer
                 "ライセンス認証サーバーが要求を受け付けませんでした。", true);
         }
 
-        /// <summary>結果の通知を別スレッドで行います(サーバーとの通信と同じく非同期)。</summary>
+        /// <summary>
+        /// 結果の通知を非同期に行います(サーバーとの通信と同じく)。呼び出し元に同期コンテキストがあれば
+        /// そのコンテキスト(UI スレッド)で、なければ別スレッドで通知します。
+        /// </summary>
         public static void Post(Action notify)
         {
-            ThreadPool.QueueUserWorkItem(state => notify());
+            SynchronizationContext context = SynchronizationContext.Current;
+            if (context != null)
+                context.Post(state => notify(), null);
+            else
+                ThreadPool.QueueUserWorkItem(state => notify());
         }
     }
 }
