@@ -5,11 +5,11 @@ namespace Obtato.IxroTo.BizLogic.Activation
     /// </summary>
     public enum ActivationMode
     {
-        /// <summary>製品起動</summary>
-        Startup,
+        /// <summary>製品起動(認証と同じモード)</summary>
+        Startup = 0,
         /// <summary>認証</summary>
-        Activation,
+        Activation = Startup,
         /// <summary>認証解除</summary>
-        Deactivation,
+        Deactivation = 1,
     }
 }
