@@ -38,6 +38,22 @@ namespace YmActivate.Tests
             }
         }
 
+        // The README (and 005's example) registers a product under Modules\<category>\ModuleNNNNNNNNNN
+        // without a Category value.
+        [Fact]
+        public void StatusQueries_ForProductWithoutCategoryValue_ReadItsCategoryKey()
+        {
+            using (var product = new RegisteredProduct())
+            {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(product.KeyPath, true))
+                    key.DeleteValue("Category");
+                var entry = EntryPointFor(product);
+
+                Assert.Equal((int)ProductStartupStatus.NotActivatedAndNotTrial, entry.GetActivateStatus());
+                Assert.Equal(1234, entry.GetProductID());
+            }
+        }
+
         [Fact]
         public void RegistrationNumber_IsMaskedOnlyForSkipNumbers_AndGivesNoLicenceWhileNotActivated()
         {

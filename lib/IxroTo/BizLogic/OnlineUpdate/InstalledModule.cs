@@ -48,7 +48,7 @@ namespace Obtato.IxroTo.BizLogic.OnlineUpdate
                         continue;
                     using (RegistryKey category = root.OpenSubKey(name))
                     {
-                        Load(category, condition, list);
+                        Load(category, name, condition, list);
                     }
                 }
             }
@@ -61,7 +61,7 @@ namespace Obtato.IxroTo.BizLogic.OnlineUpdate
             var list = new List<InstalledModule>();
             using (RegistryKey root = Registry.LocalMachine.OpenSubKey(RootKeyPath))
             {
-                Load(root, condition, list);
+                Load(root, null, condition, list);
             }
             return list.ToArray();
         }
@@ -73,7 +73,8 @@ namespace Obtato.IxroTo.BizLogic.OnlineUpdate
                 && long.TryParse(name.Substring(ModuleKeyPrefix.Length), out id);
         }
 
-        private static void Load(RegistryKey parent, Predicate<InstalledModule> condition, List<InstalledModule> list)
+        /// <param name="categoryName">新ディレクトリのカテゴリキー名(Category の値がない場合に使います)</param>
+        private static void Load(RegistryKey parent, string categoryName, Predicate<InstalledModule> condition, List<InstalledModule> list)
         {
             if (parent == null)
                 return;
@@ -87,7 +88,7 @@ namespace Obtato.IxroTo.BizLogic.OnlineUpdate
                     {
                         ModuleID = long.Parse(name.Substring(ModuleKeyPrefix.Length)),
                         Name = key.GetValue("Name") as string,
-                        Category = key.GetValue("Category") as string,
+                        Category = (key.GetValue("Category") as string) ?? categoryName,
                         Version = key.GetValue("Version") as string,
                         ExePath = key.GetValue("ExePath") as string,
                         Source = Convert.ToInt32(key.GetValue("Source", 0)),
