@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Media.Imaging;
 using Obtato.IxroTo.BizLogic.Activation;
 using Obtato.IxroTo.BizLogic.OnlineUpdate;
@@ -16,9 +17,9 @@ namespace Obtato.YmActivate.Wizard.ViewModel
             this.Caption = product.Caption;
 
             ModuleDefInfo moduleInfo = product.ModuleDefInfo;
-            BitmapFrame bitmap = moduleInfo.ButtonImageFrames[0];
-            this.GridWidth = bitmap.PixelWidth % 2 == 0 ? 124 : 125;
-            this.GridHeight = bitmap.PixelHeight % 2 == 0 ? 94 : 93;
+            BitmapFrame bitmap = moduleInfo.ButtonImageFrames.FirstOrDefault();
+            this.GridWidth = bitmap == null || bitmap.PixelWidth % 2 == 0 ? 124 : 125;
+            this.GridHeight = bitmap == null || bitmap.PixelHeight % 2 == 0 ? 94 : 93;
 
             this.ProductImageSource = bitmap;
         }

@@ -75,15 +75,15 @@ namespace Obtato.IxroTo.BizLogic.ProductApp
         /// <summary>製品ボタン画像のパス</summary>
         public string ButtonImagePath { get; private set; }
 
-        /// <summary>製品ボタン画像</summary>
+        /// <summary>製品ボタン画像(ButtonImage がない場合は空)</summary>
         public BitmapFrame[] ButtonImageFrames
         {
             get
             {
                 if (_buttonImageFrames == null)
                 {
-                    var decoder = BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                    _buttonImageFrames = decoder.Frames.ToArray();
+                    _buttonImageFrames = string.IsNullOrEmpty(ButtonImagePath) ? new BitmapFrame[0]
+                        : BitmapDecoder.Create(new Uri(ButtonImagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad).Frames.ToArray();
                 }
                 return (BitmapFrame[])_buttonImageFrames;
             }
