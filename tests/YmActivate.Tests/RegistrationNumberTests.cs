@@ -1,6 +1,7 @@
 using System;
 using Obtato.IxroTo.BizLogic.ProductApp;
 using Obtato.IxroTo.BizLogic.Registration;
+using Obtato.YmUtil.Toolkit;
 using Xunit;
 
 namespace YmActivate.Tests
@@ -15,6 +16,17 @@ namespace YmActivate.Tests
             Assert.False(ObtatoRegNo.CheckAllTableSource("123405123456789"));
             Assert.False(ObtatoRegNo.CheckAllTableSource("12340512345678A8"));
             Assert.Throws<FormatException>(() => ObtatoRegNo.Parse("1234051234567890"));
+        }
+
+        // The telephone and other-computer pages call SplitCode(id, 5, 7) and join five blocks.
+        [Fact]
+        public void SplitCode_AsTheOfflinePagesCallIt_GivesFiveBlocksOfSeven()
+        {
+            string id = "12345678901234567890123456789012345";
+
+            string[] blocks = CodeUtility.SplitCode(id, 5, 7);
+
+            Assert.Equal(new[] { "1234567", "8901234", "5678901", "2345678", "9012345" }, blocks);
         }
 
         [Fact]

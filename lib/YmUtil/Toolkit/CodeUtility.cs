@@ -8,9 +8,9 @@ namespace Obtato.YmUtil.Toolkit
     public static class CodeUtility
     {
         /// <summary>
-        /// 番号を blockLength 文字ずつ最大 blockCount 個に分けます(足りない分は空文字列)。
+        /// 番号を blockLength 文字ずつ blockCount 個に分けます(足りない分は空文字列)。
         /// </summary>
-        public static string[] SplitCode(string code, int blockLength, int blockCount)
+        public static string[] SplitCode(string code, int blockCount, int blockLength)
         {
             var blocks = new List<string>();
             code = code ?? string.Empty;
