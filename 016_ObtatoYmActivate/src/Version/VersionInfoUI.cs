@@ -21,7 +21,7 @@ namespace Obtato.YmActivate.Version
 
             var panel = new StackPanel { Margin = new Thickness(12) };
             var list = new System.Collections.Generic.List<ProductVersionInfo>();
-            list.AddRange(ProductVersionInfo.GetProductVersionInfoList(productInfo.ModulePath));
+            list.Add(new ProductVersionInfo(productInfo.ModulePath));
             list.AddRange(ProductVersionInfo.GetProductVersionInfoList(args, ';'));
             foreach (var info in list)
             {
