@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Obtato.MessageCenter.Client;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
 using Xunit;
 
@@ -39,6 +40,25 @@ namespace YmMcClient.Tests
             Assert.Equal("SC1", ConfigFileInfo.GetData(user, lockKey).ServiceContractId);
             Assert.Equal(83013, Assert.Throws<OLRenkeiClientException>(() => ConfigFileInfo.GetImportInfo(user, "SC1")).ResultCode);
             Assert.Null(ConfigFileInfo.GetData(user, "SC2"));
+        }
+
+        // Choosing a row: the list (OpenDataViewModel, whose WPF types Mono cannot load) answers a
+        // row's IsSelectedChanged by setting SelectedItem to null and back, which clears the row's
+        // IsSelected and sets it again.
+        [Fact]
+        public void RowSelectedAgainByTheListIsReportedOnce()
+        {
+            var row = new ObtatoDriveDataViewModel(user, new ObtatoDriveDataModel(), null);
+            int selected = 0, unselected = 0;
+            row.IsSelectedChanged += (s, e) => { selected++; row.IsSelected = false; row.IsSelected = true; };
+            row.IsUnselectedChanged += (s, e) => unselected++;
+
+            row.IsSelected = true;
+            row.CloseDatailCommand.Execute(null);
+
+            Assert.Equal(1, selected);
+            Assert.Equal(1, unselected);
+            Assert.False(row.IsSelected);
         }
     }
 }

@@ -34,6 +34,8 @@ namespace Obtato.MessageCenter.Client
 
         private bool isSelected;
 
+        private bool isRaisingSelection;
+
         private bool readFlg;
 
         private bool groupReadFlg;
@@ -232,7 +234,21 @@ namespace Obtato.MessageCenter.Client
                 }
 
                 this.SetIsSelected(value);
-                Raise(value ? this.IsSelectedChanged : this.IsUnselectedChanged);
+                if (this.isRaisingSelection)
+                {
+                    // 一覧が選択の通知の中で選択し直す（SelectedItem）ときは、もう通知しない
+                    return;
+                }
+
+                this.isRaisingSelection = true;
+                try
+                {
+                    Raise(value ? this.IsSelectedChanged : this.IsUnselectedChanged);
+                }
+                finally
+                {
+                    this.isRaisingSelection = false;
+                }
             }
         }
 
