@@ -1,6 +1,6 @@
 /*
- * Holds the running message center: the main window with its view model, and the tray icon.
- * Disposing it removes the icon and closes the window.
+ * Holds the running message center: the main window with its view model, and the tray icon (a
+ * click on it shows the window). Disposing it removes the icon and closes the window.
  */
 namespace Obtato.MessageCenter.Client
 {
@@ -15,11 +15,18 @@ namespace Obtato.MessageCenter.Client
         {
             this.ViewModel = new InformationWindowViewModel(this, startupState);
             this.WindowManager = new TaskWindowManager<InformationWindow>(this.ViewModel);
-            this.WindowManager.CanActivate = () => !this.ViewModel.IsSkipWindowActive;
+            this.WindowManager.CanActivate = () =>
+            {
+                // 製品の起動直後は 1 回だけアクティブにしない
+                bool canActivate = !this.ViewModel.IsSkipWindowActive;
+                this.ViewModel.IsSkipWindowActive = false;
+                return canActivate;
+            };
             this.WindowManager.InitializeShowWindowReceiver();
 
             this.notifyIcon = new NotifyIcon { Text = "メッセージセンター", Visible = true };
             this.TaskIconManager = new TaskIconManager(this, this.notifyIcon);
+            this.notifyIcon.Click += (s, e) => this.WindowManager.ShowWindow();
         }
 
         /// <summary>
