@@ -321,7 +321,7 @@ namespace Obtato.MessageCenter.Client
             this.ProductTabSelector.SelectedItem = item;
             this.OpenProductViewModel = new OpenProductViewModel(this, this.ProductTabData, productCode, this.ProductLauncherViewModel, this.ProductToolMenuViewModel, this.CommonModuleData, this.MessageModel, this.MyPageMessageModel);
             this.Host.WindowManager.ShowWindow();
-            this.Host.WindowManager.Window.InFrame.Navigate(new Uri("OpenProductView.xaml", UriKind.Relative));
+            this.Host.WindowManager.Window.InFrame.Navigate(new Uri("/src/OpenProductView.xaml", UriKind.Relative));
         }
 
         private void Search()
@@ -360,7 +360,13 @@ namespace Obtato.MessageCenter.Client
         private void Refresh(RefreshMode mode)
         {
             this.CommonModuleData.Refresh();
-            this.ProductTabData.Refresh();
+            var dispatcher = Application.Current == null ? null : Application.Current.Dispatcher;
+            if (dispatcher != null)
+            {
+                // 表示中の製品の一覧は UI スレッドで変更する
+                dispatcher.Invoke(new Action(this.ProductTabData.Refresh));
+            }
+
             if (OnlineStatusWatcher.Instance.IsOnline && ConnectionInfo.CanConnect(mode, DateTime.Now))
             {
                 this.DownloadCenterData();
@@ -368,7 +374,6 @@ namespace Obtato.MessageCenter.Client
             }
 
             this.MyPageMessageModel.Refresh();
-            var dispatcher = Application.Current == null ? null : Application.Current.Dispatcher;
             if (dispatcher != null)
             {
                 dispatcher.BeginInvoke(new Action(() => this.HomeViewModel.Refresh()));
@@ -394,13 +399,13 @@ namespace Obtato.MessageCenter.Client
                 foreach (var item in this.ProductTabData.Items.Where(i => !string.IsNullOrEmpty(i.ProductPath)))
                 {
                     string directory = ObtatoCommonDirectory.CreateSubDirectory(Path.Combine("MessageCenter", item.Code.ToString()));
-                    int status = 0;
+                    int status;
                     int customerNumber;
-                    using (var proxy = new ProxyEntryPointDomainWrapper(Path.GetDirectoryName(startup.StartupPath)))
+                    using (var proxy = new ProxyEntryPointDomainWrapper(startup.StartupPath))
                     {
                         proxy.Initialize(item.ProductPath);
                         customerNumber = proxy.GetCustomerNumber();
-                        proxy.StartCenterDownloadWithCallback(Path.Combine(directory, ObtatoFAQ.FileName), Path.Combine(directory, ObtatoInfo.FileName), true, 0, s => status = s);
+                        status = CenterDownloadStatusReceiver.Download(proxy, directory);
                     }
 
                     var data = ObtatoCenterData.LoadDirectory(directory, item.Code, customerNumber, status);

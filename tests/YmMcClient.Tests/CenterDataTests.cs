@@ -1,7 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Threading;
+using Microsoft.Win32;
 using Obtato.MessageCenter.Client.Center;
+using Obtato.MessageCenter.Client.Center.Proxy;
+using Obtato.YmActivate;
+using YmActivate.Tests;
 using Xunit;
 
 namespace YmMcClient.Tests
@@ -63,6 +72,88 @@ namespace YmMcClient.Tests
             Assert.False(ConnectionInfo.CanConnect(RefreshMode.Automatic, now.AddHours(2)));
             Assert.True(ConnectionInfo.CanConnect(RefreshMode.Automatic, now.AddHours(3)));
             Assert.True(ConnectionInfo.CanConnect(RefreshMode.Manual, now.AddMinutes(1)));
+        }
+
+        // Made inside the download's AppDomain. Mono cannot run ProxyEntryPoint's constructor (it
+        // names WPF types), so the product's entry point is made without it and given to the
+        // wrapper that ProxyEntryPointDomainWrapper.Initialize would create there.
+        public class EntryPointMaker : MarshalByRefObject
+        {
+            public object Make(string exePath)
+            {
+                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                var entry = FormatterServices.GetUninitializedObject(typeof(ProxyEntryPoint));
+                typeof(ProxyEntryPoint).GetField("productInfo", flags).SetValue(entry, new Obtato.IxroTo.BizLogic.ProductApp.ProductInfo(exePath));
+                var wrapper = FormatterServices.GetUninitializedObject(typeof(ProxyEntryPointWrapper));
+                typeof(ProxyEntryPointWrapper).GetField("instance", flags).SetValue(wrapper, entry);
+                typeof(ProxyEntryPointWrapper).GetMethod("GetProxyEntryPointMethod", flags).Invoke(wrapper, new object[] { typeof(ProxyEntryPoint) });
+                return wrapper;
+            }
+        }
+
+        // A refresh's download for one product, against a centre on localhost that first refuses and
+        // then answers with one news item: each status comes back across the AppDomain once that
+        // download has ended.
+        [Fact]
+        public void DownloadThroughTheStartupDomainWaitsForTheCentreData()
+        {
+            int port = 19000 + Environment.TickCount % 1000;
+            using (var product = new RegisteredProduct())
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                var server = new Thread(() =>
+                {
+                    foreach (int code in new[] { 403, 200 })
+                    {
+                        HttpListenerContext context;
+                        try { context = listener.GetContext(); }
+                        catch (HttpListenerException) { return; } // the test ended without this request
+                        context.Response.StatusCode = code;
+                        byte[] body = Encoding.UTF8.GetBytes("<CenterLogin><ObtatoAuth><result>100</result></ObtatoAuth>" +
+                            "<FAQ><ObtatoMessage><ObtatoFAQMessage/><allListUrl>http://localhost/all</allListUrl></ObtatoMessage></FAQ>" +
+                            "<Info><ObtatoMessage><ObtatoInfoMessage><message><messageId>5</messageId><releaseDate>2020/01/02</releaseDate>" +
+                            "<status>1</status><title>News</title><url>http://localhost/n</url></message></ObtatoInfoMessage></ObtatoMessage></Info></CenterLogin>");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                });
+                server.Start();
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Obtato"))
+                {
+                    key.SetValue("CenterAuthUrl", "http://127.0.0.1:" + port);
+                }
+
+                int refused, status;
+                try
+                {
+                    using (var proxy = new ProxyEntryPointDomainWrapper(product.Folder))
+                    {
+                        var domain = (AppDomain)typeof(ProxyEntryPointDomainWrapper).GetField("domain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(proxy);
+                        var maker = (EntryPointMaker)domain.CreateInstanceFromAndUnwrap(typeof(EntryPointMaker).Assembly.Location, typeof(EntryPointMaker).FullName);
+                        typeof(ProxyEntryPointDomainWrapper).GetField("instance", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(proxy, maker.Make(product.ExePath));
+
+                        refused = CenterDownloadStatusReceiver.Download(proxy, product.Folder);
+                        status = CenterDownloadStatusReceiver.Download(proxy, product.Folder);
+                    }
+                }
+                finally
+                {
+                    using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Obtato"))
+                    {
+                        key.DeleteValue("CenterAuthUrl", false);
+                    }
+                    server.Join(5000);
+                }
+
+                Assert.Equal(-400, refused);
+                Assert.Equal(0, status);
+                var data = ObtatoCenterData.LoadDirectory(product.Folder, 1206, 0, status);
+                data.LoadFile();
+                Assert.Equal("News", Assert.Single(data.Info.Collection).Title);
+                Assert.Equal("http://localhost/all", data.FAQ.AllListUrl);
+            }
         }
     }
 }
