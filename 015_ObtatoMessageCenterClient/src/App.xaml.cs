@@ -1,6 +1,6 @@
 /*
  * The start of YmMcClient.exe. It reads the start reason from the arguments, keeps to one
- * instance (a second start only asks the running one to show its window), and creates the Host.
+ * instance (a second start hands its start over to the running one), and creates the Host.
  * The window opens at once unless the message center was started at logon, hidden or by a
  * service; a start from a product opens that product's page when the product setting allows it.
  */
@@ -39,7 +39,7 @@ namespace Obtato.MessageCenter.Client
             var startupState = new StartupState(e.Args);
             try
             {
-                this.instanceMutex = ApplicationInstance.Acquire();
+                this.instanceMutex = ApplicationInstance.Acquire(startupState);
             }
             catch (ApplicationAlreadyRunningException)
             {

@@ -1,11 +1,19 @@
 /*
  * Keeps the message center to one instance per session. The first instance holds a named mutex;
- * a later one finds it held, signals the first instance's show-window event (which
- * TaskWindowManager waits on) and fails with ApplicationAlreadyRunningException.
+ * a later one finds it held, hands its start over to the first instance and fails with
+ * ApplicationAlreadyRunningException. As a first start would (App.OnStartup), a product start
+ * passes its product and a data-open start the shared-data tab to TabSelectReciever (file in the
+ * user's TEMP, then its event); the window is shown through the show-window event that
+ * TaskWindowManager waits on, or by the product page itself.
  */
 namespace Obtato.MessageCenter.Client
 {
+    using System;
+    using System.IO;
+    using System.Runtime.Serialization;
     using System.Threading;
+    using Obtato.CommonApp.CCProxy.Communication.DataDef;
+    using Obtato.MessageCenter.Client.Files;
 
     internal static class ApplicationInstance
     {
@@ -20,30 +28,85 @@ namespace Obtato.MessageCenter.Client
         internal const string ShowWindowEventName = "Local\\Obtato.MessageCenter.ShowWindow";
 
         /// <summary>
-        /// 起動中のミューテックスを取得します。既に起動中の場合はそのウィンドウの表示を依頼して例外を送出します。
+        /// タブの選択を依頼するイベントの名前（TabSelectReciever）
         /// </summary>
-        public static Mutex Acquire()
+        internal const string TabSelectEventName = "Local\\Obtato.MessageCenter.TabSelect";
+
+        /// <summary>
+        /// タブの選択を渡すファイル（TabSelectReciever が読むユーザーの TEMP）
+        /// </summary>
+        internal static string TabSelectFilePath
+        {
+            get { return Path.Combine(Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.User) ?? Path.GetTempPath(), "Obtato.MessageCenter.TabSelect.xml"); }
+        }
+
+        /// <summary>
+        /// 起動中のミューテックスを取得します。既に起動中の場合はその起動に起動要因の動作を依頼して例外を送出します。
+        /// </summary>
+        public static Mutex Acquire(StartupState startupState)
         {
             bool createdNew;
             var mutex = new Mutex(true, MutexName, out createdNew);
             if (!createdNew)
             {
                 mutex.Dispose();
-                SignalShowWindow();
+                HandOver(startupState);
                 throw new ApplicationAlreadyRunningException();
             }
 
             return mutex;
         }
 
-        private static void SignalShowWindow()
+        private static void HandOver(StartupState startupState)
         {
-            EventWaitHandle showWindow;
-            if (EventWaitHandle.TryOpenExisting(ShowWindowEventName, out showWindow))
+            switch (startupState.Reason)
             {
-                using (showWindow)
+                case StartupReason.Logon:
+                case StartupReason.Hidden:
+                case StartupReason.Service:
+                    return;
+                case StartupReason.DataOpen:
+                case StartupReason.DataOpen_Local:
+                case StartupReason.DataOpen_OLRenkei:
+                    SelectTab(new OutPorcessTabSelector { TabID = TabTypeEnums.Data });
+                    break;
+                case StartupReason.Product:
+                    if (!ConfigFile.Instance.ProductStart.ShowWindow)
+                    {
+                        return;
+                    }
+
+                    if (startupState.HasProductCode())
+                    {
+                        // 製品の画面を開くときにウィンドウを表示する
+                        SelectTab(new OutPorcessTabSelector { ProductID = startupState.ProductCode, TabID = TabTypeEnums.MyProduct });
+                        return;
+                    }
+
+                    break;
+            }
+
+            Signal(ShowWindowEventName);
+        }
+
+        private static void SelectTab(OutPorcessTabSelector selection)
+        {
+            using (var stream = new FileStream(TabSelectFilePath, FileMode.Create, FileAccess.Write))
+            {
+                new DataContractSerializer(typeof(OutPorcessTabSelector)).WriteObject(stream, selection);
+            }
+
+            Signal(TabSelectEventName);
+        }
+
+        private static void Signal(string eventName)
+        {
+            EventWaitHandle handle;
+            if (EventWaitHandle.TryOpenExisting(eventName, out handle))
+            {
+                using (handle)
                 {
-                    showWindow.Set();
+                    handle.Set();
                 }
             }
         }

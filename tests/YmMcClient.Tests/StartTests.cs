@@ -1,7 +1,11 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization;
 using System.Threading;
+using Obtato.CommonApp.CCProxy.Communication.DataDef;
 using Obtato.MessageCenter.Client;
 using Obtato.MessageCenter.Client.Center;
+using Obtato.MessageCenter.Client.Files;
 using Obtato.MessageCenter.Client.Schedule;
 using Obtato.MessageCenter.Common.Schedule;
 using Xunit;
@@ -10,19 +14,38 @@ namespace YmMcClient.Tests
 {
     public class StartTests
     {
-        // What the running instance's window manager waits on, and what a second start does.
-        [Fact]
-        public void SecondInstanceSignalsTheFirstAndStops()
+        // What the running instance's window manager and tab receiver wait on, and what a second
+        // start hands over to them, as a first start would act on its switches.
+        [Theory]
+        [InlineData(new string[0], true, null, null, true)]
+        [InlineData(new[] { "/S:PRODUCT:1209" }, true, TabTypeEnums.MyProduct, 1206, false)]
+        [InlineData(new[] { "/S:PRODUCT:1209" }, false, null, null, false)]
+        [InlineData(new[] { "/DATAOPEN" }, true, TabTypeEnums.Data, null, true)]
+        public void SecondInstanceHandsItsStartToTheFirstAndStops(string[] args, bool productStartShowsWindow, TabTypeEnums? tab, int? product, bool showsWindow)
         {
             using (var showWindow = new EventWaitHandle(false, EventResetMode.AutoReset, ApplicationInstance.ShowWindowEventName))
-            using (Mutex first = ApplicationInstance.Acquire())
+            using (var tabSelect = new EventWaitHandle(false, EventResetMode.AutoReset, ApplicationInstance.TabSelectEventName))
+            using (Mutex first = ApplicationInstance.Acquire(new StartupState(new string[0])))
             {
-                var thread = new Thread(() => Assert.Throws<ApplicationAlreadyRunningException>(() => ApplicationInstance.Acquire()));
+                ConfigFile.Instance.ProductStart.ShowWindow = productStartShowsWindow;
+                var thread = new Thread(() => Assert.Throws<ApplicationAlreadyRunningException>(() => ApplicationInstance.Acquire(new StartupState(args))));
                 thread.Start();
                 thread.Join();
-
-                Assert.True(showWindow.WaitOne(5000));
+                ConfigFile.Instance.ProductStart.ShowWindow = true;
                 first.ReleaseMutex();
+
+                Assert.Equal(showsWindow, showWindow.WaitOne(0));
+                Assert.Equal(tab != null, tabSelect.WaitOne(0));
+                if (tab != null)
+                {
+                    using (var stream = File.OpenRead(ApplicationInstance.TabSelectFilePath))
+                    {
+                        var selection = (OutPorcessTabSelector)new DataContractSerializer(typeof(OutPorcessTabSelector)).ReadObject(stream);
+                        Assert.Equal(tab, selection.TabID);
+                        Assert.Equal(product, selection.ProductID);
+                    }
+                    File.Delete(ApplicationInstance.TabSelectFilePath);
+                }
             }
         }
 
