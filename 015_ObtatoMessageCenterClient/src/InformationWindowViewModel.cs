@@ -4,7 +4,7 @@
  * service and online views, the background senders (operation history, read marks), the login
  * suggestion watch, and the refresher that the message-update schedule drives. A refresh reloads
  * the products, downloads the centre data of each installed product through its startup module,
- * and updates the portal messages and the home view.
+ * and updates the delivery and portal messages and the home view.
  */
 namespace Obtato.MessageCenter.Client
 {
@@ -367,6 +367,7 @@ namespace Obtato.MessageCenter.Client
                 ConnectionInfo.UpdateLastConnectDate(DateTime.Now);
             }
 
+            this.MessageModel.Refresh();
             this.MyPageMessageModel.Refresh();
             var dispatcher = Application.Current == null ? null : Application.Current.Dispatcher;
             if (dispatcher != null)

@@ -12,7 +12,7 @@ namespace Obtato.MessageCenter.Client.Model
             this.Id = message.Id;
             this.Title = message.Title;
             this.CompleteUrl = message.Url;
-            this.IsMessageRead = message.IsRead;
+            this.isMessageRead = message.IsRead;
         }
 
         public string Id { get; private set; }
@@ -24,9 +24,23 @@ namespace Obtato.MessageCenter.Client.Model
         /// </summary>
         public string CompleteUrl { get; private set; }
 
+        private bool isMessageRead;
+
         /// <summary>
-        /// 既読かどうか
+        /// 既読かどうか（既読にするとサーバーへ既読を送る）
         /// </summary>
-        public bool IsMessageRead { get; set; }
+        public bool IsMessageRead
+        {
+            get { return this.isMessageRead; }
+            set
+            {
+                if (value && !this.isMessageRead)
+                {
+                    MessageReadSender.Singleton.PersonalSend(this.Id);
+                }
+
+                this.isMessageRead = value;
+            }
+        }
     }
 }

@@ -1,7 +1,10 @@
 namespace Obtato.MessageCenter.Client.Model
 {
+    using System;
     using System.Collections.Generic;
+    using System.Web.Script.Serialization;
     using Obtato.CommonApp.CCProxy.Communication.Communicate;
+    using Obtato.MessageCenter.Client.Log;
 
     /// <summary>
     /// 配信メッセージ
@@ -17,5 +20,30 @@ namespace Obtato.MessageCenter.Client.Model
         /// 最後の取得の状態
         /// </summary>
         public WAStatusCode LastStatusCode { get; set; }
+
+        /// <summary>
+        /// 配信メッセージを Web API（deliverymessage、応答は配信メッセージの JSON 配列）から取り直します。
+        /// </summary>
+        public void Refresh()
+        {
+            this.Messages = null;
+            this.LastStatusCode = (WAStatusCode)0;
+            if (!OnlineStatusWatcher.Instance.IsOnline) return;
+
+            try
+            {
+                string response;
+                this.LastStatusCode = WebApiClient.Post("deliverymessage", "{}", out response);
+                if (this.LastStatusCode == WAStatusCode.Success && !string.IsNullOrEmpty(response))
+                {
+                    this.Messages = new JavaScriptSerializer().Deserialize<List<DeliveryMessage>>(response);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Error(new MaintenanceCode(1000, 80), "配信メッセージの更新エラー", ex);
+                this.LastStatusCode = WAStatusCode.SYSTEMERROR;
+            }
+        }
     }
 }

@@ -1350,8 +1350,12 @@ namespace Obtato.MessageCenter.Client.ViewModel.Home
             set
             {
                 // Every assignment, including the paging moves, sets the message's IsAlreadyRead
-                // flag.
+                // flag; a message that was unread is also queued as read for the server.
                 this.selectedMessage = value;
+                if (!value.IsAlreadyRead)
+                {
+                    MessageReadSender.Singleton.Send(value.id);
+                }
                 // 閲覧済みフラグを立てる
                 value.IsAlreadyRead = true;
                 // Notifies after the read flag is set, so a refreshed view sees the message as

@@ -1,7 +1,8 @@
 /*
  * One shared data item (an OL-linked data or a drive file) in the shared-data list. Its state
  * shown to the user is worked out from who holds the item's lock and whether an upload is pending.
- * Expanding, selecting, reading and date changes are reported to the list through events.
+ * Expanding, selecting, reading and date changes are reported to the list through events; expanding
+ * an item with unread comments sends their read mark.
  */
 namespace Obtato.MessageCenter.Client
 {
@@ -47,6 +48,7 @@ namespace Obtato.MessageCenter.Client
             this.userId = userId;
             this.model = model;
             this.owner = owner;
+            this.readFlg = !owner.Message.GetMessages(this.CommentKey).IsAlreadyRead;
             this.CloseDatailCommand = new DelegateCommand(() => this.IsSelected = false);
             this.PostMessageCommand = new DelegateCommand<object>(this.PostMessage);
         }
@@ -218,6 +220,11 @@ namespace Obtato.MessageCenter.Client
                 this.isExpanded = value;
                 this.OnPropertyChanged("IsExpanded");
                 Raise(this.IsExpandedChanged);
+                if (value)
+                {
+                    this.owner.Message.SendMessageRead(this.Kind.ToString(), this.DataId);
+                    this.ReadFlg = !this.owner.Message.GetMessages(this.CommentKey).IsAlreadyRead;
+                }
             }
         }
 
@@ -237,7 +244,7 @@ namespace Obtato.MessageCenter.Client
         }
 
         /// <summary>
-        /// 既読かどうか
+        /// 未読のコメントがあるかどうか
         /// </summary>
         public bool ReadFlg
         {
@@ -256,7 +263,7 @@ namespace Obtato.MessageCenter.Client
         }
 
         /// <summary>
-        /// 同じグループのどれかが既読かどうか
+        /// 同じグループのどれかに未読のコメントがあるかどうか
         /// </summary>
         public bool GroupReadFlg
         {
@@ -357,7 +364,15 @@ namespace Obtato.MessageCenter.Client
         /// </summary>
         public IList<DataMessageDetail> Messages
         {
-            get { return this.owner.Message.GetMessages(string.Format("{0}:{1}", this.Kind, this.DataId)).ToList(); }
+            get { return this.owner.Message.GetMessages(this.CommentKey).ToList(); }
+        }
+
+        /// <summary>
+        /// コメントのキー（データの種類:データID）
+        /// </summary>
+        private string CommentKey
+        {
+            get { return string.Format("{0}:{1}", this.Kind, this.DataId); }
         }
 
         /// <summary>
