@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Obtato.IxroTo.OpeLog;
 using Obtato.MessageCenter.Client.Log.Send;
 using Xunit;
 
 namespace YmMcClient.Tests
 {
-    // One upload round of the operation history: the log lines of a folder go to the collector as one batch.
+    // One upload round of the operation history: the log lines of a folder go to the collector as one
+    // batch, and the operation logger writes where a round reads.
     public class BehaviorHistoryUploadTests : IDisposable
     {
         private static readonly string Key = "mc-" + Guid.NewGuid().ToString("N");
@@ -24,6 +26,12 @@ namespace YmMcClient.Tests
                 this.GetUploadTargetFile(path);
                 var batches = this.CreateFile(path, new SendData { SourceFiles = new List<FileInfo>(), BufferData = new StringBuilder(), JsonData = string.Empty });
                 return this.UploadFile(path, batches);
+            }
+
+            // The folders a round of the upload reads: the logged-in user's, then NotLogin.
+            public void RunEveryUserFolder()
+            {
+                foreach (string key in this.GetSubDirKey()) this.Run(this.GetUploadTargetDir(key));
             }
         }
 
@@ -70,5 +78,17 @@ namespace YmMcClient.Tests
             Assert.Single(Directory.GetFiles(temp, "*.log"));
         }
 
+        [Fact]
+        public void ARecordOfTheOperationLoggerIsFoundAndSentByTheUpload()
+        {
+            var logger = new OperationLogger();
+            logger.SetProductType(8u, 1);
+            logger.WriteOpeLogDouble("LogID", 4);
+            logger.FlushOpeLog();
+
+            new Round().RunEveryUserFolder();
+
+            Assert.Contains(collector.Received, r => r.StartsWith("/collector ") && r.Contains("\"LogID\":4"));
+        }
     }
 }
