@@ -3,11 +3,13 @@
  * instance (a second start only asks the running one to show its window), and creates the Host.
  * The window opens at once unless the message center was started at logon, hidden or by a
  * service; a start from a product opens that product's page when the product setting allows it.
+ * A window that is not shown still gets its handle, so a login can be handed over from the start.
  */
 namespace Obtato.MessageCenter.Client
 {
     using System.Threading;
     using System.Windows;
+    using System.Windows.Interop;
     using Obtato.IxroTo.Win32;
     using Obtato.MessageCenter.Client.Files;
 
@@ -77,6 +79,9 @@ namespace Obtato.MessageCenter.Client
                     this.host.WindowManager.ShowWindow();
                     break;
             }
+
+            // 表示しない起動でも、ログインの受け渡し（WM_COPYDATA）を受けるウィンドウのハンドルを作る
+            new WindowInteropHelper(this.MainWindow).EnsureHandle();
         }
 
         protected override void OnExit(ExitEventArgs e)

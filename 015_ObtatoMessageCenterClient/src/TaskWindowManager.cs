@@ -40,7 +40,7 @@ namespace Obtato.MessageCenter.Client
             this.Window.DataContext = viewModel;
             this.Window.SourceInitialized += Window_SourceInitialized;
             this.Window.Closing += Window_Closing;
-            this.Window.Loaded += Window_Loaded;
+            this.Window.SourceInitialized += Window_Loaded;
             this.Window.Activated += Window_Activated;
         }
         #region Event handlers
@@ -52,7 +52,7 @@ namespace Obtato.MessageCenter.Client
             }
             this.ActivatedAction = null;
         }
-        private void Window_Loaded(object sender, RoutedEventArgs e)
+        private void Window_Loaded(object sender, EventArgs e)
         {
             HwndSource source = HwndSource.FromHwnd((new WindowInteropHelper(this.Window).Handle)); // Window handle
             source.AddHook(WndProc);
@@ -237,6 +237,8 @@ namespace Obtato.MessageCenter.Client
                     place.length = Marshal.SizeOf(typeof(WINDOWPLACEMENT));
                     place.flags = (int)0;
                     place.showCmd = (place.showCmd == SW.SW_SHOWMINIMIZED ? SW.SW_SHOWNORMAL : place.showCmd);
+                    // 表示しない起動でハンドルだけ作った場合は、位置だけを戻し表示はしない
+                    place.showCmd = (this.Window.Visibility == Visibility.Visible ? place.showCmd : SW.SW_HIDE);
 
                     WindowManagementNativeMathods.SetWindowPlacement(hwnd, ref place);
                 }
