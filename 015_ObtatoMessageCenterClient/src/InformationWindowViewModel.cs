@@ -50,6 +50,8 @@ namespace Obtato.MessageCenter.Client
             this.UrlManager = new UrlManager();
             this.ShowWebWithAuth = new ShowWebWithAuth();
             this.CenterData = new CenterData();
+            this.CenterDataViewModel = new CenterDataViewModel { CenterData = this.CenterData };
+            this.BusyIndicatorViewModel = new BusyIndicatorViewModel(this.CenterData);
             this.MessageModel = new ObtatoMessageModel();
             this.MyPageMessageModel = new MyPageMessageModel();
 
@@ -98,6 +100,16 @@ namespace Obtato.MessageCenter.Client
         public Refresher Refresher { get; private set; }
 
         public CenterData CenterData { get; private set; }
+
+        /// <summary>
+        /// 情報配信サーバーのお知らせ・FAQ（取り直すと通知する）
+        /// </summary>
+        public CenterDataViewModel CenterDataViewModel { get; private set; }
+
+        /// <summary>
+        /// 情報配信サーバーから取得中かどうか
+        /// </summary>
+        public BusyIndicatorViewModel BusyIndicatorViewModel { get; private set; }
 
         public ObtatoMessageModel MessageModel { get; private set; }
 
@@ -231,7 +243,11 @@ namespace Obtato.MessageCenter.Client
         public IPlugin[] Plugins
         {
             get { return this.plugins; }
-            set { this.plugins = value; }
+            set
+            {
+                this.plugins = value;
+                this.OnPropertyChanged("Plugins");
+            }
         }
 
         /// <summary>

@@ -14,10 +14,17 @@ namespace Obtato.MessageCenter.Client.ViewModel
         {
             this.mainViewModel = mainViewModel;
             this.ExecOnlineServiceCommand = new DelegateCommand<OnlineServiceInfo>(this.ExecOnlineService);
+            mainViewModel.ProductTabData.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "OnlineItems")
+                {
+                    this.OnPropertyChanged("OnlineItems");
+                }
+            };
         }
 
         /// <summary>
-        /// 契約中のオンラインサービス
+        /// 契約中のオンラインサービス（製品の情報を読み直すと通知する）
         /// </summary>
         public IEnumerable<OnlineServiceInfo> OnlineItems
         {
