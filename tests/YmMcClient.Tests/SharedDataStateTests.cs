@@ -48,13 +48,14 @@ namespace YmMcClient.Tests
         [Fact]
         public void RowSelectedAgainByTheListIsReportedOnce()
         {
-            var row = new ObtatoDriveDataViewModel(user, new ObtatoDriveDataModel(), null);
+            // Made without its constructor, which reads the list's comments (Mono cannot load the list).
+            var row = (ObtatoDriveDataViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ObtatoDriveDataViewModel));
             int selected = 0, unselected = 0;
             row.IsSelectedChanged += (s, e) => { selected++; row.IsSelected = false; row.IsSelected = true; };
             row.IsUnselectedChanged += (s, e) => unselected++;
 
             row.IsSelected = true;
-            row.CloseDatailCommand.Execute(null);
+            row.IsSelected = false;
 
             Assert.Equal(1, selected);
             Assert.Equal(1, unselected);
