@@ -1,8 +1,12 @@
 // Stand-in for the maker's shared-data (OL renkei) service behind IOLRenkeiService. It keeps the
 // shared data it is given in memory: a list per business group, a lock (exclusive key) per data,
-// temporary saves, reflected versions, the settlement date and the comments with read marks. The
-// access token stands for the user. Parameters travel as DataContract XML, comment bodies as JSON,
-// as the client's OLRenkei code writes and reads them.
+// temporary saves, reflected versions, the settlement date and the comments with read marks. A
+// caller is the user its access token was given for (AddUser): locks, versions and comments are
+// kept under that user and answered with the user's ids and name; a token it was not given is
+// refused where a user is recorded. The list holds the drive folder's files too (DriveFolder of the
+// drive client stand-in). Reflected data is taken in at once, so no item waits to be processed
+// (ProcessingState 0). Parameters travel as DataContract XML, comment bodies as JSON, as the
+// client's OLRenkei code writes and reads them.
 namespace Obtato.Drive.OLRenkei.StandIn
 {
     using System;
@@ -13,6 +17,7 @@ namespace Obtato.Drive.OLRenkei.StandIn
     using System.Runtime.Serialization.Json;
     using System.ServiceModel;
     using System.Text;
+    using Obtato.CommonApp.CCProxy.Communication.DTYD;
     using Obtato.Drive.OLRenkei.Interface;
     using Obtato.Drive.OLRenkei.Interface.Container;
     using Obtato.Drive.OLRenkei.Interface.DotNet35;
@@ -21,6 +26,9 @@ namespace Obtato.Drive.OLRenkei.StandIn
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Single)]
     public class OLRenkeiServiceStandIn : IOLRenkeiService
     {
+        /// <summary>アクセストークンが不明</summary>
+        public const int NotLoggedIn = 1010;
+
         /// <summary>データがない</summary>
         public const int NotFound = 1030;
 
@@ -31,6 +39,8 @@ namespace Obtato.Drive.OLRenkei.StandIn
         public const int Locked = 1050;
 
         private readonly Dictionary<string, SharedData> data = new Dictionary<string, SharedData>();
+
+        private readonly Dictionary<string, UserInfo> users = new Dictionary<string, UserInfo>();
 
         private readonly List<resCommentInfo> comments = new List<resCommentInfo>();
 
@@ -46,6 +56,14 @@ namespace Obtato.Drive.OLRenkei.StandIn
             this.data[item.ServiceContractId] = item;
         }
 
+        /// <summary>
+        /// アクセストークンを持つ利用者を登録します（ログインの代わり）。
+        /// </summary>
+        public void AddUser(string accessToken, UserInfo user)
+        {
+            this.users[accessToken] = user;
+        }
+
         public MessageContainer GetDataList(MessageContainer container)
         {
             var groups = this.data.Values.GroupBy(d => new { d.BusinessGroupId, d.BusinessGroupName })
@@ -55,7 +73,7 @@ namespace Obtato.Drive.OLRenkei.StandIn
                     BusinessGroupName = g.Key.BusinessGroupName,
                     Kind = DataKind.Ol,
                     OLYDData = g.Select(ToDto).ToList(),
-                }).ToList();
+                }).Concat(DriveFolder.List()).ToList();
             return Message(new ResponseCollection<OLYDDataList> { ResultInfo = Ok(), Collection = groups, SessionId = this.sessionId });
         }
 
@@ -196,14 +214,20 @@ namespace Obtato.Drive.OLRenkei.StandIn
         public CommentMessageContainer EntryCommentInfo(CommentMessageContainer container)
         {
             var request = Read<CommentInfoDto>(container.Parameter);
+            UserInfo user;
+            if (!this.users.TryGetValue(request.AccessToken ?? string.Empty, out user))
+            {
+                return Comment(new BodyInfo(), NotLoggedIn);
+            }
+
             this.comments.Add(new resCommentInfo
             {
                 ServiceType = request.ServiceType,
                 ServiceKey = request.ServiceKey,
                 CommentId = Guid.NewGuid(),
                 CommentDateTime = DateTime.Now,
-                UserName = request.AccessToken,
-                ObtatoId = request.AccessToken,
+                UserName = user.LastName + " " + user.FirstName,
+                ObtatoId = user.ObtatoId,
                 CommentText = request.CommentText,
             });
             return Comment(new BodyInfo());
@@ -220,18 +244,24 @@ namespace Obtato.Drive.OLRenkei.StandIn
         private StreamContainer Lock(RequestBase request, bool intercept)
         {
             SharedData item;
+            UserInfo user;
             if (!this.data.TryGetValue(request.ServiceContractId, out item))
             {
                 return Stream(null, null, NotFound);
             }
 
-            if (item.ExclusiveKey != null && item.ExclusiveUser != request.AccessToken && !intercept)
+            if (!this.users.TryGetValue(request.AccessToken ?? string.Empty, out user))
+            {
+                return Stream(item, null, NotLoggedIn);
+            }
+
+            if (item.ExclusiveKey != null && item.ExclusiveUser.UserId != user.UserId && !intercept)
             {
                 return Stream(item, null, Locked);
             }
 
             item.ExclusiveKey = Guid.NewGuid().ToString();
-            item.ExclusiveUser = request.AccessToken;
+            item.ExclusiveUser = user;
             item.ExclusiveDateTime = DateTime.Now;
             item.TemporarySaves.Clear();
             return Stream(item, item.Current, 0);
@@ -264,7 +294,7 @@ namespace Obtato.Drive.OLRenkei.StandIn
             {
                 SequenceNo = list.Count + 1,
                 SaveDateTime = DateTime.Now,
-                User = request.AccessToken,
+                User = item.ExclusiveUser,
                 Bytes = bytes.ToArray(),
                 StreamInfo = request.StreamInfo,
             };
@@ -288,15 +318,22 @@ namespace Obtato.Drive.OLRenkei.StandIn
 
         private static OLYDData ToDto(SharedData item)
         {
+            var holder = item.ExclusiveUser ?? new UserInfo();
+            var committer = (item.Current == null ? null : item.Current.User) ?? new UserInfo();
             return new OLYDData
             {
                 FileId = item.ServiceContractId,
                 FileName = item.FileName,
-                ProcessingState = 0,
                 ExclusiveDateTime = item.ExclusiveDateTime,
-                ExclusiveUserId = item.ExclusiveUser,
+                ExclusiveUserId = holder.UserId,
+                ExclusiveUserObtatoId = holder.ObtatoId,
+                ExclusiveUserLastName = holder.LastName,
+                ExclusiveUserFirstName = holder.FirstName,
                 CommitDateTime = item.Current == null ? (DateTime?)null : item.Current.SaveDateTime,
-                CommitUserId = item.Current == null ? null : item.Current.User,
+                CommitUserId = committer.UserId,
+                CommitUserObtatoId = committer.ObtatoId,
+                CommitUserLastName = committer.LastName,
+                CommitUserFirstName = committer.FirstName,
             };
         }
 
@@ -327,14 +364,14 @@ namespace Obtato.Drive.OLRenkei.StandIn
             return new MessageContainer { Parameter = Write(response) };
         }
 
-        private static CommentMessageContainer Comment(BodyInfo body)
+        private static CommentMessageContainer Comment(BodyInfo body, int error = 0)
         {
             using (var json = new MemoryStream())
             {
                 new DataContractJsonSerializer(typeof(BodyInfo)).WriteObject(json, body);
                 var response = new ResponseInfo
                 {
-                    HeaderInfo = new HeaderInfo { StatusCode = 200, ResultInfo = Ok() },
+                    HeaderInfo = error == 0 ? new HeaderInfo { StatusCode = 200, ResultInfo = Ok() } : new HeaderInfo { StatusCode = 401, ResultInfo = Error(error) },
                     BodyInfo = Encoding.UTF8.GetString(json.ToArray()),
                 };
                 return new CommentMessageContainer { Parameter = Write(response) };

@@ -20,7 +20,7 @@ namespace Obtato.Drive.OLRenkei.StandIn
 
         public string ExclusiveKey { get; set; }
 
-        public string ExclusiveUser { get; set; }
+        public Interface.DTO.UserInfo ExclusiveUser { get; set; }
 
         public DateTime? ExclusiveDateTime { get; set; }
 
@@ -38,7 +38,7 @@ namespace Obtato.Drive.OLRenkei.StandIn
 
             public DateTime SaveDateTime { get; set; }
 
-            public string User { get; set; }
+            public Interface.DTO.UserInfo User { get; set; }
 
             public byte[] Bytes { get; set; }
 
