@@ -1,4 +1,5 @@
-// Stand-in for the maker's common client library (CCProxy): the "message read" report to the portal.
+// Stand-in for the maker's common client library (CCProxy): the "message read" report to the portal,
+// for the logged-in user.
 namespace Obtato.CommonApp.CCProxy.Communication.Communicate
 {
     using System.Web.Script.Serialization;
@@ -11,7 +12,7 @@ namespace Obtato.CommonApp.CCProxy.Communication.Communicate
         public void Execute(int[] ids, string[] personalIds)
         {
             string response;
-            var status = WebApiClient.Post("messageread", new JavaScriptSerializer().Serialize(new { ids = ids, personalIds = personalIds }), out response);
+            var status = WebApiClient.Post("messageread", new JavaScriptSerializer().Serialize(new { AppModel.Singleton.LoginInfo?.UserId, Ids = ids, PersonalIds = personalIds }), out response);
             if (status != WAStatusCode.Success)
             {
                 throw new System.Net.WebException(status.ToString());
