@@ -1,8 +1,8 @@
 // Stand-in for the maker's portal and collector web API that WebApiClient (stubs/CCProxyServices)
 // posts JSON to as <BaseUrl>/<api>. It listens on http://localhost:<port>/ only and answers each API
 // from its folder: mypage.json holds the My Page messages (each for everyone, or only for the user
-// "UserId" or for the holders of the service contract "SvcId"), read/<user id>.json the read marks
-// kept per user, collector.log the collector uploads, one line each. An API is one entry of the
+// "UserId" or for the holders of the service contract "SvcId"), delivery.json the centre's messages
+// (the client's JSON names), read/<user id>.json the read marks kept per user, collector.log the collector uploads, one line each. An API is one entry of the
 // table in the constructor: its name and a method from the request body to the reply.
 namespace Obtato.CommonApp.WebApi.StandIn
 {
@@ -31,6 +31,7 @@ namespace Obtato.CommonApp.WebApi.StandIn
             this.apis = new Dictionary<string, Func<string, object>>
             {
                 { "uinfomyportal", this.MyPortal },
+                { "deliverymessage", this.DeliveryMessages },
                 { "messageread", this.MessageRead },
                 { "collector", this.Collector },
             };
@@ -62,6 +63,17 @@ namespace Obtato.CommonApp.WebApi.StandIn
                     .Select(m => new MyPortalMessage { Id = m.Id, Title = m.Title, Url = m.Url, IsRead = read.PersonalIds.Contains(m.Id) })
                     .ToList(),
             };
+        }
+
+        /// <summary>
+        /// 配信メッセージ: 利用者が既読にしたかどうかを付けて返します。
+        /// </summary>
+        private object DeliveryMessages(string body)
+        {
+            var read = this.ReadMarksOf(Read<LoginInfo>(body).UserId);
+            var messages = this.Load<List<Delivery>>("delivery.json");
+            messages.ForEach(m => m.IsAlreadyRead = read.Ids.Contains(m.id));
+            return messages;
         }
 
         /// <summary>
@@ -176,6 +188,33 @@ namespace Obtato.CommonApp.WebApi.StandIn
 
             /// <summary>宛先のサービス契約（null: 全員）</summary>
             public string SvcId { get; set; }
+        }
+
+        /// <summary>
+        /// 配信メッセージ（フォルダに置くもの、クライアントの JSON の項目名）
+        /// </summary>
+        public class Delivery
+        {
+            public int id { get; set; }
+
+            public string title { get; set; }
+
+            public string body { get; set; }
+
+            public string url_link { get; set; }
+
+            public List<int?> product_id { get; set; }
+
+            public List<DeliveryProduct> delivery_message_product { get; set; }
+
+            public int MessageType { get; set; }
+
+            public bool IsAlreadyRead { get; set; }
+        }
+
+        public class DeliveryProduct
+        {
+            public int id { get; set; }
         }
 
         /// <summary>

@@ -56,8 +56,8 @@ namespace YmMcClient.Tests
             bool? result = new Round().Run(dir);
 
             Assert.True(result);
-            string batch = Assert.Single(collector.Received);
-            Assert.StartsWith("/collector {\"Data\":[", batch);
+            string batch = Assert.Single(collector.Collected);
+            Assert.StartsWith("{\"Data\":[", batch);
             Assert.Contains("{\"LogID\":1}", batch);
             Assert.Contains("{\"LogID\":2}", batch);
             Assert.DoesNotContain("not json", batch);
@@ -74,7 +74,7 @@ namespace YmMcClient.Tests
 
             new Round().Run(dir);
 
-            Assert.Empty(collector.Received);
+            Assert.Empty(collector.Collected);
             Assert.Single(Directory.GetFiles(temp, "*.log"));
         }
 
@@ -88,7 +88,7 @@ namespace YmMcClient.Tests
 
             new Round().RunEveryUserFolder();
 
-            Assert.Contains(collector.Received, r => r.StartsWith("/collector ") && r.Contains("\"LogID\":4"));
+            Assert.Contains(collector.Collected, r => r.Contains("\"LogID\":4"));
         }
     }
 }

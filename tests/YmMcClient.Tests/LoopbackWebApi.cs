@@ -1,33 +1,30 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Microsoft.Win32;
 using Obtato.CommonApp.CCProxy.Communication.Communicate;
+using Obtato.CommonApp.WebApi.StandIn;
 
 namespace YmMcClient.Tests
 {
-    // A web API on this machine that the client's web calls are pointed at: it keeps each request as
-    // "<path> <body>" and answers with the JSON given for its path (empty otherwise).
+    // The web API stand-in (stubs/WebApiServer) on this machine, answering from a folder of its own,
+    // with the client's BaseUrl pointed at it.
     internal sealed class LoopbackWebApi : IDisposable
     {
-        private readonly HttpListener listener = new HttpListener();
-        public readonly List<string> Received = new List<string>();
-        public readonly Dictionary<string, string> Answers = new Dictionary<string, string>();
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "mc-webapi-" + Guid.NewGuid().ToString("N"));
         public readonly string Url;
+        private readonly WebApiServer server;
 
         public LoopbackWebApi()
         {
+            Directory.CreateDirectory(Folder);
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            Url = "http://localhost:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            listener.Prefixes.Add(Url);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            server = new WebApiServer(Folder, port);
+            Url = "http://localhost:" + port + "/";
             SetBaseUrl(Url);
         }
 
@@ -39,40 +36,26 @@ namespace YmMcClient.Tests
             }
         }
 
-        private void Serve()
+        /// <summary>The collector uploads the server has stored, one a line.</summary>
+        public string[] Collected
         {
-            try
+            get
             {
-                while (listener.IsListening)
-                {
-                    var context = listener.GetContext();
-                    string path = context.Request.Url.AbsolutePath, answer;
-                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                    {
-                        lock (Received) Received.Add(path + " " + reader.ReadToEnd());
-                    }
-                    byte[] body = Encoding.UTF8.GetBytes(Answers.TryGetValue(path, out answer) ? answer : string.Empty);
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-            }
-            catch (HttpListenerException)
-            {
-            }
-            catch (ObjectDisposedException)
-            {
+                string path = Path.Combine(Folder, "collector.log");
+                return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
             }
         }
 
         public void Close()
         {
-            listener.Close();
+            server.Dispose();
         }
 
         public void Dispose()
         {
             Close();
             Registry.CurrentUser.DeleteSubKeyTree(WebApiClient.SettingsKey, false);
+            Directory.Delete(Folder, true);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Obtato.CommonApp.CCProxy.Communication.Communicate;
 using Obtato.CommonApp.CCProxy.Communication.DataDef;
@@ -7,8 +8,8 @@ using Xunit;
 
 namespace YmMcClient.Tests
 {
-    // The home page's messages: the centre messages and the portal messages come from the web API,
-    // and a portal message the user reads goes back to it as read.
+    // The home page's messages: the centre messages and the user's portal messages come from the
+    // web API, and the ones the user reads come back read on the next fetch.
     public class MessageTests : IDisposable
     {
         private readonly LoopbackWebApi api = new LoopbackWebApi();
@@ -20,40 +21,34 @@ namespace YmMcClient.Tests
         }
 
         [Fact]
-        public void CentreMessagesAreFetchedAndAFailedFetchLeavesNone()
+        public void MessagesAreFetchedReadMarksKeptAndAFailedFetchLeavesNone()
         {
-            api.Answers["/deliverymessage"] = "[{\"id\":7,\"title\":\"News\",\"url_link\":\"http://localhost/7\",\"product_id\":[1206],\"MessageType\":1,\"IsAlreadyRead\":true}]";
-            var model = new ObtatoMessageModel();
+            File.WriteAllText(Path.Combine(api.Folder, "delivery.json"), "[{\"id\":7,\"title\":\"News\",\"product_id\":[1206],\"MessageType\":1}]");
+            File.WriteAllText(Path.Combine(api.Folder, "mypage.json"), "[{\"Id\":\"m1\",\"Title\":\"お知らせ\"},{\"Id\":\"m2\",\"Title\":\"他の人宛て\",\"UserId\":\"u2\"}]");
+            AppModel.Singleton.Login(new LoginInfo { UserId = "u1", TokenInfo = new TokenInfo { AccessToken = "t1" } });
+            var centre = new ObtatoMessageModel();
+            var portal = new MyPageMessageModel();
+            centre.Refresh();
+            portal.Refresh();
+            Assert.Equal(WAStatusCode.Success, centre.LastStatusCode);
+            Assert.Equal(1206, Assert.Single(centre.Messages).product_id.Single());
+            Assert.False(centre.Messages[0].IsAlreadyRead);
 
-            model.Refresh();
-
-            Assert.Equal(WAStatusCode.Success, model.LastStatusCode);
-            var message = Assert.Single(model.Messages);
-            Assert.Equal(7, message.id);
-            Assert.Equal(1206, message.product_id.Single());
-            Assert.True(message.IsAlreadyRead);
-
-            LoopbackWebApi.SetBaseUrl(api.Url + "down/");
-            api.Close();
-            model.Refresh();
-
-            Assert.Equal(WAStatusCode.NETWORKERROR, model.LastStatusCode);
-            Assert.Null(model.Messages);
-        }
-
-        [Fact]
-        public void ReadingAnUnreadPortalMessageSendsItsReadMark()
-        {
-            api.Answers["/uinfomyportal"] = "{\"Code\":\"OK\",\"Messages\":[{\"Id\":\"p1\",\"Title\":\"A\",\"IsRead\":false},{\"Id\":\"p2\",\"Title\":\"B\",\"IsRead\":true}]}";
-            AppModel.Singleton.Login(new LoginInfo { UserId = "u1", TokenInfo = new TokenInfo { AccessToken = "token" } });
-            var model = new MyPageMessageModel();
-            model.Refresh();
-
+            // The user reads both: the portal message through the model, the centre one as the home page sends it.
             MessageReadSender.Singleton.Start();
-            foreach (var message in model.Messages) message.IsMessageRead = true;
+            Assert.Single(portal.Messages).IsMessageRead = true;
+            MessageReadSender.Singleton.Send(7);
             MessageReadSender.Singleton.Stop();
+            centre.Refresh();
+            portal.Refresh();
 
-            Assert.Contains("/messageread {\"ids\":[],\"personalIds\":[\"p1\"]}", api.Received);
+            Assert.True(Assert.Single(centre.Messages).IsAlreadyRead);
+            Assert.True(Assert.Single(portal.Messages).IsMessageRead);
+
+            api.Close();
+            centre.Refresh();
+            Assert.Equal(WAStatusCode.NETWORKERROR, centre.LastStatusCode);
+            Assert.Null(centre.Messages);
         }
     }
 }

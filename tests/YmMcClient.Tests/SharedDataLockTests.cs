@@ -42,7 +42,7 @@ namespace YmMcClient.Tests
         private static ObtatoDriveDataState StateFor(string userId, OLYDData item)
         {
             var model = new ObtatoDriveDataModel { FileId = item.FileId, ProcessingState = item.ProcessingState, ExclusiveUserId = item.ExclusiveUserId, CommitDateTime = item.CommitDateTime };
-            return new ObtatoDriveDataViewModel(userId, model, null).DataState;
+            return SharedDataStateTests.Row(userId, model).DataState;
         }
     }
 }

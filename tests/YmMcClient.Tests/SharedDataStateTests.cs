@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Obtato.MessageCenter.Client;
 using Obtato.MessageCenter.Client.OLRenkei.Model;
 using Xunit;
@@ -48,8 +49,7 @@ namespace YmMcClient.Tests
         [Fact]
         public void RowSelectedAgainByTheListIsReportedOnce()
         {
-            // Made without its constructor, which reads the list's comments (Mono cannot load the list).
-            var row = (ObtatoDriveDataViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ObtatoDriveDataViewModel));
+            var row = Row(user, new ObtatoDriveDataModel());
             int selected = 0, unselected = 0;
             row.IsSelectedChanged += (s, e) => { selected++; row.IsSelected = false; row.IsSelected = true; };
             row.IsUnselectedChanged += (s, e) => unselected++;
@@ -60,6 +60,16 @@ namespace YmMcClient.Tests
             Assert.Equal(1, selected);
             Assert.Equal(1, unselected);
             Assert.False(row.IsSelected);
+        }
+
+        // A row as the list makes it, without its constructor, which reads the list's comments (Mono
+        // cannot load the list).
+        internal static ObtatoDriveDataViewModel Row(string userId, ObtatoDriveDataModel model)
+        {
+            var row = (ObtatoDriveDataViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ObtatoDriveDataViewModel));
+            typeof(ObtatoDriveDataViewModel).GetField("userId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(row, userId);
+            typeof(ObtatoDriveDataViewModel).GetField("model", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(row, model);
+            return row;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Obtato.MessageCenter.Client.Model
         public WAStatusCode LastStatusCode { get; set; }
 
         /// <summary>
-        /// 配信メッセージを Web API（deliverymessage、応答は配信メッセージの JSON 配列）から取り直します。
+        /// 配信メッセージを Web API（deliverymessage、ログイン中の利用者を送り、応答は配信メッセージの JSON 配列）から取り直します。
         /// </summary>
         public void Refresh()
         {
@@ -33,7 +33,8 @@ namespace Obtato.MessageCenter.Client.Model
             try
             {
                 string response;
-                this.LastStatusCode = WebApiClient.Post("deliverymessage", "{}", out response);
+                var request = new JavaScriptSerializer().Serialize(new { AppModel.Singleton.LoginInfo?.UserId });
+                this.LastStatusCode = WebApiClient.Post("deliverymessage", request, out response);
                 if (this.LastStatusCode == WAStatusCode.Success && !string.IsNullOrEmpty(response))
                 {
                     this.Messages = new JavaScriptSerializer().Deserialize<List<DeliveryMessage>>(response);
