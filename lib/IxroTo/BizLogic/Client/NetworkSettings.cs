@@ -1,6 +1,7 @@
 using System;
 using System.Net.NetworkInformation;
 using System.Threading;
+using Microsoft.Win32;
 using Obtato.IxroTo.BizLogic.NetworkSettingDialog;
 
 namespace Obtato.IxroTo.BizLogic.Client
@@ -11,7 +12,7 @@ namespace Obtato.IxroTo.BizLogic.Client
     /// </summary>
     public class NetworkSettings
     {
-        /// <summary>オンラインで処理してよいかどうか</summary>
+        /// <summary>オンラインで処理してよいかどうか(保存されていなければ null)</summary>
         public bool? IsOnline { get; private set; }
 
         /// <summary>アップデートを自動でインストールするかどうか</summary>
@@ -28,9 +29,12 @@ namespace Obtato.IxroTo.BizLogic.Client
         {
             var registry = new NetworkSettingRegistry();
             registry.NetworkConfigLoad();
+            bool saved;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(NetworkSettingRegistry.RegistryKeyPath))
+                saved = key != null && key.GetValue("IsOnlineModuleExec") != null;
             return new NetworkSettings
             {
-                IsOnline = registry.IsOnlineModuleExec,
+                IsOnline = saved ? registry.IsOnlineModuleExec : (bool?)null,
                 IsAutoInstallUpdater = registry.IsUpdateAutoMode,
             };
         }
