@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
@@ -73,11 +74,17 @@ namespace Obtato.YmWorkflow.UpdateFireworks
         }
 
         /// <summary>
-        /// 緊急の更新プログラムがあるかどうか。更新リストに緊急のモジュールがあれば true です。
+        /// 緊急の更新プログラムがあるかどうか。未導入で利用者の契約ランクの緊急モジュールがあれば true です。
         /// </summary>
         public bool IsUrgencyUpdate
         {
-            get { return UpdateList != null && UpdateList.Modules.Any(m => m.IsUrgent); }
+            get { return UrgentModules.Any(); }
+        }
+
+        /// <summary>未導入で利用者の契約ランクの緊急モジュール(003 の通知と同じ数え方)</summary>
+        private IEnumerable<UpdateModuleInfo> UrgentModules
+        {
+            get { return ToUpdateModuleCollection().ToUninstallModules().UpdateModules.Where(m => m.Segment == UserSegment && m.IsUrgent); }
         }
 
         /// <summary>緊急の更新プログラムの案内文(ない場合は null)</summary>
@@ -87,7 +94,7 @@ namespace Obtato.YmWorkflow.UpdateFireworks
             {
                 if (!IsUrgencyUpdate)
                     return null;
-                return string.Join(Environment.NewLine, UpdateList.Modules.Where(m => m.IsUrgent).Select(m => m.module_name).ToArray());
+                return string.Join(Environment.NewLine, UrgentModules.Select(m => m.module_name).ToArray());
             }
         }
 
