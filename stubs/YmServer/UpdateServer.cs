@@ -1,8 +1,10 @@
 // Stand-in for the maker's online-update web services (licence check, registration-number check,
 // self-update list, user segment, update list, download/install notices), which can't be had.
-// The licence and registration checks always refuse. The update list is read from the folder
-// that the setting HKCU\Software\Obtato\YmServerStandIn\Folder names on this machine
-// (modules.xml there, module files beside it); without the setting the list is empty.
+// The licence and registration checks always refuse. The answers are read from the folder that
+// the setting HKCU\Software\Obtato\YmServerStandIn\Folder names on this machine: the update list
+// modules_<product id>.xml or else modules.xml, the self-update list selfupdate.xml (both
+// List<ModuleEntry>), the user segment segment.txt (C without it), module files beside them;
+// without the setting or a file the list is empty.
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
@@ -53,23 +55,29 @@ namespace Obtato.YmServer
             return false;
         }
 
-        /// <summary>利用者の契約ランク: 登録ユーザー(C)です。</summary>
+        /// <summary>利用者の契約ランク: フォルダの segment.txt(なければ登録ユーザー C)です。</summary>
         public static string GetUserSegment(long productId)
         {
-            return "C";
+            string path = Folder == null ? null : Path.Combine(Folder, "segment.txt");
+            return path != null && File.Exists(path) ? File.ReadAllText(path).Trim() : "C";
         }
 
-        /// <summary>自己アップデート: 配信しません。</summary>
+        /// <summary>自己アップデート: フォルダの selfupdate.xml を返します。</summary>
         public static IList<ModuleEntry> GetSelfUpdateList(long productId)
         {
-            return new List<ModuleEntry>();
+            return ReadList("selfupdate.xml");
         }
 
-        /// <summary>更新リスト: フォルダの modules.xml を返します。</summary>
+        /// <summary>更新リスト: フォルダの modules_&lt;製品 ID&gt;.xml、なければ modules.xml を返します。</summary>
         public static IList<ModuleEntry> GetUpdateList(long productId)
         {
-            string folder = Folder;
-            string path = folder == null ? null : Path.Combine(folder, "modules.xml");
+            string own = "modules_" + productId + ".xml";
+            return ReadList(Folder != null && File.Exists(Path.Combine(Folder, own)) ? own : "modules.xml");
+        }
+
+        private static IList<ModuleEntry> ReadList(string name)
+        {
+            string path = Folder == null ? null : Path.Combine(Folder, name);
             if (path == null || !File.Exists(path))
                 return new List<ModuleEntry>();
             using (FileStream stream = File.OpenRead(path))
