@@ -7,7 +7,9 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading;
 using Microsoft.Win32;
+using Obtato.IxroTo.BizLogic.Client;
 using Obtato.IxroTo.BizLogic.NetworkSettingDialog;
+using Obtato.IxroTo.BizLogic.ProductApp;
 using Obtato.YmServer;
 using Obtato.YmWorkflow.Downloader;
 using Obtato.YmWorkflow.ProcessInterface;
@@ -17,8 +19,9 @@ using Xunit;
 namespace YmUpdateWorker.Tests
 {
     // The update agent (003) and the background worker (006) as their programs start them, on a
-    // product registered under HKLM\Software\Obtato\Modules, with the network settings saying
-    // online and the update server stand-in serving from a folder of this test.
+    // product registered under HKLM\Software\Obtato\Modules, with no network settings saved (a
+    // fresh machine, which counts as online) and the update server stand-in serving from a folder
+    // of this test.
     public class UpdateWorkerTests : IDisposable
     {
         private const string CategoryKey = @"Software\Obtato\Modules\YmUpdateWorkerTest";
@@ -45,12 +48,13 @@ namespace YmUpdateWorker.Tests
                 key.SetValue("ExePath", exePath);
                 key.SetValue("ProductID", 90100);
             }
-            new NetworkSettingRegistry { IsUpdateAutoMode = true, IsOnlineModuleExec = true }.NetworkConfigSave();
+            Registry.CurrentUser.DeleteSubKeyTree(NetworkSettingRegistry.RegistryKeyPath, false);
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(UpdateServer.SettingKey))
             {
                 key.SetValue("Folder", folder);
             }
             Registry.CurrentUser.DeleteSubKeyTree(StateKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(SharedFireworkContext.KeyPath, false);
         }
 
         public void Dispose()
@@ -59,6 +63,7 @@ namespace YmUpdateWorker.Tests
             Registry.CurrentUser.DeleteSubKeyTree(NetworkSettingRegistry.RegistryKeyPath, false);
             Registry.CurrentUser.DeleteSubKeyTree(UpdateServer.SettingKey, false);
             Registry.CurrentUser.DeleteSubKeyTree(StateKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(SharedFireworkContext.KeyPath, false);
             Directory.Delete(folder, true);
         }
 
@@ -70,19 +75,24 @@ namespace YmUpdateWorker.Tests
         // Serves the given modules, each with a file of its own, from the stand-in's folder.
         private void Serve(params ModuleEntry[] modules)
         {
+            Serve("modules.xml", modules);
+        }
+
+        private void Serve(string list, params ModuleEntry[] modules)
+        {
             foreach (ModuleEntry module in modules)
             {
                 File.WriteAllText(Path.Combine(folder, module.file_name), "module " + module.module_id);
             }
-            using (FileStream stream = File.Create(Path.Combine(folder, "modules.xml")))
+            using (FileStream stream = File.Create(Path.Combine(folder, list)))
             {
                 new DataContractSerializer(typeof(List<ModuleEntry>)).WriteObject(stream, modules.ToList());
             }
         }
 
-        private static ModuleEntry Module(long id, int required)
+        private static ModuleEntry Module(long id, int required, string segment = "C")
         {
-            return new ModuleEntry { module_id = id, module_name = "モジュール" + id, required = required, segment = "C", file_name = "m" + id + ".exe" };
+            return new ModuleEntry { module_id = id, module_name = "モジュール" + id, required = required, segment = segment, file_name = "m" + id + ".exe" };
         }
 
         private static object Create(string assembly, string type, params object[] args)
@@ -259,12 +269,11 @@ namespace YmUpdateWorker.Tests
             }
         }
 
-        // The agent waits 30 s before it reads the client, as the program does.
-        [Fact]
-        public void TheAgentSavesTheUrgencyFlagForAnUninstalledUrgentModule()
+        // Runs the agent (it waits 30 s before it reads the client, as the program does) and returns
+        // the urgency flag it saved; in the tax-return season it does not talk to the server at all.
+        private static object RunAgent(out bool restrained)
         {
-            Serve(Module(99131, 2));
-            bool restrained = new SharedFireworkContext().IsConnectionRestraintForUpdateNotification();
+            restrained = new SharedFireworkContext().IsConnectionRestraintForUpdateNotification();
             object works = Create("YmUpdateAgent", "Obtato.YmUpdateAgent.AppFireworks");
             try
             {
@@ -277,10 +286,48 @@ namespace YmUpdateWorker.Tests
 
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(StateKey))
             {
-                object flag = key == null ? null : key.GetValue("UrgencyUpdate");
-                // In the tax-return season the agent does not talk to the server at all.
-                Assert.Equal(restrained ? null : (object)1, flag);
+                return key == null ? null : key.GetValue("UrgencyUpdate");
             }
+        }
+
+        [Fact]
+        public void TheAgentSavesTheUrgencyFlagForAnUninstalledUrgentModule()
+        {
+            Serve(Module(99131, 2));
+            bool restrained;
+            object flag = RunAgent(out restrained);
+
+            Assert.Equal(restrained ? null : (object)1, flag);
+        }
+
+        // A self-update in the stand-in's folder: the agent saves its version, which 016 compares at
+        // a product's start, and looks at no update list.
+        [Fact]
+        public void TheAgentSavesAServedSelfUpdateAndStops()
+        {
+            Serve(Module(99151, 2));
+            Serve("selfupdate.xml", new ModuleEntry { module_id = 99150, module_name = "自己アップデート", version = "9.1.0", file_name = "self.exe" });
+            bool restrained;
+            object flag = RunAgent(out restrained);
+
+            Assert.Null(flag);
+            Assert.Equal(restrained ? null : new Version(9, 1, 0), new SharedFireworkContext().GetSelfupdateLatestVersion());
+        }
+
+        // What 016 asks at a product's start: the product's own list and the user's segment from the
+        // stand-in's folder; an installed urgent module and one of another segment do not count.
+        [Fact]
+        public void AnUrgentUpdateCountsOnlyUninstalledModulesOfTheUsersSegment()
+        {
+            Serve(Module(99161, 2, "A"));
+            Serve("modules_90100.xml", Module(99162, 2, "A"), Module(99163, 2, "A"), Module(99164, 2, "C"));
+            File.WriteAllText(Path.Combine(folder, "segment.txt"), "A");
+            Registry.LocalMachine.CreateSubKey(CategoryKey + @"\Module0000099163").Dispose();
+
+            var context = new FireworkContext(FireworkMode.UrgencyUpdate, ClientInfo.Instance, new ProductInfo(exePath));
+
+            Assert.True(context.IsUrgencyUpdate);
+            Assert.Equal("モジュール99162", context.UrgencyMessage);
         }
     }
 }
