@@ -1,6 +1,7 @@
 /*
  * Holds the running message center: the main window with its view model, and the tray icon (a
- * click on it shows the window). Disposing it removes the icon and closes the window.
+ * click on it shows the window). Disposing it stops the read-mark sender (its last marks are sent),
+ * removes the icon and closes the window.
  */
 namespace Obtato.MessageCenter.Client
 {
@@ -41,6 +42,7 @@ namespace Obtato.MessageCenter.Client
         public void Dispose()
         {
             this.ViewModel.Refresher.Dispose();
+            Model.MessageReadSender.Singleton.Stop();
             this.notifyIcon.Visible = false;
             this.notifyIcon.Dispose();
             this.WindowManager.Dispose();
