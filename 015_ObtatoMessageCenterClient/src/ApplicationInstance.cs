@@ -28,16 +28,11 @@ namespace Obtato.MessageCenter.Client
         internal const string ShowWindowEventName = "Local\\Obtato.MessageCenter.ShowWindow";
 
         /// <summary>
-        /// タブの選択を依頼するイベントの名前（TabSelectReciever）
-        /// </summary>
-        internal const string TabSelectEventName = "Local\\Obtato.MessageCenter.TabSelect";
-
-        /// <summary>
         /// タブの選択を渡すファイル（TabSelectReciever が読むユーザーの TEMP）
         /// </summary>
         internal static string TabSelectFilePath
         {
-            get { return Path.Combine(Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.User) ?? Path.GetTempPath(), "Obtato.MessageCenter.TabSelect.xml"); }
+            get { return Path.Combine(Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.User) ?? Path.GetTempPath(), TabSelectReciever.FileName); }
         }
 
         /// <summary>
@@ -96,7 +91,7 @@ namespace Obtato.MessageCenter.Client
                 new DataContractSerializer(typeof(OutPorcessTabSelector)).WriteObject(stream, selection);
             }
 
-            Signal(TabSelectEventName);
+            Signal(TabSelectReciever.SignalEventName);
         }
 
         private static void Signal(string eventName)

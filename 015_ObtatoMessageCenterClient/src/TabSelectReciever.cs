@@ -241,8 +241,8 @@ namespace Obtato.MessageCenter.Client
         /// A writing process must use this same file name and event name for its signal to reach
         /// this listener.
         /// </summary>
-        static readonly string FileName = "Obtato.MessageCenter.TabSelect.xml";
-        static readonly string SignalEventName = @"Local\Obtato.MessageCenter.TabSelect"; 
+        internal static readonly string FileName = "Obtato.MessageCenter.TabSelect.xml";
+        internal static readonly string SignalEventName = @"Local\Obtato.MessageCenter.TabSelect"; 
         #endregion
     }
 }

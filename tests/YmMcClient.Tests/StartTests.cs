@@ -24,7 +24,7 @@ namespace YmMcClient.Tests
         public void SecondInstanceHandsItsStartToTheFirstAndStops(string[] args, bool productStartShowsWindow, TabTypeEnums? tab, int? product, bool showsWindow)
         {
             using (var showWindow = new EventWaitHandle(false, EventResetMode.AutoReset, ApplicationInstance.ShowWindowEventName))
-            using (var tabSelect = new EventWaitHandle(false, EventResetMode.AutoReset, ApplicationInstance.TabSelectEventName))
+            using (var tabSelect = new EventWaitHandle(false, EventResetMode.AutoReset, TabSelectReciever.SignalEventName))
             using (Mutex first = ApplicationInstance.Acquire(new StartupState(new string[0])))
             {
                 ConfigFile.Instance.ProductStart.ShowWindow = productStartShowsWindow;

@@ -50,7 +50,7 @@ namespace Obtato.MessageCenter.Client
             this.userId = userId;
             this.model = model;
             this.owner = owner;
-            this.readFlg = !owner.Message.GetMessages(this.CommentKey).IsAlreadyRead;
+            this.readFlg = this.HasUnreadComments;
             this.CloseDatailCommand = new DelegateCommand(() => this.IsSelected = false);
             this.PostMessageCommand = new DelegateCommand<object>(this.PostMessage);
         }
@@ -225,7 +225,7 @@ namespace Obtato.MessageCenter.Client
                 if (value)
                 {
                     this.owner.Message.SendMessageRead(this.Kind.ToString(), this.DataId);
-                    this.ReadFlg = !this.owner.Message.GetMessages(this.CommentKey).IsAlreadyRead;
+                    this.ReadFlg = this.HasUnreadComments;
                 }
             }
         }
@@ -381,6 +381,14 @@ namespace Obtato.MessageCenter.Client
         public IList<DataMessageDetail> Messages
         {
             get { return this.owner.Message.GetMessages(this.CommentKey).ToList(); }
+        }
+
+        /// <summary>
+        /// 一覧のコメントに未読があるかどうか
+        /// </summary>
+        private bool HasUnreadComments
+        {
+            get { return !this.owner.Message.GetMessages(this.CommentKey).IsAlreadyRead; }
         }
 
         /// <summary>
