@@ -57,9 +57,10 @@ namespace StartupProxyExample
                 key.SetValue("Name", "ライセンス認証管理");
                 key.SetValue("StartupPath", licenceManagerFolder);
             }
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ModulesKey + @"\Example\Module0000000002"))
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ModulesKey + @"\Kyuyo17\Module0000000002"))
             {
                 key.SetValue("Name", "サンプル製品");
+                key.SetValue("Category", "Kyuyo17");
                 key.SetValue("ExePath", productExe);
                 key.SetValue("Product", "Kyuyo");
                 key.SetValue("Generation", 14);

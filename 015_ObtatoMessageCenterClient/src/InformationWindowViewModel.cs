@@ -56,7 +56,7 @@ namespace Obtato.MessageCenter.Client
             this.MyPageMessageModel = new MyPageMessageModel();
 
             this.CommonModuleData = new CommonModuleData();
-            this.ProductTabData = new ProductTabData(() => this.IsOpenDataOpened = false);
+            this.ProductTabData = new ProductTabData(() => this.Host.WindowManager.Window.ProductTab.IsSelected = true);
             this.ProductTabSelector = new ItemsSelector<LauncherInfo>();
 
             this.ConfigMenuViewModel = new ConfigMenuViewModel(this);
@@ -338,6 +338,10 @@ namespace Obtato.MessageCenter.Client
             this.OpenProductViewModel = new OpenProductViewModel(this, this.ProductTabData, productCode, this.ProductLauncherViewModel, this.ProductToolMenuViewModel, this.CommonModuleData, this.MessageModel, this.MyPageMessageModel);
             this.Host.WindowManager.ShowWindow();
             this.Host.WindowManager.Window.InFrame.Navigate(new Uri("/src/OpenProductView.xaml", UriKind.Relative));
+
+            // 選択し直すと、同じ製品でも製品のタブが前面に戻る(ClearContentsMenu)
+            item.IsSelected = false;
+            item.IsSelected = true;
         }
 
         private void Search()

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Microsoft.Win32;
+using Obtato.IxroTo.BizLogic.Client;
 using Obtato.IxroTo.BizLogic.NetworkSettingDialog;
 using Obtato.YmUtil;
 using Xunit;
@@ -66,6 +67,19 @@ namespace YmSettingUI.Tests
             Assert.Equal(false, Get(reopened, "IsWindowsProxy"));
             Assert.Equal(true, Get(reopened, "IsHttpsEnable"));
             Assert.Equal("secret", Get(reopened, "PasswordHttp"));
+        }
+
+        // Nothing saved yet: the dialog shows the online link ticked, and the update programs and
+        // 016 read online, before and after OK.
+        [Fact]
+        public void OkOnAFreshMachineKeepsTheSuiteOnline()
+        {
+            Assert.True(NetworkSettings.Load().IsOnline);
+            object vm = NewViewModel();
+            Assert.Equal(true, Get(vm, "IsOnlineModuleExec"));
+            ((System.Windows.Input.ICommand)Get(vm, "OKCommand")).Execute(null);
+
+            Assert.True(NetworkSettings.Load().IsOnline);
         }
 
         [Fact]

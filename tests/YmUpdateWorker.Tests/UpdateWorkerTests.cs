@@ -329,5 +329,23 @@ namespace YmUpdateWorker.Tests
             Assert.True(context.IsUrgencyUpdate);
             Assert.Equal("モジュール99162", context.UrgencyMessage);
         }
+
+        // 016 compares the saved self-update with the YmUpdate.exe beside YmWorkflow.dll, not with
+        // the program it runs in (here the test runner).
+        [Fact]
+        public void TheOnlineVersionIsThatOfTheYmUpdateBesideTheWorkflowLibrary()
+        {
+            string libraryFolder = Path.GetDirectoryName(typeof(FireworkContext).Assembly.Location);
+            var updater = new AssemblyName("YmUpdate") { Version = new Version(3, 2, 1, 0) };
+            AppDomain.CurrentDomain.DefineDynamicAssembly(updater, System.Reflection.Emit.AssemblyBuilderAccess.Save, libraryFolder).Save("YmUpdate.exe");
+            try
+            {
+                Assert.Equal(updater.Version, new FireworkContext(FireworkMode.OnlineUpdate, ClientInfo.Instance, null).OnlineVersion);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(libraryFolder, "YmUpdate.exe"));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
@@ -61,15 +62,18 @@ namespace Obtato.YmWorkflow.UpdateFireworks
             IsAborted = true;
         }
 
-        /// <summary>オンラインアップデートモジュールのバージョン(自己アップデートがあればそのバージョン)</summary>
+        /// <summary>
+        /// オンラインアップデートモジュールのバージョン(自己アップデートがあればそのバージョン、
+        /// なければ YmWorkflow.dll と同じフォルダの YmUpdate.exe のバージョン)
+        /// </summary>
         public Version OnlineVersion
         {
             get
             {
                 if (HasSelfUpdateResult())
                     return new Version(SelfUpdateList.Modules.First().version);
-                Assembly entry = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
-                return entry.GetName().Version;
+                string folder = Path.GetDirectoryName(typeof(FireworkContext).Assembly.Location);
+                return AssemblyName.GetAssemblyName(Path.Combine(folder, "YmUpdate.exe")).Version;
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Net.NetworkInformation;
 using System.Threading;
-using Microsoft.Win32;
 using Obtato.IxroTo.BizLogic.NetworkSettingDialog;
 
 namespace Obtato.IxroTo.BizLogic.Client
@@ -12,7 +11,7 @@ namespace Obtato.IxroTo.BizLogic.Client
     /// </summary>
     public class NetworkSettings
     {
-        /// <summary>オンラインで処理してよいかどうか(保存されていなければ null)</summary>
+        /// <summary>オンラインで処理してよいかどうか(保存されていなければ、設定画面の既定と同じく true)</summary>
         public bool? IsOnline { get; private set; }
 
         /// <summary>アップデートを自動でインストールするかどうか</summary>
@@ -29,12 +28,9 @@ namespace Obtato.IxroTo.BizLogic.Client
         {
             var registry = new NetworkSettingRegistry();
             registry.NetworkConfigLoad();
-            bool saved;
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(NetworkSettingRegistry.RegistryKeyPath))
-                saved = key != null && key.GetValue("IsOnlineModuleExec") != null;
             return new NetworkSettings
             {
-                IsOnline = saved ? registry.IsOnlineModuleExec : (bool?)null,
+                IsOnline = registry.IsOnlineModuleExec,
                 IsAutoInstallUpdater = registry.IsUpdateAutoMode,
             };
         }

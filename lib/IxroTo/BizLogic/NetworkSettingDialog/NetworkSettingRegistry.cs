@@ -29,6 +29,7 @@ namespace Obtato.IxroTo.BizLogic.NetworkSettingDialog
         public NetworkSettingRegistry()
         {
             IsUpdateAutoMode = true;
+            IsOnlineModuleExec = true;
             TimeOutSec = DefaultTimeOutSec;
             ProxyServerSetting = ProxyServerSetting.WindowsProxy;
             IsHttpsSettingSameHttpSetting = true;
