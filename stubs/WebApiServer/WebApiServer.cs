@@ -2,8 +2,9 @@
 // posts JSON to as <BaseUrl>/<api>. It listens on http://localhost:<port>/ only and answers each API
 // from its folder: mypage.json holds the My Page messages (each for everyone, or only for the user
 // "UserId" or for the holders of the service contract "SvcId"), delivery.json the centre's messages
-// (the client's JSON names), read/<user id>.json the read marks kept per user, collector.log the collector uploads, one line each. An API is one entry of the
-// table in the constructor: its name and a method from the request body to the reply.
+// (the client's JSON names), read/<user id>.json the read marks kept per user, collector.log the
+// collector uploads, one line each. An API is one entry of the table in the constructor: its name
+// and a method from the request body to the reply.
 namespace Obtato.CommonApp.WebApi.StandIn
 {
     using System;
