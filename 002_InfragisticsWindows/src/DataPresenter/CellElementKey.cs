@@ -73,7 +73,7 @@ namespace Infragistics.Windows.DataPresenter
 
 			// In report mode the hash computation is skipped, so _hashCode stays 0 and GetHashCode
 			// uses the field instead.
-			this._isPrinting = fl.DataPresenter.IsReportControl;
+			this._isPrinting = fl != null && fl.DataPresenter != null && fl.DataPresenter.IsReportControl;
 			if ( this._isPrinting )
 			{
 				this._field = field;
