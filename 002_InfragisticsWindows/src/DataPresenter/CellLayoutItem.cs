@@ -234,7 +234,7 @@ namespace Infragistics.Windows.DataPresenter
 				if ( !object.Equals( _preferredHeight, value ) )
 				{
 					_preferredHeight = value;
-					OnWidthChanged();
+					OnHeightChanged();
 				}
 			}
 		}
