@@ -367,7 +367,7 @@ namespace Infragistics.Windows.DataPresenter
             Infragistics.Windows.DataPresenter.DataPresenterBase.SelectedItemHolder newSelection =
                 this.CalculateNewSelectionRange(item, clearExistingSelection, select);
 
-			bool result = this.SelectNewSelection(item.GetType(), newSelection);
+			bool result = !this.SelectNewSelection(item.GetType(), newSelection);
 			if (result)
 				return false;
 
@@ -918,7 +918,7 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				if (this.IsSynchronousControl)
 				{
-					this.OnRootCollectionChanged();
+					this.Dispatcher.Invoke(DispatcherPriority.Send, new GridUtilities.MethodDelegate( this.OnRootCollectionChanged ) );
 				}
 				else
 				{
