@@ -439,10 +439,10 @@ namespace Infragistics.Windows.DataPresenter
 			if (null != fieldLayout && fieldLayout.HasSettings)
 				style = fieldLayout.Settings.RecordListControlStyle;
 
-			if (style != null && this.HasFieldLayoutSettings)
+			if (style == null && this.HasFieldLayoutSettings)
 				style = this.FieldLayoutSettings.RecordListControlStyle;
 
-			return this.FindResource(typeof(RecordListControl)) as System.Windows.Style;
+			return style;
 		}
 
 		#endregion //GetRecordListControlStyle
