@@ -723,9 +723,9 @@ namespace Infragistics.Windows.DataPresenter
 												isPreviousCellBeforeStart = isCellBeforeStart;
 											}
 
-											if (isPreviousCellBeforeStart)
+											if (null == cellFinal && isPreviousCellBeforeStart)
 												cellFinal = prs[0].Cell;
-											else
+											else if (null == cellFinal)
 												cellFinal = prs[prs.Length - 1].Cell;
 										}
 									}
@@ -1027,6 +1027,7 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				FieldLayout fl = parameter as FieldLayout;
 				this.ShowFieldChooser( fl, true, true );
+				ret = true;
 			}
 			#endregion //Minor Stuff...
 
