@@ -2712,7 +2712,7 @@ namespace Infragistics.Windows.DataPresenter
 							// In AddNew mode, the unbound cells will be refreshed elsewhere,
 							// for which reason we want to exclude unbound fields from refresh and only do it when
 							// we're here due to DataSourceReset.
-							if (fromDataSourceReset || excludeUnboundFields)
+							if (fromDataSourceReset || !excludeUnboundFields)
 							{
 
 								UnboundCell cell = this.GetCellIfAllocated(field) as UnboundCell;
@@ -2874,7 +2874,7 @@ namespace Infragistics.Windows.DataPresenter
 				bool foundEnumerableChildren = false;
 				bool createNow = alwaysCreateIfEnumerable;
 
-				if (!alwaysCreateIfEnumerable && !(this._dataItem is DataRowVersion))
+				if (!alwaysCreateIfEnumerable && !(this._dataItem is DataRowView))
 				{
 					// if we don't have the cache or the length of the cache doesn't equal the number
 					// of expandable fields then we need to rebuild the cache (the number could be different
