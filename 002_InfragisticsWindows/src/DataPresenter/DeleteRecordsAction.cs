@@ -100,7 +100,7 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.AppendLine("DeleteRecords:");
-			foreach (DataRecord record in _records)
+			foreach (Record record in _records)
 				sb.AppendLine("\t" + record.ToString());
 			return sb.ToString();
 		}
