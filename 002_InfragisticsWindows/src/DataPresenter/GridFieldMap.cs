@@ -643,6 +643,7 @@ namespace Infragistics.Windows.DataPresenter
 			int colDirection = 0;
 			bool loopColsFirstToCheckDepth = false;
 
+			ScanLine:
 			switch ( direction )
 			{
 				case PanelNavigationDirection.Above:
@@ -749,9 +750,9 @@ namespace Infragistics.Windows.DataPresenter
 
 					if ( wrapped )
 					{
-						// The recursion moves one line per call, so at most one call is made for
+						// The scan moves one line per pass, so at most one pass is made for
 						// each row or column of the grid.
-						cell = GetCellInDirection(fieldMap, row, column, record, startingField, includeCurrent, direction, wrap);
+						goto ScanLine;
 					}
 				}
 			}
@@ -920,7 +921,7 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				// When wrapping is allowed and the first pass finds nothing, a second pass
 				// restarts from the opposite end of the navigation order.
-				cell = GetNextPreviousCellHelper( startingField, record, includeCurrent, fieldNavigationOrder, next, next ? 0 : count - 1, next ? startingIndex - 1 : count - startingIndex );
+				cell = GetNextPreviousCellHelper( startingField, record, includeCurrent, fieldNavigationOrder, next, next ? 0 : count - 1, next ? startingIndex : count - startingIndex );
 			}
 
 			return cell;
