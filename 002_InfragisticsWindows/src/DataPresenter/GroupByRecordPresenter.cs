@@ -28,7 +28,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region Static Fields
 
-		private static bool s_DefaultTemplatesCached = false;
+		private static volatile bool s_DefaultTemplatesCached = false;
 		private static ControlTemplate s_DefaultTemplate = null;
 		private static ControlTemplate s_DefaultTemplateTabluar = null;
 		private static ControlTemplate 			s_DefaultTemplateCardView = null;
@@ -49,7 +49,6 @@ namespace Infragistics.Windows.DataPresenter
                 {
                     if (false == s_DefaultTemplatesCached)
                     {
-                        s_DefaultTemplatesCached = true;
                         System.Windows.Style defaultStyle = DataPresenterResourceSet<Themes.DataPresenterGeneric.Locator>.GroupByRecordPresenter;
 
                         if (defaultStyle != null)
@@ -60,6 +59,8 @@ namespace Infragistics.Windows.DataPresenter
 
 							s_DefaultTemplateCardView = Utilities.GetPropertyValueFromStyle(defaultStyle, RecordPresenter.TemplateCardViewProperty, true, false) as ControlTemplate;
                         }
+
+                        s_DefaultTemplatesCached = true;
                     }
                 }
             }
