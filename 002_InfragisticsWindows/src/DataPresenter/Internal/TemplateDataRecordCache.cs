@@ -1246,7 +1246,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 								new CanExecuteRoutedEventHandler(delegate(object sender, CanExecuteRoutedEventArgs e)
 							{
 								// Prevent the the user from interacting with this.
-								e.CanExecute = true;
+								e.CanExecute = false;
 								e.Handled = true;
 							});
 
