@@ -1726,7 +1726,7 @@ namespace Infragistics.Windows.DataPresenter
 
                     if (fl == null || fl != addRecordFieldLayout)
                     {
-                        if (fl == null || this._dataPresenter.FieldLayouts.Contains(fl))
+                        if (fl == null || !this._dataPresenter.FieldLayouts.Contains(fl))
                             _addRecordCellDataDictionary.Remove(field);
 
                         continue;
