@@ -279,7 +279,7 @@ namespace Infragistics.Windows.DataPresenter
 							{
 								object item = items[i];
 
-								if (keyedRecordInfos.TryGetValue(item, out matchedRecord))
+								if (null != item && keyedRecordInfos.TryGetValue(item, out matchedRecord))
 								{
 									DataRecord matchedDataRecord = unsortedRecords[i];
 									oldDataItemToNewRecord[matchedRecord.DataItem] = matchedDataRecord;
