@@ -119,6 +119,8 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				cached[i].ClearLists();
 			}
+
+			cached.RemoveRange(blocks.Count, cached.Count - blocks.Count);
 		}
 
 		internal static List<VisibleDataBlock> Create(DataPresenterBase dp)
