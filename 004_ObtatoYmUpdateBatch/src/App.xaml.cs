@@ -79,6 +79,7 @@ namespace Obtato.YmUpdateBatch
 			}
 			catch { }
 
+			e.Handled = true;
 			this.Shutdown(7);
 		}
 
