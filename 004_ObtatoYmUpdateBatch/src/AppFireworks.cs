@@ -121,6 +121,7 @@ namespace Obtato.YmUpdateBatch
 			{
 				// Rethrowing keeps the exit code chosen above; without this catch the general
 				// handler would replace it with the argument-error code.
+				this.Dispose();
 				throw;
 			}
 			catch (Exception error)
@@ -130,6 +131,7 @@ namespace Obtato.YmUpdateBatch
 
 				// Any other failure, such as reading the request file, is reported with the
 				// argument-error exit code and keeps the original exception inside.
+				this.Dispose();
 				throw new AbortException(
 					YmWorkflow.ProcessInterface.BatchExitCode.引数エラー検出, error);
 			}
