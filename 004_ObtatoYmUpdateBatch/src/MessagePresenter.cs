@@ -61,7 +61,7 @@ namespace Obtato.YmUpdateBatch
             if (owner != null)
                 CCMessageBox.Show(temp.ToString(), Properties.Resources.AppCaption, MessageBoxImage.Error, owner);
             else
-                CCMessageBox.Show(temp.ToString(), Properties.Resources.AppCaption, MessageBoxImage.Warning, null);
+                CCMessageBox.Show(temp.ToString(), Properties.Resources.AppCaption, MessageBoxImage.Error, null);
         }
    }
 }
