@@ -177,15 +177,21 @@ namespace Obtato.YmUpdateBatch
             {
                 // Disposes the worker once DoWork finishes or throws, since nothing else keeps a
                 // reference to it.
+                if (e.Error != null)
+                {
+                    log.Warn(new MaintenanceCode(20323), String.Format("{0} のインストールが中断されました。（{1}）", Module.module_name, e.Error.Message));
+                }
                 worker.Dispose();
             };
 
             // The manual-reset event exists before the worker starts the module, so a signal sent
             // right after launch is not lost and stays set for WaitOne.
-            EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.ManualReset, ymproduct.OUWaitEventName);
-            worker.RunWorkerAsync();
-            var result = ewh.WaitOne(DLMSignalWaitMilliseconds);
-            return result;
+            using (EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.ManualReset, ymproduct.OUWaitEventName))
+            {
+                worker.RunWorkerAsync();
+                var result = ewh.WaitOne(DLMSignalWaitMilliseconds);
+                return result;
+            }
         }
         private bool InstallMSKBModule()
         {
