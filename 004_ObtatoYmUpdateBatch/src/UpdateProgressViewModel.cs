@@ -478,7 +478,7 @@ namespace Obtato.YmUpdateBatch
 			{
 				log.Error(new MaintenanceCode(43010), "アップデートモジュールのインストールに失敗しました。",
 						error);
-				MessagePresenter.ShowDownloadFailedMessage(null);
+				MessagePresenter.ShowInstallFailedMessage(null);
 
 				Messenger.Default.Send(this, new CloseWindowMessage());
 				// Failures while preparing the install exit with code 5, while download failures
