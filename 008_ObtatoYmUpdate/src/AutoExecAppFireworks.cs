@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using Obtato.IxroTo;
 using Obtato.IxroTo.BizLogic.Activation;
@@ -118,9 +119,11 @@ namespace Obtato.YmUpdate
                         context.SelfUpdateList.Modules[0]);
                     SelfUpdateInstaller.Install(module, context);
                 }
-                catch
+                catch (Exception e)
                 {
-                    ShowDefaultErrorMessageBox(null, null);
+                    log.Fatal(new MaintenanceCode(20200, 3), "エラーが発生しました。", e);
+                    ShowDefaultErrorMessageBox(null, e);
+                    throw new AbortException(e);
                 }
 
                 throw new AbortException();
