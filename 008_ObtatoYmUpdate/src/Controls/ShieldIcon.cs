@@ -18,6 +18,11 @@ namespace Obtato.YmUpdate.Controls
         private extern static void
         SHGetStockIconInfo([In] UInt32 siid, [In] UInt32 flags, ref SHSTOCKICONINFO sii);
 
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
+        private IntPtr hIcon = IntPtr.Zero;
+
         /// <summary>シールドアイコンを作成する</summary>
         public ShieldIcon()
         {
@@ -29,6 +34,7 @@ namespace Obtato.YmUpdate.Controls
             {
                 //マネージドオブジェクトに変換
                 Icon = Icon.FromHandle(icoInfo.hIcon);
+                hIcon = icoInfo.hIcon;
             }
             IsDisposed = false;
         }
@@ -39,6 +45,11 @@ namespace Obtato.YmUpdate.Controls
             if (!IsDisposed)
             {
                 Icon.Dispose();
+                if (hIcon != IntPtr.Zero)
+                {
+                    DestroyIcon(hIcon);
+                    hIcon = IntPtr.Zero;
+                }
                 IsDisposed = true;
             }
         }
