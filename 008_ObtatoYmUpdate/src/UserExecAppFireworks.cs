@@ -205,9 +205,10 @@ namespace Obtato.YmUpdate
                         var module = new SelfUpdateModuleInfo(context.SelfUpdateList.Modules[0]);
                         SelfUpdateInstaller.Install(module, context);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        AppFireworks.ShowDefaultErrorMessageBox(null, null);
+                        AppFireworks.log.Fatal(new MaintenanceCode(20200, 3), "エラーが発生しました。", ex);
+                        AppFireworks.ShowDefaultErrorMessageBox(null, ex);
                     }
                 }
 
