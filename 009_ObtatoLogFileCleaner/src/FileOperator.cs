@@ -221,16 +221,19 @@ namespace Obtato.LogFileCleaner
                     // 削除対象リストから、除外対象ディレクトリリストを取り除く。
                     foreach (string dirname in nonTargetDirs)
                     {
+                        if (string.IsNullOrWhiteSpace(dirname))
+                            continue;
+
                         // dir ends with a backslash and each entry is relative, so
                         // ".\Common\YmDownloadMgr" resolves to dir followed by
                         // "Common\YmDownloadMgr" once GetFullPath drops the dot.
                         wkstr = Path.GetFullPath(dir + dirname);
 
-                        // Only folders that exist are excluded, and the match is by substring, so
-                        // the folder, everything below it and any other path containing that text
-                        // are all removed.
+                        // Only folders that exist are excluded, and the match ignores case, so
+                        // the folder and everything below it are removed.
                         if (Directory.Exists(wkstr))
-                            results.RemoveAll(x => x.Contains(wkstr));
+                            results.RemoveAll(x => x.Equals(wkstr.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)
+                                || x.StartsWith(wkstr.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase));
                     }
                 }
 
