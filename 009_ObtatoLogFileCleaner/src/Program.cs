@@ -163,9 +163,10 @@ namespace Obtato.LogFileCleaner
                 fo.WriteLog("空ディレクトリの削除");
 
                 // directories is the same list that checkDirectoryList pruned, so excluded folders
-                // are skipped here too. Parents come before their descendants and
-                // Directory.Delete(dir, true) takes the whole subtree, so the Exists check skips
-                // children already removed.
+                // are skipped here too. The list is reversed so descendants come before their
+                // parents, and Directory.Delete(dir) removes a folder only once it is empty, so
+                // excluded folders beneath it stay.
+                directories.Reverse();
                 foreach (string dir in directories)
                 {
                     if (Directory.Exists(dir))
@@ -174,7 +175,7 @@ namespace Obtato.LogFileCleaner
                         {
                             try
                             {
-                                Directory.Delete(dir, true);
+                                Directory.Delete(dir);
                                 fo.WriteLog("ディレクトリ削除:" + dir);
                             }
                             catch
