@@ -325,9 +325,21 @@ namespace Infragistics.Windows.DataPresenter
 
                 case NotifyCollectionChangedAction.Remove:
                     Debug.Assert(e.OldStartingIndex >= 0 && e.OldStartingIndex + e.OldItems.Count <= _dest.Count);
-                    // Removed records are only taken out of the list; the dispose delegate is not
-                    // called for them.
-                    ListSynchronizer<TSource, TDest>.RemoveRange(_dest, e.OldStartingIndex, e.OldItems.Count);
+                    // Removed records are taken out of the list and then passed to the dispose
+                    // delegate, when there is one.
+                    {
+                        List<TDest> removedItems = new List<TDest>();
+                        for (int i = 0; i < e.OldItems.Count; i++)
+                            removedItems.Add(_dest[e.OldStartingIndex + i]);
+
+                        ListSynchronizer<TSource, TDest>.RemoveRange(_dest, e.OldStartingIndex, e.OldItems.Count);
+
+                        if (_disposeItem != null)
+                        {
+                            foreach (TDest removedItem in removedItems)
+                                _disposeItem(removedItem);
+                        }
+                    }
                     break;
 
                 case NotifyCollectionChangedAction.Replace:
