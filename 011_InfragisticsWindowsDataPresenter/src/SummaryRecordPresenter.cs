@@ -39,7 +39,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// every instance; this flag records that the style lookup has already run, even if it
 		/// found nothing.
 		/// </summary>
-		private static bool s_DefaultTemplatesCached;
+		private static volatile bool s_DefaultTemplatesCached;
 		private static ControlTemplate s_DefaultTemplate;
 		private static ControlTemplate s_DefaultTemplateTabluar;
 		private static ControlTemplate s_DefaultTemplateCardView;
@@ -103,9 +103,9 @@ namespace Infragistics.Windows.DataPresenter
 
 		internal override ControlTemplate GetDefaultTemplateProperty(DependencyProperty templateProperty)
 		{
-			// Double-checked so the style lookup runs only once; the flag is set before the lookup
-			// so a missing style leaves all three templates null instead of retrying on every
-			// call.
+			// Double-checked so the style lookup runs only once; the flag is set after the lookup
+			// even when no style is found, so a missing style leaves all three templates null
+			// instead of retrying on every call.
 			if ( false == s_DefaultTemplatesCached)
 			{
 				// using a style instead of accessing the generic in the resource lookup
@@ -114,8 +114,6 @@ namespace Infragistics.Windows.DataPresenter
 				{
 					if ( false == s_DefaultTemplatesCached )
 					{
-						s_DefaultTemplatesCached = true;
-
 						Style style = DataPresenterResourceSet<DataPresenterGeneric.Locator>.SummaryRecordPresenter;
 						if ( null != style )
 						{
@@ -124,6 +122,8 @@ namespace Infragistics.Windows.DataPresenter
 							s_DefaultTemplateCardView = Utilities.GetPropertyValueFromStyle(style, TemplateCardViewProperty, true, false) as ControlTemplate;
 							
 						}
+
+						s_DefaultTemplatesCached = true;
 					}
 				}
 			}
