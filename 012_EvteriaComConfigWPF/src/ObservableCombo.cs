@@ -49,9 +49,9 @@ namespace Evteria.ComConfig.WPF
                 }
                 else
                 {
-                    // The SelectedItem setter already raises the event and both notifications, so
-                    // setting the index raises each of them twice.
-                    this.SelectedItem = this.Items[value];
+                    // The field is set directly, so the event and both notifications below are
+                    // raised once each.
+                    this.selectedItem = this.Items[value];
                     if (this.OnSelectedItemChanged != null)
                     {
                         OnSelectedItemChanged(this, null);
