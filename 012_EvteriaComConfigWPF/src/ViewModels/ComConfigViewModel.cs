@@ -169,6 +169,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
                 foreach (ChannelViewModel channel in channels)
                     channel.OnSetAsDirty -= this.channelViewModel_OnSetAsDirty;
 
+            string password = this.Password;
             this.channels.Clear();
             
             bool firstChannel = true;
@@ -197,6 +198,10 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
                 if (newViewModel != null)
                 {
+                    newViewModel.ForcePlcName = forcePlcName;
+                    newViewModel.RequirePlcName = requirePlcName;
+                    if (!string.IsNullOrEmpty(password))
+                        newViewModel.Password = password;
                     this.channels.Add(newViewModel);
                     newViewModel.OnSetAsDirty += this.channelViewModel_OnSetAsDirty;
                     if (firstChannel)
@@ -317,7 +322,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
         {
             PlcComConfig plc;
 
-            using (FileStream fsReader = new FileStream(xmlFilePath, FileMode.Open))
+            using (FileStream fsReader = new FileStream(xmlFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(PlcComConfig));
                 plc = (PlcComConfig)serializer.Deserialize(fsReader);
