@@ -214,15 +214,15 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
 			try
 			{
-				int index = channelsList.IndexOf(channelViewModel);
-				if (index >= 0 && index == channelsList.Count - 1)
+				int index = filteredChannelsList.IndexOf(channelViewModel);
+				if (index >= 0 && index == filteredChannelsList.Count - 1)
 				    index--;
 				
                 channelsList.Remove(channelViewModel);
 				filterChannels();
 
-				if (index >= 0 && index < channelsList.Count)
-					this.SelectedItem = channelsList[index];
+				if (index >= 0 && index < filteredChannelsList.Count)
+					this.SelectedItem = filteredChannelsList[index];
                 else
 					this.SelectedItem = null;
 
@@ -252,6 +252,10 @@ namespace Evteria.ComConfig.WPF.ViewModels
 			int index = FilteredChannelsList.IndexOf(oldItem);
 			if (index < 0)
 				return;
+
+			int baseIndex = channelsList.IndexOf(oldItem);
+			if (baseIndex >= 0)
+				channelsList[baseIndex] = newItem;
 
 			FilteredChannelsList[index] = newItem;
 		}
