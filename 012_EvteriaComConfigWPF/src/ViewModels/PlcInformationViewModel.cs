@@ -81,7 +81,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
             this.BinLibVersion = "";
             this.FactoryBootVersion = "";
             this.PlcName = "";
-            this.exceptionMessage = "";
+            this.ExceptionMessage = "";
 
             Action resolve = () => { this.resolvePlcInformation(plcComConfig); };
             resolve.BeginInvoke(null, null);            
