@@ -49,7 +49,7 @@ namespace Evteria.Downloader
                         _displayType = "L1";
                     }
                 }
-                guid = new Guid();
+                guid = Guid.NewGuid();
 
                 if (File.Exists(udcFilePath))
                 {
@@ -133,7 +133,7 @@ namespace Evteria.Downloader
             PLCFactory.ActivationService("Evteria");
             _Tasks = new Dictionary<TaskID, Task>();
             plcUniqueIds = new List<uint>();
-            guid = new Guid();
+            guid = Guid.NewGuid();
             Global.ConfigUDT configUdt = new Global.ConfigUDT();
             configUdt.Version = 102;
             configUdt.WithUpload = (byte)(burnUpload ? 1 : 0);
@@ -562,7 +562,7 @@ namespace Evteria.Downloader
 
 
             offsetSrt = offsetEnd;
-            offsetEnd = binData.Length;
+            offsetEnd = ((configUdt.Version > 101) && (configUdt.PLCsOffset >= offsetSrt)) ? configUdt.PLCsOffset : binData.Length;
             if (offsetEnd > offsetSrt)
             {
                 ensureRange(binData, offsetSrt, offsetEnd - offsetSrt);
@@ -659,8 +659,9 @@ namespace Evteria.Downloader
                 }
                 return res;
             }
-            catch
+            catch (Exception exp)
             {
+                lastAction = currentOperation + " - " + exp.Message;
                 this.DownloaderStatus = DownloaderStatus.DownloadError;
                 return false;
             }
@@ -909,10 +910,6 @@ namespace Evteria.Downloader
                 Serial serial = plc.PLCChannel as Serial;
                 if (serial != null)
                 {
-                    serial.BaudRate = BaudRate.BR9600;
-                    serial.DataBits = DataBits.Bits7;
-                    serial.Parity = System.IO.Ports.Parity.Even;
-                    serial.StopBits = System.IO.Ports.StopBits.One;
                     originalSerialParameters = new Serial();
                     originalSerialParameters.BaudRate = serial.BaudRate;
                     originalSerialParameters.DataBits = serial.DataBits;
@@ -920,6 +917,10 @@ namespace Evteria.Downloader
                     originalSerialParameters.Parity = serial.Parity;
                     originalSerialParameters.Retry = serial.Retry;
                     originalSerialParameters.TimeOut = serial.TimeOut;
+                    serial.BaudRate = BaudRate.BR9600;
+                    serial.DataBits = DataBits.Bits7;
+                    serial.Parity = System.IO.Ports.Parity.Even;
+                    serial.StopBits = System.IO.Ports.StopBits.One;
                 }
                 m_Plc = plc;
 
@@ -1654,8 +1655,9 @@ namespace Evteria.Downloader
                 }
                 return res;
             }
-            catch
+            catch (Exception exp)
             {
+                this.downloader_OnCurrentActionChanged(this, exp.Message);
                 return false;
             }
         }
@@ -1728,7 +1730,7 @@ namespace Evteria.Downloader
             }
             if (res)
             {
-                if ((DateTime.Now - currentTime).Seconds < 4)
+                if (Math.Abs((DateTime.Now - currentTime).TotalSeconds) < 4)
                     res = true;
                 else
                     res = false;
