@@ -550,6 +550,8 @@ namespace Evteria.Downloader.Downloaders
                         }
                         Thread.Sleep(finalSleepDelay);
                     }
+                    else
+                        return false;
 
                     try
                     {
@@ -1174,7 +1176,7 @@ namespace Evteria.Downloader.Downloaders
                         success = (tmpBinary.PlcReceiveResult == BinaryRequest.ePlcReceiveResult.Success);
                     }
 
-                    if (!success)
+                    if (started && !success)
                         return false;
 
                     if (OnCurrentProgressChanged != null)
@@ -1188,6 +1190,7 @@ namespace Evteria.Downloader.Downloaders
 
                 offset = 4;
                 currentProgress = 0;
+                started = false;
 
                 if (success) // Verify dlu values
                 {
@@ -1202,7 +1205,10 @@ namespace Evteria.Downloader.Downloaders
                         offset += sizeof(int) * 2;
                         offset += (dluBlock.BlockLength - sizeof(int)); // Calculates the offset for the next block
 
-                        success = verifyDataInPlc(m_Props.Plc, dluBlock.BlockData, dluBlock.DownloadAddress, (int)memoryType);
+                        if (!started)
+                            started = (startAddress == dluBlock.DownloadAddress);
+
+                        success = !started || verifyDataInPlc(m_Props.Plc, dluBlock.BlockData, dluBlock.DownloadAddress, (int)memoryType);
                         if (!success)
                             return false;
 
@@ -1337,7 +1343,7 @@ namespace Evteria.Downloader.Downloaders
                         return false;
                     success = (tmpBinary.PlcReceiveResult == BinaryRequest.ePlcReceiveResult.Success);
                     if (success)
-                        sendDownloadEnd(m_Props.Plc, CLR_COMMAND_PROGRAM_END, true);
+                        sendDownloadEnd(m_Props.Plc, END_COMMAND_OTHER, true);
                 }
 
                 return success;
@@ -1814,7 +1820,7 @@ namespace Evteria.Downloader.Downloaders
             float gammaCorrection = 1 / gammaValue;
             byte[] correctedPalette = new byte[palette.Length];
 
-            for (int i = 0; i <= 255; i++)
+            for (int i = 0; i < palette.Length / 4; i++)
             {
                 byte[] color = new byte[4]; //BGRA
                 float[] res = new float[3];
@@ -1844,7 +1850,7 @@ namespace Evteria.Downloader.Downloaders
                 || props.PlcFamily == Plc_Type.SM70_OEM
                 || props.PlcFamily == Plc_Type.V700)
                 {
-                    switch (i)
+                    switch (i % 256)
                     {
                         case 0x8:
                             yuv[0] = yuv[0] * 0.8f;
@@ -2678,7 +2684,7 @@ namespace Evteria.Downloader.Downloaders
         {
             string[] versionNumbers = plcVersion.Boot.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
             string buildNumber = versionNumbers[1].Split(new char[] { '(', ')' }, StringSplitOptions.RemoveEmptyEntries)[1];
-            int intBootVersion = (strToNum(versionNumbers[0]) * 100000) + (strToNum(versionNumbers[1]) * 100) + strToNum(buildNumber);
+            int intBootVersion = (strToNum(versionNumbers[0]) * 100000) + (strToNum(versionNumbers[1].Split(new char[] { '(', ')' }, StringSplitOptions.RemoveEmptyEntries)[0]) * 100) + strToNum(buildNumber);
             return intBootVersion;
         }
 
