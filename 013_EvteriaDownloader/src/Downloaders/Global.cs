@@ -248,8 +248,8 @@ namespace Evteria.Downloader.Downloaders
                             if (sourseBankData.Count() > 0)
                             {
                                 // Within each record, token i is skipped, i+1 is the IP address,
-                                // i+3 the port, i+4 the PLC name and i+5 the ID; a failed TryParse
-                                // leaves the value at 0.
+                                // i+2 the protocol, i+3 the port, i+4 the PLC name and i+5 the ID;
+                                // a failed TryParse leaves the value at 0.
                                 for (int i = 0; i < sourseBankData.Count(); i = i + fieldCount)
                                 {
                                     FavoritesRecord tmpfav = new FavoritesRecord();
@@ -258,6 +258,7 @@ namespace Evteria.Downloader.Downloaders
                                     int port = 0; int.TryParse(sourseBankData[i + 3], out port);
                                     int favID = 0; int.TryParse(sourseBankData[i + 5], out favID);
                                     tmpfav.Port = port;
+                                    tmpfav.Protocol = (EthProtocol)protocol;
                                     tmpfav.PlcName = sourseBankData[i + 4];
                                     tmpfav.FavoritesID = favID;
                                     Favorites.Add(tmpfav);
