@@ -96,6 +96,11 @@ namespace Evteria.Downloader.Downloaders
                     catch { }
                     System.Threading.Thread.Sleep(4500);
                     // wait untill the PLC get out from sleep-mode
+                    if (!m_Props.Plc_Description.IsBoot)
+                    {
+                        OnCurrentActionChanged?.Invoke(null, "Failed to enter Bootstrap");
+                        return false;
+                    }
                     #endregion
                 }
 
@@ -573,6 +578,11 @@ namespace Evteria.Downloader.Downloaders
             catch
             {
                 ok = false;
+            }
+
+            if (!ok)
+            {
+                return false;
             }
 
             for (i = 0; i <= 15; i += 0.5f)
