@@ -572,8 +572,12 @@ namespace Evteria.Downloader.Downloaders
 					}
 				} 
 			}
-			catch
+			catch (Exception ex)
 			{
+				if (OnCurrentActionChanged != null)
+				{
+					OnCurrentActionChanged(null, ex.Message);
+				}
 				return false;
 			}
 
@@ -892,6 +896,7 @@ namespace Evteria.Downloader.Downloaders
             temp.AddRange(padding);
             temp.AddRange(crcBytes);
             temp.AddRange(compressedCrcBytes);
+            topic.TopicData = temp.ToArray();
         }
 
         private void fillWith255(byte[] array)
