@@ -15,12 +15,20 @@ namespace Evteria.SplashScreen
     {
         static SplashScreen splashScreen;
         static SplashScreenViewModel splashScreenViewModel;
+        static readonly object syncRoot = new object();
+        static bool splashStarting;
+        static bool closeRequested;
 
         public static void ShowSplashScreen(string imageSource, string productName, string productVersion, Color productInfoColor, Color messageColor,
             bool fadeIn, bool fadeOut, bool topMost, int fadeInterval, int beforeCloseDelay, bool forceImageSource = false)
         {
-            if (splashScreen != null)
-                return;
+            lock (syncRoot)
+            {
+                if (splashScreen != null || splashStarting)
+                    return;
+                splashStarting = true;
+                closeRequested = false;
+            }
 
             var thread = new Thread(() =>
             {
@@ -47,6 +55,17 @@ namespace Evteria.SplashScreen
                 splashScreen.Show();
                 splashScreen.Closed += (sender2, e2) => splashScreen.Dispatcher.InvokeShutdown();
                 splashScreenViewModel.Start();
+                bool closeNow;
+                lock (syncRoot)
+                {
+                    splashStarting = false;
+                    closeNow = closeRequested;
+                }
+                if (closeNow)
+                {
+                    var startedViewModel = splashScreenViewModel;
+                    splashScreen.Dispatcher.BeginInvoke(new Action(() => startedViewModel.Close()));
+                }
 
                 Dispatcher.Run();
             });
@@ -57,8 +76,18 @@ namespace Evteria.SplashScreen
 
         public static void CloseSpashScreen()
         {
-            if (splashScreenViewModel != null)
-                splashScreenViewModel.Close();
+            SplashScreenViewModel viewModel;
+            lock (syncRoot)
+            {
+                if (splashStarting)
+                {
+                    closeRequested = true;
+                    return;
+                }
+                viewModel = splashScreenViewModel;
+            }
+            if (viewModel != null)
+                viewModel.Close();
         }
 
         public static void SetMessage(string message)
@@ -91,6 +120,7 @@ namespace Evteria.SplashScreen
                 bitmap.BeginInit();
                 
                 bitmap.StreamSource = info.Stream;
+                bitmap.CacheOption = BitmapCacheOption.OnLoad;
                 
                 bitmap.EndInit();
                 if (typeof(T) == typeof(ImageSource))
