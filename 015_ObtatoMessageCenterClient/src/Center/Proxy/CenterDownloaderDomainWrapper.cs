@@ -73,7 +73,10 @@ namespace Obtato.MessageCenter.Client.Center.Proxy
         /// </summary>
         public void Dispose()
         {
-            this.instance.Dispose();
+            if (this.instance != null)
+            {
+                this.instance.Dispose();
+            }
             this.instance = null;
 
             for (int retryCount = 0; retryCount < 5; retryCount++)
