@@ -1,6 +1,7 @@
 /*
  * Attached properties that let the Enter key check a RadioButton. Setting IsChecked to any
- * non-null value subscribes a KeyDown handler that checks the button on Return. Setting
+ * non-null value subscribes a KeyDown handler that, while the value is true, checks the button on
+ * Return. Setting
  * OnkeyDownCommand or its parameter subscribes a second handler that, on Return, checks the button
  * and runs the command. Both handlers read the attached values when the key is pressed, so values
  * bound later are still used.
@@ -82,8 +83,8 @@ namespace Obtato.MessageCenter.Client.Controls.Behavior
             }
 
             // The attached value is cast to bool here. The button is checked on Return only while
-            // that value is false, so a true value gives Enter no effect in this handler.
-            if (!RBEnterAsCheckBehavior.GetIsChecked(button) &&
+            // that value is true, so a false value gives Enter no effect in this handler.
+            if (RBEnterAsCheckBehavior.GetIsChecked(button) &&
                 e.Key == Key.Return)
             {
                 button.IsChecked = true;
@@ -163,13 +164,10 @@ namespace Obtato.MessageCenter.Client.Controls.Behavior
                 return;
             }
 
-            // The command and its parameter both route here. Each change to a non-null value adds
-            // a KeyDown subscription, and each change away from a non-null value removes one.
-            if (e.OldValue != null)
-            {
-                rButton.KeyDown -= Button_KeyDown;
-            }
-            if (e.NewValue != null)
+            // The command and its parameter both route here. The subscription is removed and added
+            // back while either value is non-null, so at most one KeyDown subscription exists.
+            rButton.KeyDown -= Button_KeyDown;
+            if (GetOnkeyDownCommand(rButton) != null || GetOnkeyDownCommandParam(rButton) != null)
             {
                 rButton.KeyDown += Button_KeyDown;
             }
