@@ -115,7 +115,6 @@ namespace Obtato.MessageCenter.Client.Controls
             }
 
             this.ClosePopup();
-            this.ExitFocusFromSearchBox();
         }
 
         private void OpenPopup()
