@@ -73,7 +73,7 @@ namespace Obtato.MessageCenter.Client.Controls.ProductSelectTab
                 {
                     selectedIndex = i;
                 }
-                if (item != sender && item.IsSelected)
+                if (item != null && item != sender && item.IsSelected)
                 {
                     item.IsSelected = false;
                 }
