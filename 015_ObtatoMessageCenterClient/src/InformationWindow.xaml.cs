@@ -106,7 +106,15 @@ namespace Obtato.MessageCenter.Client
         private void InitializeControls()
         {
             // タイトルのヘッダー部分をドラッグで移動できるようにする
-            header.PreviewMouseLeftButtonDown += (sender, e) => { this.DragMove(); };
+            header.PreviewMouseLeftButtonDown += (sender, e) =>
+            {
+                DependencyObject source = e.OriginalSource as DependencyObject;
+                if (source != null && source.FindVisualAncestor<Button>() != null)
+                {
+                    return;
+                }
+                this.DragMove();
+            };
         }
 
         /// <summary>
