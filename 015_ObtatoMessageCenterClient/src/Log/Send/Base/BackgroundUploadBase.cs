@@ -108,6 +108,10 @@ namespace Obtato.MessageCenter.Client.Log.Send.Base
         {
             if (this._workerThread != null)
             {
+                if (this._workerThread.IsBusy)
+                {
+                    this._workerThread.CancelAsync();
+                }
                 this._workerThread.DoWork -= WorkerThread_DoWork;
                 this._workerThread.Dispose();
                 this._workerThread = null;
@@ -284,6 +288,7 @@ namespace Obtato.MessageCenter.Client.Log.Send.Base
                         sendCount = 0;
                     }
                     //送信間隔をリセットする
+                    currentWaitMin = this._waitMin;
                     workInterval = TimeSpan.FromMinutes(this._waitMin);
                 }
                 catch (Exception ex)
