@@ -138,7 +138,7 @@ using Obtato.CommonApp.CCProxy.Communication.Properties;
             Func<FileInfo, StringBuilder, int, FileInfo> CreatePartialFile = (ofi, sb, offset) =>
             {
                 FileInfo fi = new FileInfo(Path.Combine(tempFolder, Path.GetRandomFileName() + ".log"));
-                using (StreamWriter sw = fi.AppendText())
+                using (StreamWriter sw = new StreamWriter(fi.FullName, true, Encoding.GetEncoding("Shift_JIS")))
                 {
                     sw.Write(sb);
                 }
