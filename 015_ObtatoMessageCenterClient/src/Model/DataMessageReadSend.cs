@@ -92,15 +92,15 @@ namespace Obtato.MessageCenter.Client.Model
             lock (lockObj)
             {
                 this.queue.Enqueue(info);
-            }
 
-            //既読情報送信の1つ前の処理が完了後の場合は送信処理を開始
-            if (thread == null || !thread.IsAlive)
-            {
-                // A worker is started only when none exists or the last one has ended; otherwise
-                // the running worker picks up the new mark in its loop.
-                thread = new Thread(() => this.Task());
-                thread.Start();
+                //既読情報送信の1つ前の処理が完了後の場合は送信処理を開始
+                if (thread == null || !thread.IsAlive)
+                {
+                    // A worker is started only when none exists or the last one has ended; otherwise
+                    // the running worker picks up the new mark in its loop.
+                    thread = new Thread(() => this.Task());
+                    thread.Start();
+                }
             }
         }
 
@@ -119,7 +119,7 @@ namespace Obtato.MessageCenter.Client.Model
                     lock (lockObj)
                     {
                         // An empty queue ends the worker normally, which is its usual exit.
-                        if (this.queue.Count <= 0) return;
+                        if (this.queue.Count <= 0) { thread = null; return; }
                         info = this.queue.Dequeue();
                     }
                     // The network call runs outside the lock, so Start can enqueue while a request
