@@ -193,7 +193,10 @@ namespace Obtato.MessageCenter.Client.Model
                 return;
             }
             //送信キューに追加
-            this.queue.Enqueue(id);
+            lock (this.queue)
+            {
+                this.queue.Enqueue(id);
+            }
         }
 
         /// <summary>
@@ -220,7 +223,10 @@ namespace Obtato.MessageCenter.Client.Model
                 return;
             }
             //送信キューに追加
-            this.personalqueue.Enqueue(id);
+            lock (this.personalqueue)
+            {
+                this.personalqueue.Enqueue(id);
+            }
         }
 
         /// <summary>
@@ -244,13 +250,19 @@ namespace Obtato.MessageCenter.Client.Model
 
             List<int> ids = new List<int>();
             List<string> personalids = new List<string>();
-            while (this.queue.Count > 0)
+            lock (this.queue)
             {
-                ids.Add(this.queue.Dequeue());
+                while (this.queue.Count > 0)
+                {
+                    ids.Add(this.queue.Dequeue());
+                }
             }
-            while (this.personalqueue.Count > 0)
+            lock (this.personalqueue)
             {
-                personalids.Add(this.personalqueue.Dequeue());
+                while (this.personalqueue.Count > 0)
+                {
+                    personalids.Add(this.personalqueue.Dequeue());
+                }
             }
             // An interval with nothing queued makes no server call.
             if (ids.Count == 0 && personalids.Count == 0) return;
