@@ -38,6 +38,7 @@ namespace Obtato.MessageCenter.Client.Model
                 // so later changes to the caller's collection do not reach the model.
                 this._Messages = (value == null) ? Enumerable.Empty<MyPageMessage>().ToArray() : value.ToArray();
                 OnPropertyChanged("Messages");
+                OnMessageChanged();
             }
         }
 
