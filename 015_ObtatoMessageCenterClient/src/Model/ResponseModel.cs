@@ -11,12 +11,12 @@ namespace Obtato.MessageCenter.Client.Model
         /// <summary>
         /// 検索回答情報
         /// </summary>
-        private search_result search_result { get; set; }
+        public search_result search_result { get; set; }
 
         /// <summary>
         /// 関連キーワード回答情報
         /// </summary>
-        private relation_result relation_result { get; set; }
+        public relation_result relation_result { get; set; }
     }
 
     #region 検索回答情報(search_result)
@@ -31,12 +31,12 @@ namespace Obtato.MessageCenter.Client.Model
         /// <summary>
         /// レスポンス情報
         /// </summary>
-        private response_status response_status { get; set; }
+        public response_status response_status { get; set; }
 
         /// <summary>
         /// 検索結果情報
         /// </summary>
-        private search_contents_list search_contents {get;set;}
+        public search_contents_list search_contents {get;set;}
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ namespace Obtato.MessageCenter.Client.Model
         /// <summary>
         /// 関連キーワード回答情報リスト
         /// </summary>
-        private relation_contents_list relation_contents { get; set; }
+        public relation_contents_list relation_contents { get; set; }
     }
 
     /// <summary>
