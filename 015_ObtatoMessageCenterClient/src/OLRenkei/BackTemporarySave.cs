@@ -120,13 +120,13 @@ namespace Obtato.MessageCenter.Client.OLRenkei
         /// </summary>
         protected override void Main()
         {
+			if (OLRenkeiFunc.IsBusy)
+			{
+				return;
+			}
+
 			try
 			{
-				if (OLRenkeiFunc.IsBusy)
-				{
-					return;
-				}
-
 				OLRenkeiFunc.IsBusy = true;
 
 				CreateProgressView();
@@ -335,11 +335,16 @@ namespace Obtato.MessageCenter.Client.OLRenkei
             response.ExclusiveKey = exclusivekey;
 
 			this.ViewData = response.OLYDData;
-			// ローカルファイル作成
-			Common.UpdateCacheFile(response, resStm, this.loginInfo);
-
-			// ストリームを切る
-			resStm.Close();
+			try
+			{
+				// ローカルファイル作成
+				Common.UpdateCacheFile(response, resStm, this.loginInfo);
+			}
+			finally
+			{
+				// ストリームを切る
+				resStm.Close();
+			}
 
 			// ローカルの旧設定ファイル削除
 			this.DelConfigData(serviceContractId);
