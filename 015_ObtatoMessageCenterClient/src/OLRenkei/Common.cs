@@ -345,6 +345,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                 {
                     if (System.IO.File.Exists(filePath[1]) == false)
                     {
+                        Directory.Delete(workDir, true);
                         throw new OLRenkeiClientException(83031);
                     }
 
@@ -845,9 +846,8 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                                 }
                                 else
                                 {
-                                    // 読込データが無い場合はバッファの内容をそのまま書き込む
-                                    fileStream.Write(buffer, 0, bytes);
-                                    cnt += bytes;
+                                    // 読込データが無い場合はストリームが途中で終了している
+                                    throw new OLRenkeiClientException(83051);
                                 }
 
                                 bytes = (paramResData.StreamInfo[i].FileSize - cnt > bytes) ? bytes : (int)(paramResData.StreamInfo[i].FileSize - cnt);
@@ -858,6 +858,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
             }
             catch (Exception ex)
             {
+                DeleteWorkDir(workDir);
                 throw new OLRenkeiClientException(83051, ex);
             }
 
@@ -865,26 +866,34 @@ namespace Obtato.MessageCenter.Client.OLRenkei
             string[] ext_list = new string[] { CONSTANT.EXT_KDO, CONSTANT.EXT_DAT };
 
             // zip を解凍してキャッシュフォルダに移動する
-            for (int i = 0; i < paramResData.StreamInfo.Count; i++)
+            try
             {
-                if (paramResData.StreamInfo[i].FileSize == 0)
+                for (int i = 0; i < paramResData.StreamInfo.Count; i++)
                 {
-                    // 0バイトの場合はスルー(KDO異動なしの場合)
-                    continue;
-                }
+                    if (paramResData.StreamInfo[i].FileSize == 0)
+                    {
+                        // 0バイトの場合はスルー(KDO異動なしの場合)
+                        continue;
+                    }
 
-                var extractFolder = workDir + Path.GetRandomFileName();
-                Directory.CreateDirectory(extractFolder);
+                    var extractFolder = workDir + Path.GetRandomFileName();
+                    Directory.CreateDirectory(extractFolder);
 
-                ExtractZip(workDir + fileName[i], extractFolder);
-                
-                // 単一ファイルが前提
-                string destFilePath = cacheFolderPath + GetCacheFileName(paramResData.ExclusiveKey, ext_list[i]);
-                if (!IsInsideFolder(destFilePath, cacheFolderPath))
-                {
-                    throw new OLRenkeiClientException(83031);
+                    ExtractZip(workDir + fileName[i], extractFolder);
+
+                    // 単一ファイルが前提
+                    string destFilePath = cacheFolderPath + GetCacheFileName(paramResData.ExclusiveKey, ext_list[i]);
+                    if (!IsInsideFolder(destFilePath, cacheFolderPath))
+                    {
+                        throw new OLRenkeiClientException(83031);
+                    }
+                    File.Move(Directory.GetFiles(extractFolder).First(), destFilePath);
                 }
-                File.Move(Directory.GetFiles(extractFolder).First(), destFilePath);
+            }
+            catch
+            {
+                DeleteWorkDir(workDir);
+                throw;
             }
 
             // テンポラリ削除
@@ -1405,6 +1414,24 @@ namespace Obtato.MessageCenter.Client.OLRenkei
             }
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(fullBase, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 一時作業用ディレクトリを削除する（削除失敗は無視する）
+        /// </summary>
+        /// <param name="workDir">一時作業用ディレクトリ</param>
+        private static void DeleteWorkDir(string workDir)
+        {
+            try
+            {
+                if (Directory.Exists(workDir))
+                {
+                    Directory.Delete(workDir, true);
+                }
+            }
+            catch
+            {
+            }
         }
 
         /// <summary>
