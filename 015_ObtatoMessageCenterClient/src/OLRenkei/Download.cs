@@ -101,13 +101,13 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 			int sequenceNo = 0;
 			string fileName = string.Empty;
 			
+			if (OLRenkeiFunc.IsBusy)
+			{
+				return;
+			}
+
 			try
 			{
-				if (OLRenkeiFunc.IsBusy)
-				{
-					return;
-				}
-
 				OLRenkeiFunc.IsBusy = true;
 
 				CreateProgressView();
@@ -211,6 +211,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 		private void GetDownloadData(int sequenceNo, string fileName)
 		{
 			Stream resStm = null;
+			string tempPath = null;
 
 			try
 			{
@@ -220,7 +221,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 						this.loginInfo.AccessToken, this.ServiceContractId, sequenceNo, out resStm);
 
 				// テンポラリファイル作成
-				string tempPath = Path.GetTempPath() + @"CC\";
+				tempPath = Path.GetTempPath() + @"CC\";
 				string fileRandomName = Path.GetRandomFileName();
 				try
 				{
@@ -262,8 +263,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 								}
 								else
 								{
-									fsOut.Write(buf, 0, bufSize);
-									retStreamLength += bufSize;
+									throw new EndOfStreamException();
 								}
 
 								bufSize = ((response.StreamInfo[fileCount].FileSize - retStreamLength) > bufSize) ? bufSize : (int)(response.StreamInfo[fileCount].FileSize - retStreamLength);
@@ -345,6 +345,16 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 				if (resStm != null)
 				{
 					resStm.Close();
+				}
+				if (tempPath != null && Directory.Exists(tempPath))
+				{
+					try
+					{
+						Directory.Delete(tempPath, true);
+					}
+					catch (Exception)
+					{
+					}
 				}
 			}
 		}
