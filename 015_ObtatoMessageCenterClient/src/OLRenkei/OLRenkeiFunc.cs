@@ -69,6 +69,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
         ///実行待機用変数
         ///</summary>
         private static bool WaitMode = false;
+        private static readonly object syncRoot = new object();
         /// <summary>
         /// 機能一覧画面メインスレッドで非同期処理する場合、trueを設定すること
         /// </summary>
@@ -162,42 +163,56 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                     //ログ出力
                     StartLog();
                     //他の実行待機中のプロセスがある場合は何もしない
-                    if (WaitMode)
+                    lock (syncRoot)
                     {
-                        Common.OutputLog(FuncCode, 0, "他の実行待機中のプロセスがあるためスキップ");
-                        return;
+                        if (WaitMode)
+                        {
+                            Common.OutputLog(FuncCode, 0, "他の実行待機中のプロセスがあるためスキップ");
+                            return;
+                        }
+                        WaitMode = true;
                     }
-                    WaitMode = true;
                     try
                     {
                         //ビジー状態の場合は待機する。
-                        while (IsStartBusy())
+                        while (true)
                         {
+                            lock (syncRoot)
+                            {
+                                if (!IsStartBusy())
+                                {
+                                    //ビジーフラグON
+                                    IsBusy = true;
+                                    break;
+                                }
+                            }
                             Thread.Sleep(500);
 
                             // ログアウトされたら終了
                             if (!Obtato.CommonApp.CCProxy.Communication.Communicate.AppModel.Singleton.IsLoggedIn)
                                 return;
                         }
-                        //ビジーフラグON
-                        IsBusy = true;
-                        //進捗ウィンドウ表示
-                        InvokeAction(() =>
+                        try
                         {
-                            CreateProgressView();
-                        });
-                        //メイン処理
-                        Main();
-
-
-                        //進捗ウィンドウを閉じる
-                        InvokeAction(() =>
+                            //進捗ウィンドウ表示
+                            InvokeAction(() =>
+                            {
+                                CreateProgressView();
+                            });
+                            //メイン処理
+                            Main();
+                        }
+                        finally
                         {
-                            CloseProgressView();
-                        });
+                            //進捗ウィンドウを閉じる
+                            InvokeAction(() =>
+                            {
+                                CloseProgressView();
+                            });
 
-                        //ビジーフラグOFF
-                        IsBusy = false;
+                            //ビジーフラグOFF
+                            IsBusy = false;
+                        }
                     }
                     finally
                     {
@@ -214,15 +229,18 @@ namespace Obtato.MessageCenter.Client.OLRenkei
         }
         public void Execute()
         {
-            //ビジー中は実行しない
-            if (IsStartBusy())
+            lock (syncRoot)
             {
-                return;
-            }
-            //ビジーフラグ
-            if (!ShowProgressStatus.Equals(ShowProgress.Dependent))
-            {
-                IsBusy = true;
+                //ビジー中は実行しない
+                if (IsStartBusy())
+                {
+                    return;
+                }
+                //ビジーフラグ
+                if (!ShowProgressStatus.Equals(ShowProgress.Dependent))
+                {
+                    IsBusy = true;
+                }
             }
             //進捗ウィンドウを表示
             if (ShowProgressStatus.Equals(ShowProgress.Show))
@@ -257,7 +275,10 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                     //終了時処理
                     Ending(e.Cancelled, e);
                     //ビジーフラグOFF
-                    IsBusy = false;
+                    if (!ShowProgressStatus.Equals(ShowProgress.Dependent))
+                    {
+                        IsBusy = false;
+                    }
                 };
                 //BackgroundWorker起動
                 bw.RunWorkerAsync();
@@ -276,6 +297,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                 }
                 catch (Exception)
                 {
+                    OnError();
                 }
                 finally
                 {
@@ -284,7 +306,10 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                     //終了時処理
                     Ending();
                     //ビジーフラグOFF
-                    IsBusy = false;
+                    if (!ShowProgressStatus.Equals(ShowProgress.Dependent))
+                    {
+                        IsBusy = false;
+                    }
                 }
             }
         }
