@@ -58,6 +58,22 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 			return factory;
 		}
 
+		private static Stream CopyToMemory(Stream source)
+		{
+			if (source == null)
+			{
+				return null;
+			}
+
+			var copy = new MemoryStream();
+			using (source)
+			{
+				source.CopyTo(copy);
+			}
+			copy.Position = 0;
+			return copy;
+		}
+
 		#endregion Method-Private
 
 		#region Method-Public
@@ -163,7 +179,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 				}
 				var result = Common.Deserialize<ResponseStream>(resultContainer.Parameter);
 
-				outStream = resultContainer.Buffer;
+				outStream = CopyToMemory(resultContainer.Buffer);
 
 				Common.CheckObtatoDriveApiResult(result.ResultInfo, result.OLYDData);
 
@@ -271,7 +287,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 				}
 				var result = Common.Deserialize<ResponseStream>(resultContainer.Parameter);
 
-				outStream = resultContainer.Buffer;
+				outStream = CopyToMemory(resultContainer.Buffer);
 
 				Common.CheckObtatoDriveApiResult(result.ResultInfo, result.OLYDData);
 
@@ -346,7 +362,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 				}
 				var result = Common.Deserialize<ResponseStream>(resultContainer.Parameter);
 
-				stream = resultContainer.Buffer;
+				stream = CopyToMemory(resultContainer.Buffer);
 
 				Common.CheckObtatoDriveApiResult(result.ResultInfo, result.OLYDData);
 
@@ -493,7 +509,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 				}
 				var result = Common.Deserialize<ResponseStream>(resultContainer.Parameter);
 
-				outStream = resultContainer.Buffer;
+				outStream = CopyToMemory(resultContainer.Buffer);
 
 				Common.CheckObtatoDriveApiResult(result.ResultInfo, result.OLYDData);
 
