@@ -52,18 +52,15 @@ namespace Obtato.MessageCenter.Client.OLRenkei
         /// </summary>
         protected override void Main()
         {
+            if (IsBusy != false)
+            {
+                return;
+            }
             viewData = null;
             try
             {
-                if (IsBusy == false)
-                {
-                    IsBusy = true;
-                    CreateProgressView();
-                }
-                else
-                {
-                    return;
-                }
+                IsBusy = true;
+                CreateProgressView();
 
                 // DT版数更新
                 Common.Instance.KaikeiAeCheckInitialize();
