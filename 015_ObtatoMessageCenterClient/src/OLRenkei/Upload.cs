@@ -276,14 +276,22 @@ namespace Obtato.MessageCenter.Client.OLRenkei
         /// <param name="encUserId">エンコード済みユーザーID</param>
         private void UploadChk(ConfigFileData confData, string encUserId)
         {
+            // 再処理時は前回の対象データで処理する
+            if (ExForSts == ExStatus.AFTER)
+            {
+                confData = ExConfData;
+            }
             #region アップロード表を更新(アップ予定('0'、'2'、'4')を処理中('1')に修正
             fi.Begin();
             // アップロードのデータを作成する
             try
             {
-                // アップロードデータをDBに追加する
-                confData.UploadRequest.ProcessingState = ProcessingState.Processing;
-                this.fi.UpdateUploadRequest(confData.ServiceContractId, confData.UploadRequest);
+                if (ExForSts != ExStatus.AFTER)
+                {
+                    // アップロードデータをDBに追加する
+                    confData.UploadRequest.ProcessingState = ProcessingState.Processing;
+                    this.fi.UpdateUploadRequest(confData.ServiceContractId, confData.UploadRequest);
+                }
                 fi.Commit();
             }
             catch (Exception)
