@@ -28,6 +28,7 @@ namespace Obtato.MessageCenter.Client
         //ObtatoDrive用#-------------------------------------------------------------------
         private bool isUploadStart = false;
         private IList<ObtatoDriveDataViewModel> obtatoDriveDataViewModels = new List<ObtatoDriveDataViewModel>();
+        private readonly object obtatoDriveDataLock = new object();
         private ICollectionView collectionDataList;
         private Visibility progress;
         private bool isBusy = false;
@@ -208,7 +209,7 @@ namespace Obtato.MessageCenter.Client
         /// </summary>
         public void ClearObtatoDriveDataList()
         {
-            lock (this.ObtatoDriveDataViewModels)
+            lock (this.obtatoDriveDataLock)
             {
                 if (this.ObtatoDriveDataViewModels != null)
                 {
@@ -648,7 +649,7 @@ namespace Obtato.MessageCenter.Client
                         entityDataList.Add(dm);
                     }
                 }
-                lock (this.obtatoDriveDataViewModels)
+                lock (this.obtatoDriveDataLock)
                 {
                     //更新対象日時を更新する。
                     //リフレッシュフラグがONならば、 MaxTime=更新日時 MinTime=nullとなる。
@@ -696,7 +697,7 @@ namespace Obtato.MessageCenter.Client
             else
             {
                 //Upload中で変化があったものを更新する
-                lock (this.obtatoDriveDataViewModels)
+                lock (this.obtatoDriveDataLock)
                 {
                     foreach (ConfigFileData data in ConfigFileInfo.GetDataList(Common.EncodeString(lInfo.UserId)).Where(t => t.UploadRequest != null).ToList())
                     {
@@ -921,7 +922,7 @@ namespace Obtato.MessageCenter.Client
         {
             var olData = ToYDDM(e.OlydData);
             var userId = Common.GetLoginInfo().UserId;
-            lock (this.obtatoDriveDataViewModels)
+            lock (this.obtatoDriveDataLock)
             {
                 foreach (var ydd in this.obtatoDriveDataViewModels)
                 {
@@ -953,7 +954,7 @@ namespace Obtato.MessageCenter.Client
             }
 
             var userId = Common.GetLoginInfo().UserId;
-            lock (this.obtatoDriveDataViewModels)
+            lock (this.obtatoDriveDataLock)
             {
                 foreach (var ydd in this.obtatoDriveDataViewModels)
                 {
@@ -1266,7 +1267,10 @@ namespace Obtato.MessageCenter.Client
                 if (value != null)
                 {
                     var row = obtatoDriveDataViewModels.Where(i => i.DataId == value.DataId && i.GroupKey == value.GroupKey).FirstOrDefault();
-                    row.IsSelected = true;
+                    if (row != null)
+                    {
+                        row.IsSelected = true;
+                    }
                 }
 
                 this.selectedItem = value;
