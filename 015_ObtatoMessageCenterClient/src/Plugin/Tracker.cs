@@ -38,7 +38,7 @@ namespace Obtato.MessageCenter.Client.Plugin
 
         public void TrackExecute(T loc)
         {
-            foreach (var observer in observers)
+            foreach (var observer in observers.ToArray())
             {
                 observer.OnNext(loc);
             }
