@@ -70,9 +70,17 @@ namespace Obtato.MessageCenter.Client.ProductInfoHelper
             workerDomain = AppDomain.CreateDomain(Guid.NewGuid().ToString(), ev, setup);
 
             // 内部でアクティベーションする処理を使わないとプロキシオブジェクトを操作することができない。
-            crossDomainInstance = workerDomain.CreateInstanceAndUnwrap(
-                Assembly.GetExecutingAssembly().FullName,
-                typeof(PloductInfoHelperImpl).FullName) as IProductInfoHepler;
+            try
+            {
+                crossDomainInstance = workerDomain.CreateInstanceAndUnwrap(
+                    Assembly.GetExecutingAssembly().FullName,
+                    typeof(PloductInfoHelperImpl).FullName) as IProductInfoHepler;
+            }
+            catch
+            {
+                UnloadWorkerDomain();
+                throw;
+            }
         }
         #endregion
 
