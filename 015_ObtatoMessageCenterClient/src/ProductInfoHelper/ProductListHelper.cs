@@ -118,6 +118,8 @@ namespace Obtato.MessageCenter.Client.ProductInfoHelper
             {
                 return;
             }
+            AppDomain.Unload(workerDomain);
+            this.disposed = true;
         }
 
         #endregion
