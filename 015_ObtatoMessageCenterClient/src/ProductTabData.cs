@@ -355,7 +355,7 @@ namespace Obtato.MessageCenter.Client
                     });
             }
 
-            this.OnPropertyChanged("ProductGradeDictionary");
+            this.OnPropertyChanged("ProductInformationDictionary");
         }
 
         private void RefreshHasAE()
