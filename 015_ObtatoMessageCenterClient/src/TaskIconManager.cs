@@ -246,7 +246,7 @@ namespace Obtato.MessageCenter.Client
             }
             else
             {
-                this.notifyIcon.Icon = TaskIconManager.IconCollection[3];
+                this.notifyIcon.Icon = TaskIconManager.IconCollection[4];
             }
         }
 
