@@ -27,6 +27,8 @@ namespace Obtato.MessageCenter.Client
         bool isPositionInitialized = false;    //ウィンドウの初期位置設定完了後はtrueに設定する。
         WaitHandle waitHandle;
         bool isCloseLock = true;
+        ManualResetEvent stopEvent = new ManualResetEvent(false);
+        bool isDisposed = false;
         #endregion
 
         #region Properties
@@ -210,6 +212,8 @@ namespace Obtato.MessageCenter.Client
         #region Support Functions
         protected virtual void Dispose(bool isDisposing)
         {
+            this.isDisposed = true;
+            this.stopEvent.Set();
             SaveStateFile();
             this.isCloseLock = false;
             this.Window.Close();
@@ -308,10 +312,10 @@ namespace Obtato.MessageCenter.Client
             var worker = new BackgroundWorker();
             worker.DoWork += (s, e) =>
             {
-                while (this.waitHandle.WaitOne())
+                while (WaitHandle.WaitAny(new WaitHandle[] { this.waitHandle, this.stopEvent }) == 0)
                 {
                     Logger.Instance.Info(new MaintenanceCode(61402, 0), Resources.L61402_0, null);
-                    var showWindowAction = new Action(() => this.ShowWindow());
+                    var showWindowAction = new Action(() => { if (!this.isDisposed) this.ShowWindow(); });
                     Application.Current.Dispatcher.BeginInvoke(showWindowAction, null);
                 }
             };
@@ -322,6 +326,7 @@ namespace Obtato.MessageCenter.Client
                 {
                     bw.Dispose();
                 }
+                this.waitHandle.Close();
             };
             worker.RunWorkerAsync();
         }
