@@ -341,6 +341,7 @@ namespace Obtato.MessageCenter.Client.ViewModel.Home
             // From here on, UpdateOnlineServiceInfo, CheckUserRegistration and the computed
             // properties can read the tab data.
             this.ProductTabData = productTabData;
+            this.UpdateOnlineServiceInfo();
 
             // Licence activation and user registration reuse the launcher's product command, so
             // they run through the same start path as launching a product.
@@ -593,6 +594,7 @@ namespace Obtato.MessageCenter.Client.ViewModel.Home
             // The watcher reports the new state in the event argument. The setter then notifies
             // and recomputes the other error flags.
             this.IsShowOfflineError = !e.IsOnline;
+            this.RefreshDisplay();
         }
 
         /// <summary>
