@@ -112,15 +112,26 @@ namespace Obtato.MessageCenter.Client.ViewModel
                 // Processes are found by file name without extension and then matched on the full
                 // module path. For example, a path ending in app.exe checks every running app
                 // process and is true only for one started from exactly that path.
-                foreach (Process p_conduit in Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(path)))
+                Process[] processes = Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(path));
+                try
                 {
-                    if (p_conduit.MainModule.FileName == path)
+                    foreach (Process p_conduit in processes)
                     {
-                        return true;
+                        if (p_conduit.MainModule.FileName == path)
+                        {
+                            return true;
+                        }
+                    }
+
+                    return false;
+                }
+                finally
+                {
+                    foreach (Process p in processes)
+                    {
+                        p.Dispose();
                     }
                 }
-
-                return false;
             }
             catch
             {
