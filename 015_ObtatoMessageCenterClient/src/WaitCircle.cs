@@ -26,7 +26,7 @@ namespace Obtato.MessageCenter.Client
             // InitializeComponent must run before the lookup below, because it adds the storyboard
             // resource and registers the name path.
             InitializeComponent();
-            ((Storyboard)(this.Resources["rotateStoryboard"])).Begin();
+            ((Storyboard)(this.Resources["rotateStoryboard"])).Begin(this);
         }
 
         /// <summary>
