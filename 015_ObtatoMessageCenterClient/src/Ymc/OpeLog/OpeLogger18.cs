@@ -110,7 +110,15 @@ namespace Obtato.MessageCenter.Client.Ymc.OpeLog
         private void WriteProductOperationLog(string target, int code)
         {
 
-            var un = GetProduct(code);
+            Model.CustomProductGrade un;
+            try
+            {
+                un = GetProduct(code);
+            }
+            catch
+            {
+                un = Model.CustomProductGrade.ErrorGrade;
+            }
 
             // The grade is appended only when found: code 12 with grade 3 gives "12_3", while
             // ErrorGrade leaves just "12".
