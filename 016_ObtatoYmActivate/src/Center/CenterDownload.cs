@@ -554,8 +554,10 @@ namespace Obtato.YmActivate.Center
                 {
                     try
                     {
-                        RegistryKey key = Registry.LocalMachine.OpenSubKey(ObtatoRegPath);
-                        _centerAuthUrl = (string)key.GetValue(CenterAuthUrlRegKey, CenterAuthUrlDefault);
+                        using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ObtatoRegPath))
+                        {
+                            _centerAuthUrl = (string)key.GetValue(CenterAuthUrlRegKey, CenterAuthUrlDefault);
+                        }
                     }
                     catch
                     {
