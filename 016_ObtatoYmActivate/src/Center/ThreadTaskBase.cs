@@ -210,7 +210,13 @@ namespace Obtato.YmActivate.Center
         /// <returns>成功時はtrueを返す</returns>
         protected virtual bool PostThreadProc()
         {
-            SetThreadStatus(ThreadStatus.THREAD_SUCCESS);
+            lock (this)
+            {
+                if (m_threadStat != ThreadStatus.THREAD_ERROR)
+                {
+                    m_threadStat = ThreadStatus.THREAD_SUCCESS;
+                }
+            }
             return true;
         }
     }
