@@ -339,6 +339,7 @@ namespace Obtato.YmActivate.NetworkSettingDialog.ViewModel
                 {
                     _quickNavigatorClassicalMode = value;
                     OnPropertyChanged("IsQuickNavigatorClassicalMode");
+                    OnPropertyChanged("IsQuickNavigatorBasicMode");
                 }
             }
         }
@@ -356,6 +357,7 @@ namespace Obtato.YmActivate.NetworkSettingDialog.ViewModel
                 {
                     _quickNavigatorClassicalMode = !value;
                     OnPropertyChanged("IsQuickNavigatorClassicalMode");
+                    OnPropertyChanged("IsQuickNavigatorBasicMode");
                 }
             }
         }
