@@ -128,6 +128,9 @@ namespace Obtato.YmActivate
                     _centerDownload.DownloadStatusChanged += new EventHandler<CenterDownloadStatusEventArgs>(downloadHandler);
                     _centerDownload.CustomerNumberFixed += new EventHandler<CenterDownload.CustomerNumberEventArgs>(CenterDownload_CustomerNumberFixed);
                 }
+                _centerDownload.DownloadStatusChanged -= new EventHandler<CenterDownloadStatusEventArgs>(CenterDownload_DownloadStatusChanged);
+                _centerDownload.DownloadStatusChanged -= new EventHandler<CenterDownloadStatusEventArgs>(downloadHandler);
+                _centerDownload.DownloadStatusChanged += new EventHandler<CenterDownloadStatusEventArgs>(downloadHandler);
                 _lastDownloadStatus = CenterDownloadStatus.NotExecuted;
                 _centerDownload.FaqFilePath = faqFilePath;
                 _centerDownload.InfoFilePath = newsFilePath;
@@ -177,6 +180,9 @@ namespace Obtato.YmActivate
                     _centerDownload.DownloadStatusChanged += new EventHandler<CenterDownloadStatusEventArgs>(CenterDownload_DownloadStatusChanged);
                     _centerDownload.CustomerNumberFixed += new EventHandler<CenterDownload.CustomerNumberEventArgs>(CenterDownload_CustomerNumberFixed);
                 }
+                _centerDownload.DownloadStatusChanged -= new EventHandler<CenterDownloadStatusEventArgs>(downloadHandler);
+                _centerDownload.DownloadStatusChanged -= new EventHandler<CenterDownloadStatusEventArgs>(CenterDownload_DownloadStatusChanged);
+                _centerDownload.DownloadStatusChanged += new EventHandler<CenterDownloadStatusEventArgs>(CenterDownload_DownloadStatusChanged);
                 _lastDownloadStatus = CenterDownloadStatus.NotExecuted;
                 _centerDownload.FaqFilePath = faqFilePath;
                 _centerDownload.InfoFilePath = newsFilePath;
