@@ -481,9 +481,9 @@ namespace Obtato.YmActivate.Wizard.Model
 
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
-
+                logger.Debug(string.Format("クライアント情報の初期化に失敗しました。{0}", ex));
                 return false;
             }
         }
