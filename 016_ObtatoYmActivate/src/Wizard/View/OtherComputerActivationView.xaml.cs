@@ -58,6 +58,7 @@ namespace Obtato.YmActivate.Wizard.View
 
             this.ViewModel.IsPlaying = false;
 
+            this.txtExecutionNo.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(txtExecutionNo_IsVisibleChanged);
             this.txtExecutionNo.IsVisibleChanged += new DependencyPropertyChangedEventHandler(txtExecutionNo_IsVisibleChanged);
         }
 
@@ -70,10 +71,10 @@ namespace Obtato.YmActivate.Wizard.View
 
             if (this.ViewModel.IsPlaying)
             {
-                AnimationStoryboard.Stop();
+                AnimationStoryboard.Pause();
                 AnimationStoryboard.Completed -= new EventHandler(Storyboard_Completed);
                 AnimationStoryboard.SkipToFill();
-                this.ViewModel.IsPlaying = false;
+                Storyboard_Completed(AnimationStoryboard, EventArgs.Empty);
                 AnimationStoryboard.Completed += new EventHandler(Storyboard_Completed); 
             }
             else
