@@ -89,6 +89,7 @@ namespace Obtato.YmUpdateAgent
                 logger.Fatal(msg, "エラーが発生しました。", e.Exception);
             }
             catch { }
+            e.Handled = true;
             this.Shutdown();
         }
 

@@ -47,6 +47,7 @@ namespace Obtato.YmUpdate
             {
                 //ログに失敗しても何もしない
             }
+            e.Handled = true;
             this.Shutdown();
         }
         private void Application_Exit(object sender, ExitEventArgs e)

@@ -64,6 +64,7 @@ namespace Obtato.YmUpdateWorker
             {
             }
 
+            e.Handled = true;
             this.Shutdown();
         }
 
