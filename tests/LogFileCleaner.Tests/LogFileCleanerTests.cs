@@ -72,6 +72,20 @@ namespace LogFileCleaner.Tests
         }
 
         [Fact]
+        public void ExcludedFoldersStayWithWhatIsBelowThemAndLookalikeFoldersAreCleaned()
+        {
+            string below = Make(@"Common/YmDownloadMgr/Sub/old.log", "x", true);
+            string lookalike = Make(@"Common/YmDownloadMgr2/old.log", "x", true);
+            Directory.CreateDirectory(Log("Common/YmUpdateBatch"));
+
+            RunProgram();
+
+            Assert.True(File.Exists(below));
+            Assert.False(File.Exists(lookalike));
+            Assert.True(Directory.Exists(Log("Common/YmUpdateBatch")));
+        }
+
+        [Fact]
         public void ScheduleIsDueOnlyAfterTheIntervalFromTheSavedRun()
         {
             Directory.CreateDirectory(home);
