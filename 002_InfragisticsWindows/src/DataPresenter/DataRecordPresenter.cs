@@ -49,7 +49,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region Theme-related Static Variables
 
-		private static bool					s_DefaultTemplatesCached = false;
+		private static volatile bool		s_DefaultTemplatesCached = false;
 		private static ControlTemplate		s_DefaultTemplate = null;
 		private static ControlTemplate		s_DefaultTemplateTabluar = null;
 		private static ControlTemplate		s_DefaultTemplateCardView = null;
@@ -218,8 +218,6 @@ namespace Infragistics.Windows.DataPresenter
 				{
 					if ( ! s_DefaultTemplatesCached )
 					{
-						s_DefaultTemplatesCached = true;
-
 						Style style = Themes.DataPresenterResourceSet<Themes.DataPresenterGeneric.Locator>.DataRecordPresenter;
 
 						if ( null != style )
@@ -228,6 +226,8 @@ namespace Infragistics.Windows.DataPresenter
 							s_DefaultTemplateTabluar = Utilities.GetPropertyValueFromStyle( style, DataRecordPresenter.TemplateGridViewProperty, true, false ) as ControlTemplate;
 							s_DefaultTemplateCardView = Utilities.GetPropertyValueFromStyle( style, DataRecordPresenter.TemplateCardViewProperty, true, false ) as ControlTemplate;
 						}
+
+						s_DefaultTemplatesCached = true;
 					}
 				}
 			}

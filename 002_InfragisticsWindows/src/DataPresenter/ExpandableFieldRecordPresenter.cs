@@ -29,7 +29,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region Static Fields
 
-		private static bool s_DefaultTemplatesCached = false;
+		private static volatile bool s_DefaultTemplatesCached = false;
 		private static ControlTemplate s_DefaultTemplate = null;
 		private static ControlTemplate s_DefaultTemplateTabluar = null;
 		private static ControlTemplate 			s_DefaultTemplateCardView = null;
@@ -44,7 +44,6 @@ namespace Infragistics.Windows.DataPresenter
                 {
                     if (false == s_DefaultTemplatesCached)
                     {
-                        s_DefaultTemplatesCached = true;
                         System.Windows.Style defaultStyle = DataPresenterResourceSet<Themes.DataPresenterGeneric.Locator>.ExpandableFieldRecordPresenter;
 
                         if (defaultStyle != null)
@@ -55,6 +54,8 @@ namespace Infragistics.Windows.DataPresenter
 
 							s_DefaultTemplateCardView = Utilities.GetPropertyValueFromStyle(defaultStyle, RecordPresenter.TemplateCardViewProperty, true, false) as ControlTemplate;
                         }
+
+                        s_DefaultTemplatesCached = true;
                     }
                 }
             }

@@ -67,7 +67,7 @@ namespace Infragistics.Windows.DataPresenter
 			this._filterOperatorVisibility = field.FilterOperatorVisibilityResolved;
 			this._cellContentAlignment = field.CellContentAlignmentResolved;
 			
-			this._isPrinting = fl.DataPresenter.IsReportControl;
+			this._isPrinting = fl != null && fl.DataPresenter != null && fl.DataPresenter.IsReportControl;
 			// The field is stored for every key, not just in report mode, so ToString can describe
 			// any key.
 			this._field = field;
