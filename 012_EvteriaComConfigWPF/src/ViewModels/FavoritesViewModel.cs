@@ -389,7 +389,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 		private Favorites load(string xmlFilePath)
 		{
 			Favorites favorites;
-			using (FileStream s = new FileStream(xmlFilePath, FileMode.Open))
+			using (FileStream s = new FileStream(xmlFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
 				XmlSerializer ser = new XmlSerializer(typeof(Favorites));
 				favorites = (Favorites)ser.Deserialize(s);
