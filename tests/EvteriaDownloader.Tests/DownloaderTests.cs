@@ -66,6 +66,7 @@ namespace EvteriaDownloader.Tests
             var ethernet = Assert.IsType<Ethernet>(config.Channel);
             Assert.Equal("127.0.0.1", ethernet.RemoteIP);
             Assert.Equal(20256, ethernet.RemotePort);
+            Assert.Equal(EthProtocol.UDP, ethernet.Protocol);
             Assert.Equal(2000, ethernet.TimeOut);
             Assert.Equal(4, ethernet.Retry);
             Assert.Equal("Line1", config.PlcName);
@@ -123,6 +124,69 @@ namespace EvteriaDownloader.Tests
             Assert.False(result);
             Assert.Contains("Application Download - Failed to download DLUs", actions);
             Assert.StartsWith("Task cannot be completed", actions.Last());
+        }
+
+        [Fact]
+        public void ApprovedPlcIdsAreNotTakenAsImages()
+        {
+            var app = UdcFile.EnhancedApp(new[] { new KeyValuePair<int, byte[]>(DluStart, Block1) }, Vlp);
+            string udc = UdcFile.Write(tempFile(".udc"), 102, V130, UdcFile.CommSettings(57600, 1000, 0, 3, 1, 0, 0), app,
+                new uint[] { 1234 }, palette: new byte[1024], fonts: new byte[16]);
+
+            var downloader = new Evteria.Downloader.Downloader(udc);
+
+            Assert.DoesNotContain(TaskID.Misc, downloader.Tasks.Keys);
+        }
+
+        [Fact]
+        public void DluBlocksBeforeTheStartAddressAreSkipped()
+        {
+            var app = UdcFile.EnhancedApp(new[]
+            {
+                new KeyValuePair<int, byte[]>(DluStart + 0x200, Block2),
+                new KeyValuePair<int, byte[]>(DluStart, Block1),
+            }, Vlp);
+            string udc = UdcFile.Write(tempFile(".udc"), 102, V130, UdcFile.CommSettings(57600, 1000, 0, 3, 1, 0, 0), app,
+                new uint[] { 1234 }, burnApp: 1, withUpload: 1);
+            var device = new PlcSimulator { UniqueId = 1234 };
+
+            var (result, actions) = run(udc, device);
+
+            Assert.True(result, string.Join("\n", actions));
+            Assert.Equal(Block1, device.Image(4).Read(DluStart, Block1.Length));
+            Assert.Equal(Enumerable.Repeat((byte)0xFF, Block2.Length), device.Image(4).Read(DluStart + 0x200, Block2.Length));
+        }
+
+        [Fact]
+        public void V200OsTopicCarriesItsCrcTrailer()
+        {
+            byte[] os = Enumerable.Range(0, 64).Select(i => (byte)i).ToArray();
+            byte[] fonts = Enumerable.Range(0, 48).Select(i => (byte)(i + 1)).ToArray();
+            string udc = UdcFile.Write(tempFile(".udc"), 101, (byte)Global.Plc_Type.V2XX,
+                UdcFile.CommSettings(57600, 1000, 0, 3, 1, 0, 0), new byte[0], new uint[0], os: os, fonts: fonts);
+            var device = new PlcSimulator("BOOT");
+
+            var (result, actions) = run(udc, device);
+
+            Assert.True(result, string.Join("\n", actions));
+            Assert.Equal(os.Length + 16, BitConverter.ToInt32(device.Image(0).Read(0x10000 + 4, 4), 0));
+            Assert.Equal(Enumerable.Repeat((byte)0xFF, 8), device.Image(0).Read(0x10000 + 16 + os.Length, 8));
+        }
+
+        [Fact]
+        public void RunReportsTheCauseOfAnError()
+        {
+            var device = new PlcSimulator { UniqueId = 1234 };
+            PlcSimulator.Device = device;
+            var downloader = new Evteria.Downloader.Downloader(SampleProject(tempFile(".udc")));
+            var actions = new List<string>();
+            downloader.OnCurrentActionChanged += (s, a) => actions.Add(a);
+            PLC plc = PLCFactory.GetPLC(downloader.GetCommunicationSettings());
+            plc.Disconnect();
+            device.ChannelPassword = "1234";    // the PLC now refuses the connection
+
+            Assert.False(downloader.Run(plc));
+            Assert.Contains("PLC password verification failed", actions.Last());
         }
 
         [Fact]

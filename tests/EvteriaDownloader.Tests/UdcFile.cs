@@ -11,12 +11,13 @@ namespace EvteriaDownloader.Tests
     internal static class UdcFile
     {
         public static string Write(string path, byte version, byte plcType, byte[] commSettings, byte[] app,
-            uint[] approvedIds, byte burnApp = 0, byte withUpload = 0, byte[] os = null)
+            uint[] approvedIds, byte burnApp = 0, byte withUpload = 0, byte[] os = null, byte[] palette = null, byte[] fonts = null, byte[] images = null)
         {
             int headerSize = version > 101 ? 1880 : 1874;
-            os = os ?? new byte[0];
+            os = os ?? new byte[0]; palette = palette ?? new byte[0]; fonts = fonts ?? new byte[0]; images = images ?? new byte[0];
             int commOffset = headerSize, appOffset = commOffset + commSettings.Length, osOffset = appOffset + app.Length,
-                endOffset = osOffset + os.Length;
+                endOffset = osOffset + os.Length, fontsOffset = endOffset + palette.Length, imagesOffset = fontsOffset + fonts.Length,
+                plcsOffset = imagesOffset + images.Length;
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
             w.Write(0); w.Write(version); w.Write(plcType); w.Write((short)0);
@@ -24,14 +25,14 @@ namespace EvteriaDownloader.Tests
             w.Write(osOffset); w.Write(0);               // OS offset, CRC
             w.Write(endOffset); w.Write(0);              // Boot
             w.Write(endOffset); w.Write(0);              // FPGA
-            w.Write(endOffset); w.Write(endOffset); w.Write(endOffset); // palette, fonts, images
+            w.Write(endOffset); w.Write(fontsOffset); w.Write(imagesOffset); // palette, fonts, images
             w.Write(new byte[] { 0, 0, burnApp, withUpload, 0, 0 }); // SyncRtc .. PlcCmd
             w.Write(new byte[24]);                       // four versions
             w.Write(new byte[7 * 256]);                  // file names
-            if (version > 101) { w.Write((short)0); w.Write(endOffset); }
+            if (version > 101) { w.Write((short)0); w.Write(plcsOffset); }
             w.Write(commSettings);
             w.Write(app);
-            w.Write(os);
+            w.Write(os); w.Write(palette); w.Write(fonts); w.Write(images);
             foreach (uint id in approvedIds)
                 w.Write(id);
             File.WriteAllBytes(path, XceedCompressedStreamEx.Compress(ms.ToArray()));
