@@ -113,5 +113,49 @@ namespace EvteriaComConfigWPF.Tests
             editor.Password = "9999";
             Assert.Throws<UnauthorizedAccessException>(() => PLCFactory.GetPLC(editor.GetPlcComConfig()));
         }
+
+        [Fact]
+        public void SettingsSurviveAChangeOfSupportedChannels()
+        {
+            var editor = new ComConfigViewModel { ForcePlcName = true, Password = "1234" };
+
+            editor.SupportedChannels = eChannels.Serial | eChannels.Ethernet;
+
+            Assert.All(editor.Channels, c => Assert.True(c.ForcePlcName && c.RequirePlcName));
+            Assert.Equal("1234", editor.Password);
+        }
+
+        [Fact]
+        public void DeletingAFilteredFavouriteSelectsAVisibleOne()
+        {
+            var main = new MainViewModel();
+            foreach (int index in new[] { 1, 2, 1 })
+            {
+                main.ComConfigViewModel.Channels.SelectedIndex = index;
+                main.FavoritesViewModel.AddFavoriteCommand.Execute(null);
+            }
+            main.SupportedChannels = eChannels.Ethernet;
+            var favourites = main.FavoritesViewModel;
+            favourites.SelectedItem = favourites.FilteredChannelsList[1];
+
+            favourites.DeleteFavoriteCommand.Execute(null);
+
+            Assert.Same(favourites.FilteredChannelsList.Single(), favourites.SelectedItem);
+        }
+
+        [Fact]
+        public void ReplacedFavouriteSurvivesARefilter()
+        {
+            var main = new MainViewModel();
+            main.ComConfigViewModel.Channels.SelectedIndex = 1;
+            main.FavoritesViewModel.AddFavoriteCommand.Execute(null);
+            var favourites = main.FavoritesViewModel;
+            var replacement = (ChannelViewModel)favourites.FilteredChannelsList[0].Clone();
+
+            favourites.ReplaceFavoriteItem(favourites.FilteredChannelsList[0], replacement);
+            main.SupportedChannels = eChannels.Ethernet;
+
+            Assert.Same(replacement, favourites.FilteredChannelsList.Single());
+        }
     }
 }
