@@ -80,7 +80,7 @@ namespace Obtato.YmActivate.Wizard.View {
 			}
 
 			if (ViewModel.IsPlaying) {
-				AnimationStoryboard.Stop();
+				AnimationStoryboard.Pause();
 
 				// 再生中の場合は強制的に止める。
 				AnimationStoryboard.Completed -= Storyboard_Completed;

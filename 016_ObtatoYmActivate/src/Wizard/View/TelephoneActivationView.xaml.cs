@@ -76,6 +76,7 @@ namespace Obtato.YmActivate.Wizard.View
             this.ViewModel.IsPlaying = false;
             // Focus is not set here; txtExecutionNo_IsVisibleChanged moves it when the box next
             // becomes visible.
+            this.txtExecutionNo.IsVisibleChanged -= txtExecutionNo_IsVisibleChanged;
             this.txtExecutionNo.IsVisibleChanged += txtExecutionNo_IsVisibleChanged;
         }
 
@@ -89,13 +90,13 @@ namespace Obtato.YmActivate.Wizard.View
             // 再生中の場合は停止する
             if (this.ViewModel.IsPlaying)
             {
-                this.AnimationStoryboard.Stop();
+                this.AnimationStoryboard.Pause();
 
                 // Completed is detached around SkipToFill, so jumping to the end state cannot run
-                // Storyboard_Completed. A manual stop therefore never sets up the focus hook.
+                // Storyboard_Completed; it is called directly instead.
                 this.AnimationStoryboard.Completed -= this.Storyboard_Completed;
                 this.AnimationStoryboard.SkipToFill();
-                this.ViewModel.IsPlaying = false;
+                this.Storyboard_Completed(this.AnimationStoryboard, EventArgs.Empty);
                 this.AnimationStoryboard.Completed += this.Storyboard_Completed;
             }
             else
