@@ -58,9 +58,17 @@ namespace Obtato.MessageCenter.Client.ProductInfoHelper
             workerDomain = AppDomain.CreateDomain(Guid.NewGuid().ToString(), ev, setup);
 
             // 内部でアクティベーションする処理を使わないとプロキシオブジェクトを操作することができない。
-            crossDomainInstance = workerDomain.CreateInstanceAndUnwrap(
-                Assembly.GetExecutingAssembly().FullName,
-                typeof(ProductListHelperImpl).FullName) as IProductListHelper;
+            try
+            {
+                crossDomainInstance = workerDomain.CreateInstanceAndUnwrap(
+                    Assembly.GetExecutingAssembly().FullName,
+                    typeof(ProductListHelperImpl).FullName) as IProductListHelper;
+            }
+            catch
+            {
+                AppDomain.Unload(workerDomain);
+                throw;
+            }
         }
         #endregion
 

@@ -67,10 +67,12 @@ namespace Obtato.MessageCenter.Client.Ymc.OpeLog
             // The "o" format keeps the local offset and full precision in a round-trip ISO 8601
             // string.
             this.DateTime = System.DateTimeOffset.Now.ToString("o");
-            var _operation = new global::Obtato.MessageCenter.Client.ProductInfoHelper.ProductListHelper();
-            // All customer numbers are joined into one string with ":", so two numbers 100 and 200
-            // become "100:200"; an empty list gives an empty string.
-            this.CustomerNumber = string.Join(":", _operation.GetCustomerNumberList());
+            using (var _operation = new global::Obtato.MessageCenter.Client.ProductInfoHelper.ProductListHelper())
+            {
+                // All customer numbers are joined into one string with ":", so two numbers 100 and 200
+                // become "100:200"; an empty list gives an empty string.
+                this.CustomerNumber = string.Join(":", _operation.GetCustomerNumberList());
+            }
         }
 
         #endregion
