@@ -134,5 +134,26 @@ namespace YmActivate.Tests
                 }
             }
         }
+
+        // A task whose body throws, run on the base class's own worker thread.
+        class FailingTask : ThreadTaskBase
+        {
+            protected override void ProcCore() { throw new InvalidOperationException("fails"); }
+            public bool Start() { return StartThread(); }
+            public ThreadStatus Status(int msec) { return GetThreadStatus(msec); }
+        }
+
+        [Fact]
+        public void ATaskWhoseBodyThrowsEndsInError()
+        {
+            using (var task = new FailingTask())
+            {
+                Assert.True(task.Start());
+                ThreadStatus status = ThreadStatus.THREAD_EXECUTEING;
+                for (int i = 0; i < 50 && (status == ThreadStatus.THREAD_EXECUTEING || status == ThreadStatus.THREAD_UNTOUCHED); i++)
+                    status = task.Status(100);
+                Assert.Equal(ThreadStatus.THREAD_ERROR, status);
+            }
+        }
     }
 }

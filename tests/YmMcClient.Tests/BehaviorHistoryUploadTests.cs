@@ -90,5 +90,20 @@ namespace YmMcClient.Tests
 
             Assert.Contains(collector.Collected, r => r.Contains("\"LogID\":4"));
         }
+
+        [Fact]
+        public void JapaneseTextOfASplitLogIsSentIntactByALaterRound()
+        {
+            // Over one batch (838860 bytes), so the log is split into piece files that wait in the temp folder.
+            File.WriteAllLines(Path.Combine(dir, "a.log"), Enumerable.Repeat("{\"LogID\":1,\"Name\":\"操作\",\"Note\":\"" + new string('x', 200) + "\"}", 4000), Encoding.GetEncoding("Shift_JIS"));
+            LoopbackWebApi.SetBaseUrl(collector.Url + "down/");
+            new Round().Run(dir);
+
+            LoopbackWebApi.SetBaseUrl(collector.Url);
+            new Round().Run(dir);
+
+            Assert.NotEmpty(collector.Collected);
+            Assert.All(collector.Collected, batch => Assert.Contains("操作", batch));
+        }
     }
 }

@@ -67,5 +67,31 @@ namespace YmMcClient.Tests
         {
             Assert.Empty(PluginInfo.FindPlugins());
         }
+
+        class LeavingObserver : Obtato.MessageCenter.Plugin.IObserver<object>
+        {
+            public readonly List<object> Received = new List<object>();
+            public IDisposable Subscription;
+            public bool LeaveOnNext;
+            public void OnNext(object value) { Received.Add(value); if (LeaveOnNext) Subscription.Dispose(); }
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+        }
+
+        [Fact]
+        public void AnObserverLeavingOnAValueDoesNotKeepItFromTheOthers()
+        {
+            var tracker = new Tracker<object>();
+            var first = new LeavingObserver { LeaveOnNext = true };
+            var second = new LeavingObserver();
+            first.Subscription = tracker.Subscribe(first);
+            second.Subscription = tracker.Subscribe(second);
+
+            tracker.TrackExecute("v");
+            tracker.TrackExecute("w");
+
+            Assert.Equal(new object[] { "v" }, first.Received);
+            Assert.Equal(new object[] { "v", "w" }, second.Received);
+        }
     }
 }
