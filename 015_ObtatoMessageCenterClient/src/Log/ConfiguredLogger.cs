@@ -2,10 +2,10 @@ namespace Obtato.MessageCenter.Client.Log
 {
 	using System.IO;
 	using System.Reflection;
-	using Obtato.YmLogger;
-	using Obtato.YmLogger.Config;
-	using Obtato.YmLogger.Repository;
-	using Obtato.YmLogger.Repository.Hierarchy;
+	using log4net;
+	using log4net.Config;
+	using log4net.Repository;
+	using log4net.Repository.Hierarchy;
 
 	/// <summary>
 	/// 設定済みのロガー。

@@ -3,10 +3,10 @@ using System.IO;
 using System.Reflection;
 using System.Security.Permissions;
 using System.Security.Principal;
-using Obtato.YmLogger;
-using Obtato.YmLogger.Config;
-using Obtato.YmLogger.Repository;
-using Obtato.YmLogger.Repository.Hierarchy;
+using log4net;
+using log4net.Config;
+using log4net.Repository;
+using log4net.Repository.Hierarchy;
 
 
 namespace Obtato.MessageCenter.Client.Log
@@ -78,7 +78,7 @@ namespace Obtato.MessageCenter.Client.Log
 		}
 	}
 
-	public class MyDocumentFolderPatternConverter : Obtato.YmLogger.Util.PatternConverter
+	public class MyDocumentFolderPatternConverter : log4net.Util.PatternConverter
 	{
 		protected override void Convert(System.IO.TextWriter writer, object state)
 		{
@@ -107,7 +107,7 @@ namespace Obtato.MessageCenter.Client.Log
 		}
 	}
 
-	public class ApplicationDataFolderPatternConverter : Obtato.YmLogger.Util.PatternConverter
+	public class ApplicationDataFolderPatternConverter : log4net.Util.PatternConverter
 	{
 		protected override void Convert(System.IO.TextWriter writer, object state)
 		{
@@ -136,7 +136,7 @@ namespace Obtato.MessageCenter.Client.Log
 		}
 	}
 
-	public class ProcessNamePatternConverter : Obtato.YmLogger.Util.PatternConverter
+	public class ProcessNamePatternConverter : log4net.Util.PatternConverter
 	{
 		protected override void Convert(System.IO.TextWriter writer, object state)
 		{
@@ -144,7 +144,7 @@ namespace Obtato.MessageCenter.Client.Log
 		}
 	}
 
-	public class UserIDConverter : Obtato.YmLogger.Util.PatternConverter
+	public class UserIDConverter : log4net.Util.PatternConverter
 	{
 		protected override void Convert(System.IO.TextWriter writer, object state)
 		{

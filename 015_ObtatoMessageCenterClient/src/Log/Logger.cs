@@ -2,7 +2,7 @@ namespace Obtato.MessageCenter.Client.Log
 {
     using System;
     using System.Reflection;
-    using Obtato.YmLogger;
+    using log4net;
 
     /// <summary>
     /// メッセージセンターのログ（埋め込みのログ設定で書く）
