@@ -4,8 +4,9 @@ using System.Windows.Threading;
 namespace Infragistics.Windows.DataPresenter
 {
 	// The piece of this version's DataPresenterBase that SummaryResultPresenter needs: IsScrolling
-	// (as DataPresenterBase.2.cs of this folder has it) with the property and timer it reads, which
-	// no copied file declares. The other pieces of this version repeat 002's and stay out of the build.
+	// (as DataPresenterBase.PropertiesAndPublicMethods.cs of this folder has it) with the property
+	// and timer it reads, which no copied file declares. The other pieces of this version repeat
+	// 002's and stay out of the build.
 	public abstract partial class DataPresenterBase
 	{
 		#region IsScrolling
