@@ -132,7 +132,6 @@ namespace Infragistics.Windows.DataPresenter
         {
             HookUnhookSource(false);
 
-            // AS 3/10/06 BR05331
             // This method is being called in a loop so we should
             // protect against any completely removed dest items
             // once we pull one out.
@@ -167,7 +166,6 @@ namespace Infragistics.Windows.DataPresenter
                 
                 foreach (TDest item in _dest)
                 {
-                    // JJD 9/14/06
                     // Allow derived classes to determine how object to use as the key
                     // into the itemsToRecycle dictionary. This way the UI layer can 
                     // store objects such as DataRecords in this dictionary.
@@ -251,7 +249,6 @@ namespace Infragistics.Windows.DataPresenter
                 TSource entry = (TSource)o;
                 if (itemsToRecycle != null && itemsToRecycle.TryGetValue(entry, out rec))
                 {
-                    // JJD 9/14/06
                     // Allow derived classes to determine how object to use as the key
                     // into the itemsToRecycle dictionary.
                     // This is necessary for the supplying the PropertyDescriptor member 
@@ -281,7 +278,6 @@ namespace Infragistics.Windows.DataPresenter
         /// <param name="e">Event argumetns</param>
         protected virtual void OnSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // AS 12/12/11 TFS56930
             // If the disposable connection has been disposed. This could happen for example if the 
             // source is a collection view and a derived grid removes the GroupDescriptions when 
             // it was being removed.
@@ -344,7 +340,6 @@ namespace Infragistics.Windows.DataPresenter
 
                 case NotifyCollectionChangedAction.Replace:
                     {
-                        // AS 11/10/05 BR07224
                         // Some of our scenarios can return -1 during the replace for
                         // sorting by grouped properties.
                         //
@@ -359,7 +354,6 @@ namespace Infragistics.Windows.DataPresenter
                         }
                         else
                         {
-                            // AS 12/7/11
                             // Theoretically this should handle the cases.
                             //
                             doSync = true;
@@ -452,7 +446,6 @@ namespace Infragistics.Windows.DataPresenter
         /// </summary>
         private object GetGroupObjectFromGroupByRecord(GroupByRecord groupByRecord)
         {
-            // AS 1/10/12
             // The TempDataItem is only valid for the record the first time it gets created. 
             // A subsequent collection view that may create the group by recs on demand will 
             // not have a temp data item.
@@ -472,7 +465,6 @@ namespace Infragistics.Windows.DataPresenter
         /// </summary>
         private void DisposeGroupByRecord(GroupByRecord groupByRecord)
         {
-            // AS 1/10/12
             // We wind up using the CommonValue as the source so get the 
             // common value not the temp data item.
             //

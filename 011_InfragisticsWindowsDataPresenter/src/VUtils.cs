@@ -25,7 +25,6 @@ namespace Infragistics.Windows.DataPresenter
         /// </summary>
         internal static void CreateGroupByRecordsSynchronizerHelper(SortedFieldsToCollectionViewSynchronizer collectionViewSynchronizer, RecordCollectionBase groupByRecordsColl, IList<object> groupObjects)
         {
-            // AS 12/27/11 TFS52400
             // We need to provide the ability to synchronize one list with another.
             //
             // if there isn't already one of synchronizers available or its for a different group by then create a new one
@@ -66,7 +65,6 @@ namespace Infragistics.Windows.DataPresenter
 
         internal static void CreateDataRecordsSynchronizerHelper(RecordCollectionBase dataRecords, IList<object> dataObjects)
         {
-            // AS 12/27/11 TFS52400
             // We need to provide the ability to synchronize one list with another.
             //
             // if there isn't already one of synchronizers available or its for a different source list then create a new one

@@ -46,7 +46,6 @@ namespace Infragistics.Windows.DataPresenter
 		IResizeHost, ISelectionHost, ICommandHost, IDeferredScrollHost, IViewPanelInfo
         , IAutoResizeHost
         , IWeakEventListener
-        // MBS 2/26/10 - TFS28847
         , IEmbeddedVisualPaginatorFactory
 	{
         #region Methods
@@ -94,7 +93,6 @@ namespace Infragistics.Windows.DataPresenter
 
 					this.GetGroupByAndDataAreaRows(ref groupByAreaRow, ref dataRow);
 
-					// AS 8/9/10 TFS36533
 					// We should not call AddLogicalChild unless we are in the OnApplyTemplate.
 					// The Parent property will only allow it to be changed when the new parent
 					// is the template parent. And since we are not removing the element from
@@ -105,7 +103,6 @@ namespace Infragistics.Windows.DataPresenter
 					if (!groupByAreaFoundAndReused &&
 						VisualTreeHelper.GetParent(groupByArea) == null)
 					{
-						// AS 8/9/10 TFS36533
 						// If the groupbyarea is a child of another element, simply remove it,
 						// otherwise use non-virtualizing apis to remove the groupbyarea if it 
 						// is parented by this presenter to prevent the OnLogicalParentChanged
@@ -315,27 +312,23 @@ namespace Infragistics.Windows.DataPresenter
             if (null == resizableElement)
                 return false;
 
-			// SSP 10/31/07 BR27030 - NAS 8.1 Single Record Presenter
+			// Single Record Presenter
 			// Took the code from the CardView.CanResizeCore and moved it here.
 			// 
 			if ( this.CurrentViewInternal is CardView && resizableItem is CardViewCard )
 			{
-				// SSP 8/1/10 TFS33810
-				// 
 				if ( ((CardViewCard)resizableItem).IsCollapsed )
 					return false;
 
 				var viewSettings = ((CardView)this.CurrentViewInternal).ViewSettings;
 
-				// SSP 11/17/08 TFS10192
-				// 
 				if ( resizeInXAxis )
 					return viewSettings.AllowCardWidthResizing;
 				else
 					return viewSettings.AllowCardHeightResizing;
 			}
 
-			// SSP 6/6/05 BR03712 - Row Layout Functionality
+			// Row Layout Functionality
 			// CanResize needs to return false for label presenters in the group by field
 			// chooser. Also because they are pseudo label presenters, we can't check the
 			// field's resize settings for label presenters.
@@ -351,7 +344,6 @@ namespace Infragistics.Windows.DataPresenter
             if (null == resizableField || null == resizableField.Owner)
                 return false;
 
-			// JJD 9/8/08 - TFS7618 
 			// Since the OuterDataSource is used to prevent expandable fields
 			// from being displayed we should also prevent them from being resized.
 			//
@@ -420,7 +412,7 @@ namespace Infragistics.Windows.DataPresenter
             this._initialResizeIsPending = true;
             constraints.ResizeWhileDragging = false;
 
-			// SSP 10/31/07 BR27030 - NAS 8.1 Single Record Presenter
+			// Single Record Presenter
 			// Set up the constraints for Card resizing.
 			//
 			if ( resizableItem is CardViewCard )
@@ -534,7 +526,7 @@ namespace Infragistics.Windows.DataPresenter
             if (null == resizableElement)
                 return;
 
-			// SSP 10/31/07 BR27030 - NAS 8.1 Single Record Presenter
+			// Single Record Presenter
 			// 
 			if ( resizableItem is CardViewCard )
 			{
@@ -567,7 +559,7 @@ namespace Infragistics.Windows.DataPresenter
             FieldGridBagLayoutManager layoutManager = panel.GetResizeLayoutManager();
             FieldLayoutItemBase item = layoutManager.GetLayoutItem(resizableField, isLabel);
 
-			// SSP 10/18/06 - Row Layout Functionality
+			// Row Layout Functionality
 			// In cases of Field case we need to make sure that when we resize a particular Field in a
 			// fixed field setup, the resize applies to the field within the fixed field where the field
 			// label or cell presenter was, as opposed to applying to the field wholey. This would cause
@@ -584,11 +576,10 @@ namespace Infragistics.Windows.DataPresenter
 				// then determine if the record uses a uniform height approach, and if not,
 				// then the use its layout manager
 				//
-                // MD 1/29/08 - BR29591
                 // Use the value from the item's layout manager, not its field since they can be different
                 if ( false == isLabel && resizingFieldSize && GridUtilities.IsVariableHeightRecordMode( item.RecordSizingMode ) )
 				{
-					// SSP 10/18/06 - Row Layout Functionality
+					// Row Layout Functionality
 					// See the previous comment.
 					//
 					CellValuePresenter cvp = resizableItem as CellValuePresenter ?? Utilities.GetDescendantFromType(resizableItem, typeof(CellValuePresenter), true) as CellValuePresenter;
@@ -598,7 +589,7 @@ namespace Infragistics.Windows.DataPresenter
 					if ( null == cvp )
 						return;
 
-					// SSP 10/18/06 - Row Layout Functionality
+					// Row Layout Functionality
 					// Record is no longer resize context of the cell value presenter because multiple
 					// cv presenters can be paired with the same Cell.
 					//
@@ -613,7 +604,7 @@ namespace Infragistics.Windows.DataPresenter
 					if (null == item)
 						return;
 
-					// SSP 10/18/06 - Row Layout Functionality
+					// Row Layout Functionality
 					// If resizing the height on the row of cells and the record uses one height, then
 					// apply the resize to the corresponding field in the fixed area as well.
 					//
@@ -622,7 +613,6 @@ namespace Infragistics.Windows.DataPresenter
 					layoutManager.InitializePanelReference( panel );
 					panel.InitializeCachedDimensions( );
                     
-                    // MD 4/27/07 - BR22401
                     // Invalidate the layout before calling LayoutContainer so that the field layout element sizes used to load the field element
                     // locations are up-to-date. 
                     ((Infragistics.Controls.Layouts.Primitives.LayoutManagerBase)layoutManager).InvalidateLayout();
@@ -640,7 +630,6 @@ namespace Infragistics.Windows.DataPresenter
 				bool isInitial = this._initialResizeIsPending;
 				this._initialResizeIsPending = false;
 
-                // MD 1/29/08 - BR29591
                 // Use the value from the item's layout manager, not its field since they can be different
                 if ( false == isLabel && resizingFieldSize && GridUtilities.IsVariableHeightRecordMode( item.RecordSizingMode ) )
 				{
@@ -648,11 +637,10 @@ namespace Infragistics.Windows.DataPresenter
 					layoutManager.InitializePanelReference( null );
                 }
 
-                // SSP 10/18/06 - Row Layout Functionality
+                // Row Layout Functionality
 				// If the associated record is not null, then resize the corresponding items for that
 				// Field in the fixed field.
 				//
-				// SSP 12/29/06 - BR16151
 				// Pass in the bool flag indicating whether the resizing is the initial resizing operation.
 				//
 				// ------------------------------------------------------------------------------------------
@@ -672,11 +660,11 @@ namespace Infragistics.Windows.DataPresenter
 
         bool ISelectionHost.ActivateItem(ISelectableItem item, bool preventScrollItemIntoView)
         {
-			// SSP 8/13/08 TFS7822 - Optimizations
+			// Optimizations
 			// 
 			this._bypassScrollIntoView = preventScrollItemIntoView;
 
-			// SSP 8/13/08 TFS7822 - Optimizations
+			// Optimizations
 			// Only update _itemPendingScrollItemIntoView if the passed in item is different from the one
 			// pending to be scrolled into view.
 			//
@@ -716,7 +704,7 @@ namespace Infragistics.Windows.DataPresenter
 					return this.ActiveRecord == record;
 				}
 
-				// SSP 4/30/08 NAS 8.2 - Column Chooser
+				// Column Chooser
 				// Added a way to bring a particular field or an item on the FieldLayout into view.
 				//
 				Field field = item as Field;
@@ -741,7 +729,6 @@ namespace Infragistics.Windows.DataPresenter
             this.SelectionSnapshot.SetRecords(null);
         }
 
-		// SSP 4/2/08 BR30463
 		// Use the same core method for both deselecting and selecting cells. That ensures that we behave the same both
 		// when selecting and deselecting.
 		// 
@@ -918,24 +905,20 @@ namespace Infragistics.Windows.DataPresenter
 
                 recordPresenter = Utilities.GetAncestorFromType(itemUnderMouse as Visual, typeof(RecordPresenter), true, this ) as RecordPresenter;
 
-                // SSP 3/24/05 BR03042
                 // When the item under the mouse is a fixed-area record presenter, then
                 // there is no need to search any further for a compatible item.
                 //
-				// SSP 8/6/07 - NAS 7.3
 				// Added support for selection split bars on xamDataGrid/xamDataTree.
 				// 
 				if ( null != recordPresenter && item is Cell && null != Utilities.GetAncestorFromType( itemUnderMouse as Visual, typeof( FixedFieldSplitter ), true, recordPresenter ) )
 					return null;
 
-				// SSP 4/1/03
 				// To suppport record selection. If the record presenter is under the cursor then
 				// select the record presenter's record if the starting record is not null. Otherwise
 				// try for finding cells.
 				//
 				if ( null != recordPresenter )
 				{
-					// BF 11.30.02  WTR853
 					// Don't autoselect or autoscroll to another record if
 					// selecting records
 					//
@@ -946,7 +929,6 @@ namespace Infragistics.Windows.DataPresenter
 						return this.GetNearestCompatibleCell(item, point);
 					else if ( item is Field )
 					{
-						// SSP 4/10/08
 						// Added support for dragging selection of fields.
 						// 
 						if ( ((Field)item).Owner != recordPresenter.Record.FieldLayout )
@@ -956,7 +938,7 @@ namespace Infragistics.Windows.DataPresenter
 					}
 				}
 
-				// SSP 3/24/05 - Fixed Cell Support
+				// Fixed Cell Support
 				// Search under fixed record presenters too.
 				//
 				recordPresenter = GetCompatibleRecordPresenter( item, itemUnderMouse );
@@ -969,7 +951,7 @@ namespace Infragistics.Windows.DataPresenter
 			else if ( item is Field )
 				return this.GetNearestCompatibleField( item, point, null );
 
-			// SSP 4/3/03 - Added for supporting record selection
+			// Added for supporting record selection
 			// If the record presenter is null, then get the nearest record presenter
 			// to the mouse.
 			//
@@ -997,7 +979,6 @@ namespace Infragistics.Windows.DataPresenter
             if ( item is Record )
                 return _pivotRecord;
 
-			// SSP 4/10/08
 			// Save field as pivot when shift arrow navigation needs to be supported.
 			// 
 			if ( item is Field )

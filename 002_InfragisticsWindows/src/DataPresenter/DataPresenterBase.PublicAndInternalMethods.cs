@@ -35,7 +35,6 @@ namespace Infragistics.Windows.DataPresenter
 		/// </summary>
 		/// <param name="exporter">The object that performs the export.</param>
 		/// <param name="options">Options specifying which records should be exported.</param> 
-		// AS 5/28/09 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void Export(IDataPresenterExporter exporter, IExportOptions options)
 		{
@@ -57,7 +56,6 @@ namespace Infragistics.Windows.DataPresenter
 				exportPresenter.CurrentViewInternal = new ExportView();
 				exportPresenter.CloneSourceDataPresenter(null, options);
 
-				// JJD 10/1/09 - TFS22093 
 				// Moved EndInit call below call to CloneSourceDataPresenter to ensure that the extselectionhelper is created and 
 				// its WeakItemEventListener set. If we don't do this then certain logic (e.g. StopTrackingTonextItem) will not get called.
 				((ISupportInitialize)exportPresenter).EndInit();
@@ -67,7 +65,7 @@ namespace Infragistics.Windows.DataPresenter
 				{
 					exportFieldLayout.EnsureStyleGeneratorInitialized();
 
-					// AS 2/18/09 TFS14169 - NET 3.5 SP1 changes
+					// NET 3.5 SP1 changes
 					// When we cleared the FrameworkElement's Style and FrameworkContentElement.Triggers in the 
 					// CopyStyle method, doing so no longer cleared all the contained objects therefore there was no longer 
 					// a need to temporarily cache the templates. However, this resulted in some issues that should be resolved 
@@ -140,7 +138,6 @@ namespace Infragistics.Windows.DataPresenter
             if ( dataItem == null )
                 throw new ArgumentNullException("dataItem");
 
-            //	BF 3.13.2008	TFS 4152 / BR 30782
             DataRecord record = ((DataRecordCollection)this.RecordManager.Unsorted).GetDataRecordFromDataItem( dataItem, recursive );
 
             if ( record != null && record.DataPresenter != this )
@@ -176,15 +173,12 @@ namespace Infragistics.Windows.DataPresenter
         /// </remarks>
         public Record[] GetRecordsInView( bool recursive )
 		{
-			// JJD 6/1/11 - TFS75927 / TFS75230
 			return this.GetRecordsInView(recursive, false);
 		}
 
-		// JJD 6/1/11 - TFS75927 / TFS75230
 		// Added an optional ignoreAnimations flag
 		internal Record[] GetRecordsInView(bool recursive, bool ignoreAnimations)
         {
-			// JJD 6/1/11 - TFS75927 / TFS75230
 			// Added an optional ignoreAnimations flag
 			List<RecordPresenter> presenters = this.GetRecordPresentersInView(recursive, ignoreAnimations);
 
@@ -198,13 +192,12 @@ namespace Infragistics.Windows.DataPresenter
 			return records;
         }
 
-		// JJD 3/15/09 - packaged in framework 
+		// packaged in framework 
 		internal List<RecordPresenter> GetRecordPresentersInView(bool recursive, bool ignoreAnimations )
 		{
 			if (_invalidateGeneratedStylesPending)
 				this.OnInvalidateGeneratedStyles();
 
-			// JJD 3/11/09 - TFS 14699
 			// Call UpdateLayout to make sure previous pending layout
 			// cycles are completed for a freshly consumed style
 			this.UpdateLayout();
@@ -236,7 +229,6 @@ namespace Infragistics.Windows.DataPresenter
 			bool onlyFullyInViewInYDimension,
 			bool excludeFixedRootRecords,
 			Type restrictToRecordType,
-			// JJD 6/1/11 - TFS75927 / TFS75230
 			// Added an optional ignoreAnimations flag
 			bool ignoreAnimations)
 		{
@@ -267,7 +259,6 @@ namespace Infragistics.Windows.DataPresenter
 			if (tempPanel == null)
 				return;
 
-			// JJD 5/15/09 - TFS 17348 
 			// The ActualWidth of the topLevelPanel won't be accurate when it
 			// is inside of a ScrollContentPresenter.
 			// Instead we should use the ScrollContentPresenter for these purposes
@@ -287,7 +278,7 @@ namespace Infragistics.Windows.DataPresenter
 
 			TilesPanelBase tilesPanel = tempPanel as TilesPanelBase;
 
-            // AS 12/15/09 TFS26548 - Columns.SplitPane
+            // Columns.SplitPane
             // we may now use the actual collection
             //
             foreach (UIElement element in children)
@@ -310,7 +301,6 @@ namespace Infragistics.Windows.DataPresenter
 				if (restrictToRecordType != null && !restrictToRecordType.IsAssignableFrom(rp.Record.GetType()))
 					continue;
 
-				// JJD 6/1/11 - TFS75927 / TFS75230
 				GeneralTransform transform = null;
 				Rect rpRect = Rect.Empty;
 				Rect idealRPrect = Rect.Empty;
@@ -376,7 +366,6 @@ namespace Infragistics.Windows.DataPresenter
 
 					if (rcs != null)
 					{
-						// JJD 6/1/11 - TFS75927 / TFS75230
 						if (!idealRPrect.IsEmpty)
 						{
 							if (onlyFullyInViewInXDimension && !GridUtilities.AreClose(idealRPrect.Width, rpRect.Width))
@@ -568,7 +557,6 @@ namespace Infragistics.Windows.DataPresenter
         {
             ToolWindow toolWindow;
 
-            // AS 10/20/08 BR37689
             // Keep track of the field chooser so it can be reused.
             bool initializeWindowSettings = false;
             if (null != _retainedFieldChooserWindow)
@@ -600,7 +588,6 @@ namespace Infragistics.Windows.DataPresenter
                 toolWindow.Height = 300;
             }
 
-            // AS 1/28/08 BR29995
             // We should retain on the retained instance.
             FieldChooser fieldChooser = toolWindow.Content as FieldChooser;
 
@@ -613,7 +600,6 @@ namespace Infragistics.Windows.DataPresenter
 
         	fieldChooser.FieldGroupSelectorVisibility = !allowFieldLayoutSelection ? Visibility.Collapsed : (Visibility?)null;
 
-            // JJD 3/13/09 - TFS 14779 - Feature
             // Added method to show FieldChooser for a particular
             // FieldLayout
             FieldChooserGroup currentFieldGroup = fieldChooser.CurrentFieldGroup;
@@ -703,7 +689,6 @@ namespace Infragistics.Windows.DataPresenter
 
 		#endregion //BumpOverallSortVersion
 
-		// SSP 12/1/10 TFS62301 TFS62343 TFS62379
 		// Added RecordsInViewVersion property to facilitate in selecting cells and records in view. 
 		// 
 		#region BumpRecordsInViewVersion
@@ -719,8 +704,6 @@ namespace Infragistics.Windows.DataPresenter
 
 			this.SetValue( RecordsInViewVersionPropertyKey, version );
 
-			// SSP 12/12/13 TSI172364
-			// 
 			this.RaiseCellsInViewChangedAsyncHelper( );
 		}
 
@@ -799,8 +782,6 @@ namespace Infragistics.Windows.DataPresenter
             else
                 this.RemoveFromSelectedCollection(newSelection, item);
 
-			// SSP 11/8/10 TFS61804
-			// 
 			if ( null != item && select )
 				this.EnsureItemsWithinMaxSelectedItemsBounds( item, newSelection );
 
@@ -821,8 +802,6 @@ namespace Infragistics.Windows.DataPresenter
             else if (item is Field)
                 this.CalculateSelectionRange(item as Field, newSelection, clearExistingSelection, select);
 
-			// SSP 11/8/10 TFS61804
-			// 
 			this.EnsureItemsWithinMaxSelectedItemsBounds( item, newSelection );
 
             return newSelection;
@@ -868,14 +847,14 @@ namespace Infragistics.Windows.DataPresenter
 					return false;
 			}
 
-			// AS 12/15/09 TFS26548 - Columns.SplitPane
+			// Columns.SplitPane
 			Cell oldCell = _activeCell;
 
 			try
 			{
 				_clearingActiveCell = true;
 
-				// AS 12/15/09 TFS26548 - Columns.SplitPane
+				// Columns.SplitPane
 				// During the property change it will raise the change event which for some
 				// reason was calling the method on the old cell after it already called it
 				// when it called the method directly below.
@@ -893,7 +872,7 @@ namespace Infragistics.Windows.DataPresenter
 					this.EditHelper.ClearCellValuePresenter();
 			}
 
-			// AS 12/15/09 TFS26548 - Columns.SplitPane
+			// Columns.SplitPane
 			// During the property change it will raise the change event which for some
 			// reason was calling the method on the old cell after it already called it
 			// when it called the method directly below.
@@ -914,7 +893,6 @@ namespace Infragistics.Windows.DataPresenter
 			this.ClearActiveRecord(false);
 		}
 
-		// AS 12/21/09 NA 2010.1
 		// Added support for unbound records.
 		//
 		internal void ClearActiveRecord(bool force)
@@ -922,12 +900,10 @@ namespace Infragistics.Windows.DataPresenter
 			_forceClearActiveRecord = force;
 			try
 			{
-                // SSP 1/20/11 TFS65734
                 // When you delete the last active record, set the active cell to null.
                 // 
                 this.ActiveCell = null;
 
-				// AS 2/23/10 TFS28123
 				// It seems that sometimes when we are clearing an unbound record that
 				// we still have an active cell which can cause strange behavior due 
 				// to it now being nulled out in this case.
@@ -976,7 +952,6 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			if (_pendingActiveRecordPresenter != null)
 			{
-				// JJD 4/26/11 - TFS67561
 				// The record presenter may have already had its record cleared so use
 				// the record that is being cached on the record presenter.
 				_pendingActiveRecordPresenter.ClearContainerForItem(_pendingActiveRecordPresenter.Record);
@@ -1094,7 +1069,6 @@ namespace Infragistics.Windows.DataPresenter
 
         #region ClearStyleCache
 
-		// AS 4/30/06 BR12101
 		// Changed to internal as we invoke this method from OnResetGeneratedStyles.
 		// I don't think this needs to be public and I don't remember why it was.
 		//
@@ -1122,7 +1096,7 @@ namespace Infragistics.Windows.DataPresenter
 		internal bool DeleteRecords(System.Collections.Generic.IList<Record> recordList, bool displayPromptMessage, bool addToUndo)
 		{
 			#region AddCmdHistory
-			//	BF 4.8.08	TFS 4556 - Undo/Redo
+			//	Undo/Redo
 			if (addToUndo && this.IsUndoEnabled)
 			{
 				DeleteRecordsAction action = new DeleteRecordsAction(this, recordList, displayPromptMessage);
@@ -1133,13 +1107,11 @@ namespace Infragistics.Windows.DataPresenter
 			UndeleteRecordsAction undoAction;
 			int deletionCount;
 
-			// JJD 5/28/09
 			// Call an internal DeleteRecords passing false for createUndoAction
 			return this.DeleteRecords(recordList, displayPromptMessage, false, out undoAction, out deletionCount );
 			#endregion //AddCmdHistory
 		}
 
-		// JJD 5/28/09 
 		// Added an internal overload that has out parameters for the undoAction
 		// and deletion count so we don't have to keep track of the records to delete
 		// ourselves
@@ -1152,7 +1124,6 @@ namespace Infragistics.Windows.DataPresenter
 				return false;
 
 			#region Perform Delete
-			//	BF 4.8.08 TFS 4556
 
 			// Create a new collection so it can be modified
 			List<DataRecord> records = new List<DataRecord>();

@@ -121,7 +121,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
         #region IsTemplateRecordPanel
 
-        // BR34864
         // We need to know for a panel that's in the _lastCellPanel/_lastLabelPanel whether it
         // still contains the template field placeholders.
         //
@@ -460,7 +459,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
             FrameworkElement fe = this.GetCellElement(field);
 
-            // BR34781
             // If the generation mode is prepopulate then we will always have the cell elements. 
             // Otherwise a single cell element can be generated from a new CellPlaceholder.
             // 
@@ -494,7 +492,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
         internal Thickness GetCellPresenterMargin(Field field)
         {
-            // TFS41692
             // If we are in the process of initializing the cache we could be asking for the value presenter margins in
             // the initializecacheinfo (like in a nested recursive call to this method).
             //
@@ -641,7 +638,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
             {
                 Control element = p.ChildCellElement;
 
-                // BR33770
                 // Verify that the placeholder's child cell isn't restricting the desired width. The cell
                 // presenters will have their size restricted to the placeholder. To workaround this
                 // we'll measure with double.PositiveInfinity.
@@ -773,7 +769,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                 placeholder = _cellPlaceHolders[f.TemplateCellIndex];
             }
 
-            // BR34781
             // The placeholder's child element may have been generated for a different field. When 
             // a matching field is required, have the placeholder create its own control. We don't 
             // always require it because we don't want to disrupt previously parented content.
@@ -865,7 +860,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
             else
                 return useOffset;
 
-            // BR32848
             // We need to anticipate that the associated presenter may not be arranged. This
             // can occur if the description panel uses an element that can have multiple lines
             // such as a textblock or autowraplabel. In those cases the cached layout info will
@@ -926,7 +920,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
             FrameworkElement nestedContentSite = rp.GetNestedContentSite();
 
-            // TFS38876
             // We should be including the nested content desired size in our calculations.
             //
             Size nestedSiteSize;
@@ -935,7 +928,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
             else
                 nestedSiteSize = Size.Empty;
 
-            // BR32848
             // The VisualTreeHelper.GetOffset is relative to the parent not the presenter.
             // We need to determine the offset relative to the presenter. We should use
             // the TranslatePoint method.
@@ -1214,7 +1206,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
         {
             if (_lastCellArea == null)
             {
-				// BR34945
 				// Mark the cache version as verified to prevent invoking this again before we 
 				// get the first BeginInvoke callback.
 				//
@@ -1250,13 +1241,11 @@ namespace Infragistics.Windows.DataPresenter.Internal
 								e.Handled = true;
 							});
 
-							// TFS54220
 							// Keep commands from escaping during the initialization since that could
 							// cause re-entrant calls back to this method.
 							//
 							CommandManager.AddCanExecuteHandler(rp, canExecuteHandler);
 
-                            // TFS9367
                             // Mark that this is the template record presenter.
                             //
                             rp.Tag = RecordPresenter.TemplateRecordPresenterId;
@@ -1268,7 +1257,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
                             VirtualizingDataRecordCellPanel.ApplyTemplateRecursively(rp);
 
-                            // BR17067/TFS14569
                             // We need to determine the maximum expansion indicator size from the generated templates instead
                             // of from a fixed resource key that cannot reflect changes to the template after it has been generated.
                             //
@@ -1409,7 +1397,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                     placeholders.Add(placeholder);
             }
 
-            // TFS41692
             // This should use the index of the field (and not the position in the tree).
             //
             Comparison<CellPlaceholder> comparer = delegate(CellPlaceholder c1, CellPlaceholder c2)
@@ -1435,7 +1422,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                 {
                     Field field = placeholder.Field;
                     
-                    // VS00043859
                     // Remember the index of the field in the sorted list of fields.
                     //
                     field.TemplateCellIndex = templateCellIndex;
@@ -1478,7 +1464,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
             {
                 if (field.FilterOperandUITypeResolved == FilterOperandUIType.None)
                 {
-                    // BR35130
                     // If this should not show any filter editor (e.g. no filter
                     // operand ui type) then we should stop it from virtualizing.
                     //
@@ -1493,7 +1478,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                 {
                     _filterCellFieldMap[field.FilterCellElementKey] = field;
                     
-                    // TFS18239
                     // The first field for a given filter cell element is not virtualized.
                     //
                     field.IsFilterCellVirtualized = false;
@@ -1550,10 +1534,8 @@ namespace Infragistics.Windows.DataPresenter.Internal
 				{
 					Field field = ph.Field;
 
-					// TFS18050
 					if ( useCellPresenters && _cellPresenterMargins.ContainsKey( field.CellElementKey ) == false)
 					{
-						// BR33768
 						// When the placeholders have rowspans and colspans the element can get
 						// arranged to include the width/height of other columns and rows.
 						//
@@ -1576,7 +1558,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 									Thickness margin = new Thickness( origin.X, origin.Y, presenter.ActualWidth - max.X, presenter.ActualHeight - max.Y );
 									_cellPresenterMargins[field.CellElementKey] = margin;
 
-									// BR34636
 									// InvalidateMeasure is not enough to get the AreaCellPanePlate to remeasure. It
 									// relies on the LayoutElementManager.ArrangeItemElement to be invoked to call
 									// the ApplyElementWidth/Height.
@@ -1621,7 +1602,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
             FieldLayoutTemplateGenerator fl = _fieldLayout.StyleGenerator;
 
-            // BR17068/TFS14568
             // If we don't yet have the style generator we should not cache the content as if
             // nothing was generated.
             // 
@@ -1641,7 +1621,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                 _templateGridSize = new Size(grid.Width, grid.Height);
             }
 
-			//BR23555
 			List<ColumnDefinition> colDefinitions = new List<ColumnDefinition>();
             for ( int columnIndex = 0, count = _fieldLayout.TotalColumnsGenerated; columnIndex < count; columnIndex++ )
             {
@@ -1665,7 +1644,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
             bool trackCol = _fieldLayout.IsAutoFitWidth;
             bool trackRow = _fieldLayout.IsAutoFitHeight;
 
-			// BR38626
 			bool colsUseStars = false;
 			bool rowsUseStars = false;
 
@@ -1703,7 +1681,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 				{
 					ColumnDefinition colDef = colDefinitions[colDefIndex];
 
-                    // BR37159
                     // Only add the column if it is used.
                     //
                     if (GridDefinitionLayoutItem.IsItemNeeded(colDef))
@@ -1717,7 +1694,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 				{
 					RowDefinition rowDef = rowDefinitions[rowDefIndex];
 
-                    // BR37159
                     // Only add the row if it is used.
                     //
                     if (GridDefinitionLayoutItem.IsItemNeeded(rowDef))
@@ -1733,7 +1709,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                 {
                     Field.FieldGridPosition position = field.GridPosition;
                     
-                    // BR35989
                     // Use double.NaN to indicate that the size is not known by default.
                     //
                     Size size = new Size(double.NaN, double.NaN);
@@ -1752,7 +1727,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                             size.Height = rowDefinition2.Height.Value;
 	                }
 
-                    // BR35989
                     // Only store sizes where at least one dimension is known.
                     //
                     if (!double.IsNaN(size.Width) || !double.IsNaN(size.Height))
@@ -1769,7 +1743,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 		{
 			GroupByRecordPresenter prevGbrp = new GroupByRecordPresenter();
 			_lastGroupByPresenter = prevGbrp;
-            // TFS9367
             // Mark that this is the template record presenter.
             //
             prevGbrp.Tag = RecordPresenter.TemplateRecordPresenterId;
@@ -1779,7 +1752,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
 			prevGbrp.InitializeGroupByRecordContentVisibility( true );
 
-			// BR34660
 			// Use a lightweight element as the nested content instead of generating the 
 			// nested content container.
 			//
@@ -1788,7 +1760,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 			prevGbrp.InitializeNestedContent( innerCell );
             VirtualizingDataRecordCellPanel.ApplyTemplateRecursively(prevGbrp);
 
-            // BR17067/TFS14569
             ExpansionIndicator expandIndicator = GridUtilities.GetExpansionIndicator(prevGbrp);
             if (null != expandIndicator)
                 expandIndicator.Visibility = Visibility.Visible;
@@ -1856,7 +1827,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
         private void VerifyCache()
         {
-            // We will be regenerating the cache VS00039355
+            // We will be regenerating the cache
             // 
             if (_lastCellArea == null)
             {
@@ -1875,7 +1846,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
                 _verifiedCacheVersion = _cacheVersion;
 
-                // BR31579
                 // We have to check whether the templates are stale before we create the 
                 // initial placeholders.
                 _fieldLayout.VerifyStyleGeneratorTemplates();
@@ -1924,7 +1894,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                     {
                         Field f = GridUtilities.GetFieldFromControl(placeholder.ChildCellElement);
 
-                        // BR33923
                         // If the field was removed from the layout or otherwise block from
                         // being in the layout, we need to clear the placeholder. Otherwise code
                         // which relies on walking the placeholders for fields that are not 
@@ -1951,7 +1920,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
                 if (placeholders.TryGetValue(field, out placeholder) == false)
                 {
-                    // BR33923
                     // Check to see if the field is in the layout before adding anything.
                     //
                     if (field.IsInLayout == false)
@@ -1961,7 +1929,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
                 }
                 else if (field.IsInLayout == false)
                 {
-                    // BR33923
                     // We need to remove the placeholder of a field that is no longer in the layout.
                     field.TemplateCellIndex = -1;
                     cellPanel.Children.Remove(placeholder);
@@ -1974,12 +1941,10 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
         #region VerifyTemplateRecordPanel
 
-        // BR34864
         internal void VerifyTemplateRecordPanel(Panel panel, RecordPresenter rp)
         {
             if (rp == _lastRecordPresenter)
             {
-                // TFS24884
                 if (this.IsInitializingCache)
                     return;
 
@@ -2059,7 +2024,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 		private List<Field> _virtualizedFilterCellFields;
 		private List<Field> _unVirtualizedFilterCellFields;
 
-		// BR32944
 		private Dictionary<FilterCellElementKey, Field> _filterCellFieldMap;
 
 		private List<Field> _virtualizedLabelFields;
@@ -2077,7 +2041,6 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
 		#endregion //Moved from FieldLayoutTemplateGenerator
 
-		// TFS18239
 		// All the fields of the template record, sorted by their index.
 		//
 		List<Field> _allFields;
@@ -2102,13 +2065,11 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
         #endregion ReportLayoutInfo Caching
 
-        // BR37163
         // The autofit results are cached per nesting depth.
         // 
         private Dictionary<int, double> _autoFitCellAreaHeightCache;
         private Dictionary<int, double> _autoFitCellAreaWidthCache;
 
-        // BR33768
         // We need to track the margins for cell elements.
         private Dictionary<CellElementKey, Thickness> _cellPresenterMargins;
 
