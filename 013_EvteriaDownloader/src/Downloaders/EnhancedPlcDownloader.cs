@@ -909,7 +909,7 @@ namespace Evteria.Downloader.Downloaders
                 memoryType = MemoryAccessType.ExternalFlash;
 
                 startAddress = getStartAddress(EnhanchedPlcsAddresses.FlashFonts, 0);
-                int startSRAMbla = getStartAddress(EnhanchedPlcsAddresses.SRamFonts, 0);
+                int sramFontsStartAddress = getStartAddress(EnhanchedPlcsAddresses.SRamFonts, 0);
                 if ((m_Props.PlcFamily == Plc_Type.V130) || (m_Props.PlcFamily == Plc_Type.EXF_RC15))
                 {
                     var vals = m_Props.Plc.Version.OSVersion.Split('.');//003.123(11043)//0.120
@@ -923,8 +923,8 @@ namespace Evteria.Downloader.Downloaders
                     {
                         int lutQty = binData[24]; //this is the is the variation count, if>0 need to adjust font addresses to base library's start address. If 0, no need
                         int adjLutSize = 0x800 + 0x800 * lutQty;
-                        int libInternalAddrForDawnLooady = BitConverter.ToInt32(binData, 0x800 + 0x4) - startAddress - adjLutSize;
-                        if (libInternalAddrForDawnLooady != 0)
+                        int libAddressAdjustment = BitConverter.ToInt32(binData, 0x800 + 0x4) - startAddress - adjLutSize;
+                        if (libAddressAdjustment != 0)
                         {
                             for (int lib = 0; lib < lutQty; lib++)
                             {
@@ -934,11 +934,11 @@ namespace Evteria.Downloader.Downloaders
                                     int libInternalAddress = BitConverter.ToInt32(binData, lutEntryOffset);
                                     if (libInternalAddress != 0)
                                     {
-                                        libInternalAddress = libInternalAddress - libInternalAddrForDawnLooady;
+                                        libInternalAddress = libInternalAddress - libAddressAdjustment;
                                         Array.Copy(BitConverter.GetBytes(libInternalAddress), 0, binData, lutEntryOffset, sizeof(int));
                                     }
                                 }
-                                Array.Copy(BitConverter.GetBytes(0x800 + startSRAMbla + lib * 0x800), 0, binData, lib * 4 + 34, sizeof(int));
+                                Array.Copy(BitConverter.GetBytes(0x800 + sramFontsStartAddress + lib * 0x800), 0, binData, lib * 4 + 34, sizeof(int));
                             }
                             //prepare plc adjust block
                             byte[] tmpLib = new byte[adjLutSize];

@@ -793,35 +793,35 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 
             FileInfo uploadFileInfo = new FileInfo(configFData.FilePath);
             // アップロードファイルが保存されているディレクトリ名を取得
-            string straccountdiaryZipPath = uploadFileInfo.DirectoryName;
+            string uploadFolderPath = uploadFileInfo.DirectoryName;
 
             // アップロード時は必ずスレッドは一本化されるため、プロセスIDからアップロードを特定する
             System.Diagnostics.Process ps = System.Diagnostics.Process.GetCurrentProcess();
             // 保存先のフォルダのパスを取得
-            string straccountdiaryPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            string zipFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
             // 日付表記(YYYYMMDD_HHMMSS_MMM)に保存フォルダパスを生成
             DateTime nowTime = Common.GetCurrentDateTimeOfJapan();
-            straccountdiaryPath = straccountdiaryPath + "\\Obtato\\SystemLog\\Common\\" + ps.ProcessName + @"\"
+            zipFilePath = zipFilePath + "\\Obtato\\SystemLog\\Common\\" + ps.ProcessName + @"\"
                 + "Common_[" + ps.ProcessName + "]_" +
                 nowTime.ToString("yyyyMMdd_HHmmss_fff") +
                 "_[" + ps.Id.ToString() + "]" + ".zip";
 
             try
             {
-                using (Stream outStream = new FileStream(straccountdiaryPath, FileMode.CreateNew))
+                using (Stream outStream = new FileStream(zipFilePath, FileMode.CreateNew))
                 {
-                    Common.CreateZipFromDirectory(straccountdiaryZipPath, outStream);
+                    Common.CreateZipFromDirectory(uploadFolderPath, outStream);
                 }
             }
             catch (Exception ex)
             {
                 Common.OutputLog(FuncCode, 83041, LogWord.GetResultMessage(83041), ex);
-                if (File.Exists(straccountdiaryPath))
+                if (File.Exists(zipFilePath))
                 {
                     try
                     {
-                        File.Delete(straccountdiaryPath);
+                        File.Delete(zipFilePath);
                     }
                     catch (Exception)
                     {

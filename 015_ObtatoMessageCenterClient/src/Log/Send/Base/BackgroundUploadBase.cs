@@ -260,9 +260,9 @@ namespace Obtato.MessageCenter.Client.Log.Send.Base
                         // tempフォルダに入れてソースのファイルを削除しておく
                         if (success != true)
                         {
-                            foreach (SendData tmpsderr in makeFileList)
+                            foreach (SendData unsentData in makeFileList)
                             {
-                                tmpsderr.ChangeToJsonFile(GetTempDirectory(dir));
+                                unsentData.ChangeToJsonFile(GetTempDirectory(dir));
                             }
                             // 特定IDから先、送信はしない
                             break;
