@@ -1,7 +1,7 @@
 /*
  * Thin entry points, each filling one request object with an exclusive key and related paths or
  * labels and then running its Execute. Open2Notify passes back the Open2NotifyResult from
- * NoticeState2. OpenNotify, SaveTemporary and Synchronize return true once Execute completes, so
+ * NoticeStateWithResult. OpenNotify, SaveTemporary and Synchronize return true once Execute completes, so
  * their only failure signal is an exception from Execute. Every call builds a new request object,
  * so calls share no state.
  */
@@ -32,7 +32,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei.ComModule
         /// <returns>通信結果</returns>
         public Open2NotifyResult Execute(IntPtr parent, string excludeKey, int state)
         {
-            var method = new NoticeState2();
+            var method = new NoticeStateWithResult();
 
             // 排他中キーと状態
             method.Exclusivekey = excludeKey;

@@ -3,7 +3,7 @@ using Obtato.MessageCenter.Client.OLRenkei.Model;
 
 namespace Obtato.MessageCenter.Client.OLRenkei
 {
-    public class NoticeState2
+    public class NoticeStateWithResult
     {
         public string Exclusivekey { get; set; }
         public int ProcessingState { get; set; }
