@@ -396,7 +396,7 @@ namespace Evteria.Downloader.Downloaders
                             case Plc_Type.SM70_J:
                             case Plc_Type.SM70_OEM:
                             case Plc_Type.SX43_J:
-                                // CR 24007 - try erasing all the sectors, so that now if Fpga is not loaded it'll erased too.
+                                // try erasing all the sectors, so that now if Fpga is not loaded it'll erased too.
                                 result = erasePlcFlash(m_Props, MemoryAccessType.ExternalFlash, 0, INT_FLASH_SECTOR_SIZE, 4);
                                 break;
                         }
@@ -728,7 +728,7 @@ namespace Evteria.Downloader.Downloaders
                     return result;
                 PlcVersion plcVersion = m_Props.Plc.Version;
 
-                if (!IsPlcTypesIdentical()) // CR 22800
+                if (!IsPlcTypesIdentical())
                 {
                     if (OnCurrentActionChanged != null)
                         OnCurrentActionChanged(null, @"PLC type mismatch, this application is devoted to " + PlcTypeToString(m_Props.PlcFamily) + @" PLC type.");
@@ -1746,7 +1746,7 @@ namespace Evteria.Downloader.Downloaders
             for (int i = 0; i < palettesQty; i++)
             {
                 int gammaNumerator = 10;
-                //BUG 25602 - V350 cameras colors
+                //V350 cameras colors
                 if (props.PlcFamily == Plc_Type.SM35_J
                 || props.PlcFamily == Plc_Type.V350
                 || props.PlcFamily == Plc_Type.V430_J
@@ -1840,7 +1840,7 @@ namespace Evteria.Downloader.Downloaders
                 float correctedY = (float)(Math.Pow(normalizedY, gammaCorrection) * 255);
                 yuv[0] = correctedY;
 
-                //BUG 25602 - V350 cameras colors
+                //V350 cameras colors
                 if (props.PlcFamily == Plc_Type.V350
                 || props.PlcFamily == Plc_Type.SM35_J
                 || props.PlcFamily == Plc_Type.V430_J

@@ -23,7 +23,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
         protected OLYDData viewData;
         private string DtVersion { get; set; }
         private string ServiceContractId { get; set; }
-        public string ProductId { get; set; } //#15304対応
+        public string ProductId { get; set; }
         public Window OwnerWindow { get; set; }
 
         //ファンクションコード
