@@ -72,7 +72,7 @@ namespace Obtato.MessageCenter.Client.Model
             {
                 // The status is reset first so that an offline or null-result return leaves 0
                 // rather than the previous code.
-                this.LastStatusCode = (WAStatusCode)0;
+                this.LastStatusCode = WAStatusCode.Success;
 
                 if (this.Messages != null)
                 {
@@ -96,7 +96,7 @@ namespace Obtato.MessageCenter.Client.Model
 
                 LastStatusCode = result.Status;
                 // A non-zero transport status is kept as LastStatusCode and the list stays empty.
-                if (LastStatusCode != 0)
+                if (LastStatusCode != WAStatusCode.Success)
                 {
                     return;
                 }
@@ -113,7 +113,7 @@ namespace Obtato.MessageCenter.Client.Model
                     // Any non-zero status has already returned above, so this branch always
                     // replaces 0 with 255, which lets callers see the ERROR reply as a failure
                     // through LastStatusCode.
-                    if (LastStatusCode == 0)
+                    if (LastStatusCode == WAStatusCode.Success)
                     {
                         LastStatusCode = (WAStatusCode)255;
                     }
@@ -148,7 +148,7 @@ namespace Obtato.MessageCenter.Client.Model
         /// </summary>
         public void Clear()
         {
-            this.LastStatusCode = (WAStatusCode)0;
+            this.LastStatusCode = WAStatusCode.Success;
             this.LastException = null;
             this.HasError = false;
             // The collection passes through the setter, which copies it into an empty array and

@@ -27,7 +27,7 @@ namespace Obtato.MessageCenter.Client.Model
         public void Refresh()
         {
             this.Messages = null;
-            this.LastStatusCode = (WAStatusCode)0;
+            this.LastStatusCode = WAStatusCode.Success;
             if (!OnlineStatusWatcher.Instance.IsOnline) return;
 
             try

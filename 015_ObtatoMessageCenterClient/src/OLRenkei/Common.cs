@@ -685,7 +685,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                 if (!processCheckOnly)
                 {
                     proccessName = System.IO.Path.GetFileNameWithoutExtension(fullPath);
-                    IntPtr resultPtr = Win32.SendMessage(System.Diagnostics.Process.GetProcessesByName(proccessName)[0].MainWindowHandle, 0x8001u, IntPtr.Zero, IntPtr.Zero);
+                    IntPtr resultPtr = Win32.SendMessage(System.Diagnostics.Process.GetProcessesByName(proccessName)[0].MainWindowHandle, Win32.COM_TO_KAIKEI, IntPtr.Zero, IntPtr.Zero);
 
                     if (resultPtr == new IntPtr(1))
                     {
