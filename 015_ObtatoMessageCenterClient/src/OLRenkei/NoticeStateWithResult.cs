@@ -46,7 +46,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
             {
                 if (!String.IsNullOrEmpty(userFolder))
                 {
-                    if (ProcessingState >= 1)
+                    if (ProcessingState >= Obtato.Drive.OLRenkei.Interface.ProcessingState.WaitingToProcess)
                     {
                         try
                         {
