@@ -193,7 +193,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei.Model
         {
             // Any stored value other than 0 counts as an error, so the result is true exactly when
             // the MYPORTAL_STATE last saved, or chosen by ReadFile, has a nonzero integer value.
-            return this.GetStateInfo().MyportalStatus != 0;
+            return this.GetStateInfo().MyportalStatus != (int)Common.ENUMERATED.MYPORTAL_STATE.SUCCESS;
         }
     }
 
