@@ -274,7 +274,7 @@ namespace Obtato.MessageCenter.Client
             if (windowHandle != IntPtr.Zero)
             {
                 // GWL_STYLEにWS_CAPTIONを追加
-                int exStyle = (int)WindowManagementNativeMathods.GetWindowLong(windowHandle, WindowManagementNativeMathods.GWL_STYLE);
+                int exStyle = WindowManagementNativeMathods.GetWindowLong(windowHandle, WindowManagementNativeMathods.GWL_STYLE);
                 // The OR keeps every existing style bit and only adds the caption bits.
                 exStyle |= 0x00C00000;
                 WindowManagementNativeMathods.SetWindowLong(windowHandle, WindowManagementNativeMathods.GWL_STYLE, exStyle);

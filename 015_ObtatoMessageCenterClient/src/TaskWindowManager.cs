@@ -239,7 +239,7 @@ namespace Obtato.MessageCenter.Client
 
                     WINDOWPLACEMENT place = StateFile.Instance.Placement.FromDC();
                     place.length = Marshal.SizeOf(typeof(WINDOWPLACEMENT));
-                    place.flags = (int)0;
+                    place.flags = 0;
                     place.showCmd = (place.showCmd == SW.SW_SHOWMINIMIZED ? SW.SW_SHOWNORMAL : place.showCmd);
                     // 表示しない起動でハンドルだけ作った場合は、位置だけを戻し表示はしない
                     place.showCmd = (this.Window.Visibility == Visibility.Visible ? place.showCmd : SW.SW_HIDE);

@@ -163,7 +163,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
                 // The port is written through to the shared channel at once, not just kept in this
                 // view model.
                 remotePort = value;
-                (m_PlcComConfig.Channel as Ethernet).RemotePort = (int)remotePort;
+                (m_PlcComConfig.Channel as Ethernet).RemotePort = remotePort;
                 OnPropertyChanged("RemotePort");
                 raiseSetAsDirty();
             }
@@ -220,7 +220,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
         {
             // Builds a separate Ethernet from the screen's current values; Retries and Timeout
             // come from the base view model.
-            Ethernet result = new Ethernet(this.RemoteAddress.Address, (int)this.RemotePort, this.Protocol.SelectedItem.Value,
+            Ethernet result = new Ethernet(this.RemoteAddress.Address, this.RemotePort, this.Protocol.SelectedItem.Value,
                                            this.Retries.SelectedItem.Value, this.Timeout.SelectedItem.Value);
             // The password is not edited on this screen, so it is carried over from the current
             // channel.

@@ -744,14 +744,14 @@ namespace Evteria.Downloader.Downloaders
                 switch (offsetAddresses.Version)
                 {
                     case 0:
-                        topic = new TopicDownloadDetails((int)offsetAddresses.FontsOffset, (int)offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
+                        topic = new TopicDownloadDetails(offsetAddresses.FontsOffset, offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
                         topicsList.Add(topic);
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.ImagesOffset, (int)offsetAddresses.VlpOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
+                            topic = new TopicDownloadDetails(offsetAddresses.ImagesOffset, offsetAddresses.VlpOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
                             topicsList.Add(topic);
                         }
-                        topic = new TopicDownloadDetails((int)offsetAddresses.DLUsOffset, (int)offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
+                        topic = new TopicDownloadDetails(offsetAddresses.DLUsOffset, offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
                         topicsList.Add(topic);
 
                         if ((downloadFlags & DownloadFlags.Burn) > 0)
@@ -762,24 +762,24 @@ namespace Evteria.Downloader.Downloaders
 
                         if ((downloadFlags & DownloadFlags.Vlp) > 0)//there is no back-up for VLP
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.VlpOffset, appData.Length, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
+                            topic = new TopicDownloadDetails(offsetAddresses.VlpOffset, appData.Length, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
                             topicsList.Add(topic);
                         }
                         break;
                     case 1://V 1040/V1210/V700, also needed for back compatibility purposes - donot erase!!!
-                        topic = new TopicDownloadDetails((int)offsetAddresses.FontsOffset, (int)offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
+                        topic = new TopicDownloadDetails(offsetAddresses.FontsOffset, offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
                         topicsList.Add(topic);
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.ImagesOffset, (int)offsetAddresses.StringStorageOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
+                            topic = new TopicDownloadDetails(offsetAddresses.ImagesOffset, offsetAddresses.StringStorageOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
                             topicsList.Add(topic);
                         }
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.StringStorageOffset, (int)offsetAddresses.VlpOffset, appData, "String Libraries", DownloadResult.FailedToDownloadSS, downloadStringStorage);
+                            topic = new TopicDownloadDetails(offsetAddresses.StringStorageOffset, offsetAddresses.VlpOffset, appData, "String Libraries", DownloadResult.FailedToDownloadSS, downloadStringStorage);
                             topicsList.Add(topic);
                         }
-                        topic = new TopicDownloadDetails((int)offsetAddresses.DLUsOffset, (int)offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
+                        topic = new TopicDownloadDetails(offsetAddresses.DLUsOffset, offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
                         topicsList.Add(topic);
 
                         if ((downloadFlags & DownloadFlags.Burn) > 0)
@@ -790,27 +790,27 @@ namespace Evteria.Downloader.Downloaders
 
                         if ((downloadFlags & DownloadFlags.Vlp) > 0)//there is no back-up for VLP
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.VlpOffset, appData.Length, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
+                            topic = new TopicDownloadDetails(offsetAddresses.VlpOffset, appData.Length, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
                             topicsList.Add(topic);
                         }
                         break;
                     case 2://FW 1110
-                        topic = new TopicDownloadDetails((int)offsetAddresses.FontsOffset, (int)offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
+                        topic = new TopicDownloadDetails(offsetAddresses.FontsOffset, offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
                         topicsList.Add(topic);
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.ImagesOffset, (int)offsetAddresses.StringStorageOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
+                            topic = new TopicDownloadDetails(offsetAddresses.ImagesOffset, offsetAddresses.StringStorageOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
                             topicsList.Add(topic);
                         }
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.StringStorageOffset, (int)offsetAddresses.WebServerDataOffset, appData, "String Libraries", DownloadResult.FailedToDownloadSS, downloadStringStorage);
+                            topic = new TopicDownloadDetails(offsetAddresses.StringStorageOffset, offsetAddresses.WebServerDataOffset, appData, "String Libraries", DownloadResult.FailedToDownloadSS, downloadStringStorage);
                             topicsList.Add(topic);
                         }
-                        topic = new TopicDownloadDetails((int)offsetAddresses.WebServerDataOffset, (int)offsetAddresses.VlpOffset, appData, "Web Server Configuration Data", DownloadResult.FailedToDownloadWebSrvData, downloadWebServer);
+                        topic = new TopicDownloadDetails(offsetAddresses.WebServerDataOffset, offsetAddresses.VlpOffset, appData, "Web Server Configuration Data", DownloadResult.FailedToDownloadWebSrvData, downloadWebServer);
                         topicsList.Add(topic);
 
-                        topic = new TopicDownloadDetails((int)offsetAddresses.DLUsOffset, (int)offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
+                        topic = new TopicDownloadDetails(offsetAddresses.DLUsOffset, offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
                         topicsList.Add(topic);
 
                         if ((downloadFlags & DownloadFlags.Burn) > 0)
@@ -821,30 +821,30 @@ namespace Evteria.Downloader.Downloaders
 
                         if ((downloadFlags & DownloadFlags.Vlp) > 0)//there is no back-up for VLP
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.VlpOffset, appData.Length, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
+                            topic = new TopicDownloadDetails(offsetAddresses.VlpOffset, appData.Length, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
                             topicsList.Add(topic);
                         }
                         break;
                     case 3://FW 1130/1140
-                        topic = new TopicDownloadDetails((int)offsetAddresses.FontsOffset, (int)offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
+                        topic = new TopicDownloadDetails(offsetAddresses.FontsOffset, offsetAddresses.ImagesOffset, appData, "Fonts", DownloadResult.FailedToDownloadFonts, downloadFonts);
                         topicsList.Add(topic);
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.ImagesOffset, (int)offsetAddresses.StringStorageOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
+                            topic = new TopicDownloadDetails(offsetAddresses.ImagesOffset, offsetAddresses.StringStorageOffset, appData, "Images", DownloadResult.FailedToDownloadImages, downloadImages);
                             topicsList.Add(topic);
                         }
                         if (m_Props.PlcFamily != Plc_Type.EXF_RC15)
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.StringStorageOffset, (int)offsetAddresses.WebServerDataOffset, appData, "String Libraries", DownloadResult.FailedToDownloadSS, downloadStringStorage);
+                            topic = new TopicDownloadDetails(offsetAddresses.StringStorageOffset, offsetAddresses.WebServerDataOffset, appData, "String Libraries", DownloadResult.FailedToDownloadSS, downloadStringStorage);
                             topicsList.Add(topic);
                         }
-                        topic = new TopicDownloadDetails((int)offsetAddresses.WebServerDataOffset, (int)offsetAddresses.VlpOffset, appData, "Web Server Configuration Data", DownloadResult.FailedToDownloadWebSrvData, downloadWebServer);
+                        topic = new TopicDownloadDetails(offsetAddresses.WebServerDataOffset, offsetAddresses.VlpOffset, appData, "Web Server Configuration Data", DownloadResult.FailedToDownloadWebSrvData, downloadWebServer);
                         topicsList.Add(topic);
 
-                        topic = new TopicDownloadDetails((int)offsetAddresses.DLUsOffset, (int)offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
+                        topic = new TopicDownloadDetails(offsetAddresses.DLUsOffset, offsetAddresses.FontsOffset, appData, "DLUs", DownloadResult.FailedToDownloadDlus, downloadDlus);
                         topicsList.Add(topic);
 
-                        topic = new TopicDownloadDetails((int)offsetAddresses.DataTablesOffset, appData.Length, appData, "Data Tables", DownloadResult.FailedToDownloadDataTables, downloadDataTables);
+                        topic = new TopicDownloadDetails(offsetAddresses.DataTablesOffset, appData.Length, appData, "Data Tables", DownloadResult.FailedToDownloadDataTables, downloadDataTables);
                         topicsList.Add(topic);
 
                         if (((downloadFlags & DownloadFlags.Burn) > 0) || (m_Props.PlcFamily == Plc_Type.EXF_RC15))
@@ -855,7 +855,7 @@ namespace Evteria.Downloader.Downloaders
 
                         if ((downloadFlags & DownloadFlags.Vlp) > 0) 
                         {
-                            topic = new TopicDownloadDetails((int)offsetAddresses.VlpOffset, offsetAddresses.DataTablesOffset, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
+                            topic = new TopicDownloadDetails(offsetAddresses.VlpOffset, offsetAddresses.DataTablesOffset, appData, "VLP data", DownloadResult.FailedToDownloadVlp, downloadVlp);
                             topicsList.Add(topic);
                         }
                         break;

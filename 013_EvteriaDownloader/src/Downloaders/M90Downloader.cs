@@ -701,7 +701,7 @@ namespace Evteria.Downloader.Downloaders
                     return false;
                 }
 
-                int progress = (int)(100 * ((double)(j + 1) / (double)numOfChunks));
+                int progress = (int)(100 * ((double)(j + 1) / numOfChunks));
                 OnCurrentProgressChanged?.Invoke(null, progress);
 
             }

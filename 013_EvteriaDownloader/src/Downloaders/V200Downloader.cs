@@ -680,7 +680,7 @@ namespace Evteria.Downloader.Downloaders
                 OSTopicHeader[0] = (byte)'O';
                 OSTopicHeader[1] = (byte)'S';
                 OSTopicHeader[2] = (byte)'d';
-                OSTopicHeader[3] = (byte)0x1;
+                OSTopicHeader[3] = 0x1;
 
 
                 byte[] FontsTopicHeader = new byte[16];
@@ -820,7 +820,7 @@ namespace Evteria.Downloader.Downloaders
             {
                 if (OnCurrentProgressChanged != null)
                 {
-                    OnCurrentProgressChanged(null, (float)requestProgress.Percentage);
+                    OnCurrentProgressChanged(null, requestProgress.Percentage);
                 }
             }
             else if (requestProgress.NotificationType == RequestProgress.en_NotificationType.Completed)

@@ -100,7 +100,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
                 // DT起動(編集再開)処理中に会計DTを終了されたかの判定
                 ConfigFileData configFileDataTmp = Obtato.MessageCenter.Client.OLRenkei.Model.ConfigFileInfo.GetData(Common.EncodeString(loginInfo.UserId), ServiceContractId);
 
-                if (configFileDataTmp != null && configFileDataTmp.ImportInfo != null && configFileDataTmp.ImportInfo.ProcessingState == (byte)ProcessingState.ResumeEdit)
+                if (configFileDataTmp != null && configFileDataTmp.ImportInfo != null && configFileDataTmp.ImportInfo.ProcessingState == ProcessingState.ResumeEdit)
                 {
                     // 会計DT連動結果確認待ち状態
                     Func<MessageBoxResult> func = () =>

@@ -128,7 +128,7 @@ namespace Obtato.MessageCenter.Client.Controls.Behavior
         /// <returns></returns>
         public static object GetOnkeyDownCommandParam(DependencyObject obj)
         {
-            return (object)obj.GetValue(OnkeyDownCommandParamProperty);
+            return obj.GetValue(OnkeyDownCommandParamProperty);
         }
 
         /// <summary>
