@@ -193,7 +193,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
         internal PlcComConfig GetPlcComConfig()
         {
-            PlcComConfig plcConfig = new PlcComConfig
+            return new PlcComConfig
             {
                 PlcName = PlcName,
                 RequirePlcName = RequirePlcName,
@@ -201,7 +201,6 @@ namespace Evteria.ComConfig.WPF.ViewModels
                 Channel = GenerateChannelReplica(),
                 Password = Password
             };
-            return plcConfig;
         }
 
         internal void baseResyncParamsFromComConfig()

@@ -53,8 +53,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
         public static Channel GetDefaultChannel()
         {
-			var ret = new EthernetListener { TimeOut = 1000, Retry = 3 };
-            return ret;
+            return new EthernetListener { TimeOut = 1000, Retry = 3 };
         }
 
         public override string ToString()
@@ -64,8 +63,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
         internal override Channel GenerateChannelReplica()
         {
-            var ret = new EthernetListener(this.LocalPort, this.Retries.SelectedItem.Value, this.Timeout.SelectedItem.Value) { Password = this.m_PlcComConfig.Channel.Password };
-            return ret;
+            return new EthernetListener(this.LocalPort, this.Retries.SelectedItem.Value, this.Timeout.SelectedItem.Value) { Password = this.m_PlcComConfig.Channel.Password };
         }
 
         internal override bool IsValid

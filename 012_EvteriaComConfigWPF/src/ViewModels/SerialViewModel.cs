@@ -113,7 +113,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 
         public static Channel GetDefaultChannel()
         {
-             var ret = new Serial(
+            return new Serial(
                 SerialPortNames.COM1,
                 BaudRate.BaudRate_57600, 
                 3,                      
@@ -122,7 +122,6 @@ namespace Evteria.ComConfig.WPF.ViewModels
                 Parity.None, 
                 StopBits.One
                 );
-            return ret;
         }
 
         public override string ToString()

@@ -593,8 +593,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 					throw new OLRenkeiClientException(RESULT_CODE.SHIOCOM_BASE_COMMUNICATION_ERROR_UNDEFINED, ex);
 				}
 
-				ResponseInfo response = Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
-				return response;
+				return Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
 			}
 		}
 
@@ -619,8 +618,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 					throw new OLRenkeiClientException(RESULT_CODE.SHIOCOM_BASE_COMMUNICATION_ERROR_UNDEFINED, ex);
 				}
 
-				ResponseInfo response = Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
-				return response;
+				return Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
 			}
 		}
 
@@ -647,8 +645,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 					// 05:通信系エラー
 					throw new OLRenkeiClientException(RESULT_CODE.SHIOCOM_BASE_COMMUNICATION_ERROR_UNDEFINED, ex);
 				}
-				ResponseInfo response = Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
-				return response;
+				return Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
 			}
 		}
 
@@ -675,8 +672,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 					// 05:通信系エラー
 					throw new OLRenkeiClientException(RESULT_CODE.SHIOCOM_BASE_COMMUNICATION_ERROR_UNDEFINED, ex);
 				}
-				ResponseInfo response = Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
-				return response;
+				return Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
 			}
 		}
 
@@ -703,8 +699,7 @@ namespace Obtato.MessageCenter.Client.OLRenkei
 					// 05:通信系エラー
 					throw new OLRenkeiClientException(RESULT_CODE.SHIOCOM_BASE_COMMUNICATION_ERROR_UNDEFINED, ex);
 				}
-				ResponseInfo response = Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
-				return response;
+				return Common.Deserialize<ResponseInfo>(resposeMessageContainer.Parameter);
 			}
 		}
 		#endregion 鬼コンサイト用新規追加

@@ -173,9 +173,7 @@ namespace Obtato.MessageCenter.Client.Plugin
                 // Assembly.CreateInstance returns null for a class name it cannot find. Any
                 // exception, such as a failing constructor or a class that is not an IPlugin, also
                 // gives null, so callers must check.
-                IPlugin plugin = (IPlugin)asm.CreateInstance(this.ClassName);
-
-                return plugin;
+                return (IPlugin)asm.CreateInstance(this.ClassName);
             }
             catch
             {
