@@ -1,6 +1,6 @@
 /*
  * Copies one NativeMemoryOps value into another by passing the target and source pointers, in that
- * order, to Module1.abh.
+ * order, to NativeRuntime.CopyNativeValue.
  */
 namespace std
 {
@@ -14,7 +14,7 @@ namespace std
         [SpecialName]
         public static unsafe void CopyFrom(NativeMemoryOps* target, NativeMemoryOps* source)
         {
-            Module1.abh(target, source);
+            NativeRuntime.CopyNativeValue(target, source);
         }
     }
 }

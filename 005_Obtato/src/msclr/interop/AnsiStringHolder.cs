@@ -1,6 +1,7 @@
 /*
  * Wraps a native character pointer so that disposing releases it. Both branches of Dispose(bool)
- * pass a non-null _ptr to Module1.agl; the false branch does so through ReleasePointer.
+ * pass a non-null _ptr to NativeRuntime.FreeNativeString; the false branch does so through
+ * ReleasePointer.
  */
 namespace msclr.interop
 {
@@ -20,7 +21,7 @@ namespace msclr.interop
             sbyte* num = this._ptr;
             if (num != null)
             {
-                Module1.agl((void*) num);
+                NativeRuntime.FreeNativeString((void*) num);
             }
         }
 
@@ -31,7 +32,7 @@ namespace msclr.interop
                 sbyte* num = this._ptr;
                 if (num != null)
                 {
-                    Module1.agl((void*) num);
+                    NativeRuntime.FreeNativeString((void*) num);
                 }
             }
             else
