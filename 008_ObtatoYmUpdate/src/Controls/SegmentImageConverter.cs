@@ -117,7 +117,7 @@ namespace Obtato.YmUpdate.Controls
 	/// セグメント画像コンバータ
 	/// </summary>
 	[ValueConversion(typeof(UserSegment), typeof(System.Windows.Media.Imaging.BitmapImage))]
-	public class SegmentImageConverter2 : IValueConverter
+	public class UserSegmentImageConverter : IValueConverter
 	{
 		// ========================================================================
 		// フィールド
@@ -134,9 +134,9 @@ namespace Obtato.YmUpdate.Controls
 		// ========================================================================
 
 		/// <summary>
-		/// Initializes static members of the <see cref="SegmentImageConverter2"/> class. 
+		/// Initializes static members of the <see cref="UserSegmentImageConverter"/> class. 
 		/// </summary>
-		static SegmentImageConverter2()
+		static UserSegmentImageConverter()
 		{
 			// 個人版無償
 			images.Add(
@@ -167,7 +167,7 @@ namespace Obtato.YmUpdate.Controls
 		/// <summary>
 		/// incetance to used when converting
 		/// </summary>
-		public SegmentImageConverter2()
+		public UserSegmentImageConverter()
 		{
 		}
 

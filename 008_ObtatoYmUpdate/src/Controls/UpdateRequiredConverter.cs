@@ -6,7 +6,7 @@ using Obtato.IxroTo.Def;
 namespace Obtato.YmUpdate.Controls
 {
     [ValueConversion(typeof(UpdateRequired), typeof(string))]
-    public class RequiredConverter2 : IValueConverter
+    public class UpdateRequiredConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
