@@ -56,7 +56,7 @@ namespace Obtato.YmUpdateBatch
 				log.Fatal(new MaintenanceCode(20200, 3),
 					"エラーが発生しました。", error);
 
-				this.Shutdown(7);
+				this.Shutdown((int)BatchExitCode.SystemError);
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace Obtato.YmUpdateBatch
 			catch { }
 
 			e.Handled = true;
-			this.Shutdown(7);
+			this.Shutdown((int)BatchExitCode.SystemError);
 		}
 
 		/// <summary>

@@ -111,7 +111,7 @@ namespace Obtato.YmUpdateBatch
                 MessagePresenter.ShowDownloadFailedMessage();
 
                 Messenger.Default.Send(this.Owner, new CloseWindowMessage());
-                System.Windows.Application.Current.Shutdown(4);
+                System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.ダウンロード失敗);
             }
         }
 
@@ -162,7 +162,7 @@ namespace Obtato.YmUpdateBatch
 
                 System.Windows.Application.Current.Dispatcher.Invoke(() => {
                     Messenger.Default.Send(this.Owner, new CloseWindowMessage());
-                    System.Windows.Application.Current.Shutdown(1);
+                    System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.安全モード終了);
                 });
             }
             else if (e.Error != null) {
@@ -176,7 +176,7 @@ namespace Obtato.YmUpdateBatch
                     MessagePresenter.ShowDownloadFailedMessage();
                     
                     Messenger.Default.Send(this.Owner, new CloseWindowMessage());
-                    System.Windows.Application.Current.Shutdown(4);
+                    System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.ダウンロード失敗);
                 });
             }
             else {

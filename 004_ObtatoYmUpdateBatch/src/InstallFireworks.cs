@@ -99,7 +99,7 @@ namespace Obtato.YmUpdateBatch
                 MessagePresenter.ShowInstallFailedMessage();
 
                 Messenger.Default.Send(this.Owner, new CloseWindowMessage());
-                System.Windows.Application.Current.Shutdown(5);
+                System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.インストール失敗);
             }
         }
 
@@ -195,7 +195,7 @@ namespace Obtato.YmUpdateBatch
                 log.Warn(new MaintenanceCode(43009), "アップデートモジュールのインストールを中断しました。");
                 MessagePresenter.ShowInstallFailedMessage();
 
-                System.Windows.Application.Current.Shutdown(5);
+                System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.インストール失敗);
                 return;
             }
 
@@ -209,17 +209,17 @@ namespace Obtato.YmUpdateBatch
 
                 MessagePresenter.ShowInstallFailedMessage();
 
-                System.Windows.Application.Current.Shutdown(5);
+                System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.インストール失敗);
                 return;
             }
 
             //メジャーバージョンアップ時には、メジャーバージョンアップを示す 13 で終了する
             if (IsMajorVersionUp()) {
-                System.Windows.Application.Current.Shutdown(13);
+                System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.メジャーバージョンアップ);
                 return;
             }
 
-            System.Windows.Application.Current.Shutdown(0);
+            System.Windows.Application.Current.Shutdown((int)YmWorkflow.ProcessInterface.BatchExitCode.正常終了);
         }
     }
 }

@@ -344,7 +344,7 @@ namespace Obtato.YmUpdateBatch
                 if (e.Cancelled || e.Error != null)
                 {
 					MessagePresenter.ShowDownloadFailedMessage(null);
-					App.Current.Shutdown(4);
+					App.Current.Shutdown((int)BatchExitCode.ダウンロード失敗);
 				}
 				else
 				{
@@ -432,7 +432,7 @@ namespace Obtato.YmUpdateBatch
 				MessagePresenter.ShowDownloadFailedMessage(null);
 
 				Messenger.Default.Send(this, new CloseWindowMessage());
-				Application.Current.Shutdown(4);
+				Application.Current.Shutdown((int)BatchExitCode.ダウンロード失敗);
 
 				return;
 			}
@@ -483,7 +483,7 @@ namespace Obtato.YmUpdateBatch
 				Messenger.Default.Send(this, new CloseWindowMessage());
 				// Failures while preparing the install exit with code 5, while download failures
 				// use 4.
-				Application.Current.Shutdown(5);
+				Application.Current.Shutdown((int)BatchExitCode.インストール失敗);
 
 				return;
 			}
