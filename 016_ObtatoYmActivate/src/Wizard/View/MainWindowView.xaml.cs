@@ -104,7 +104,7 @@ namespace Obtato.YmActivate.Wizard.View
                && wParam.ToInt32() == VK_F4)
             {
                 // [Alt] + [F4]をキャンセル
-                NativeMethods.SendMessage(hwnd, 0x0100, new IntPtr(0x1B), IntPtr.Zero);
+                NativeMethods.SendMessage(hwnd, NativeMethods.WM_KEYDOWN, new IntPtr(NativeMethods.VK_ESCAPE), IntPtr.Zero);
                 handled = true;
             }
 
