@@ -232,7 +232,6 @@ namespace Obtato.YmActivate.Wizard.ViewModel
                     {
                         preAction = () =>
                         {
-                            // 20121225Q002に対する対応
                             // ViewReadyトリガにて
                             // 最初のページ(シーケンス)に戻るのが正しいが、
                             // タイミングによっては行われないので(トリガは後から追加されたものなので)、
@@ -247,7 +246,6 @@ namespace Obtato.YmActivate.Wizard.ViewModel
                     // 認証時以外
                     preAction = () =>
                     {
-                        // 20121225Q002に対する対応
                         // ViewReadyトリガにて
                         // 最初のページ(シーケンス)に戻るのが正しいが、
                         // タイミングによっては行われないので(トリガは後から追加されたものなので)、
