@@ -120,7 +120,7 @@ namespace Obtato.YmUpdate
         /// <param name = "e">イベント引数</param>
         private void Downloader_ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            this.progress.Value = (double)e.ProgressPercentage;
+            this.progress.Value = e.ProgressPercentage;
         }
 
         /// <summary>
