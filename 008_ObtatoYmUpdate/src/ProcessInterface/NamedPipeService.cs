@@ -31,7 +31,7 @@ namespace Obtato.YmUpdate.ProcessInterface
 			this.host = new ServiceHost(serviceCore);
 
 			var uri = new Uri("net.pipe://Obtato.YmUpdate/UpdateBatch/Parameters");
-			var endpointBinding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
+			var endpointBinding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.Transport);
 
 			host.AddServiceEndpoint(typeof(IUpdateBatchService), endpointBinding, uri);
 		}
