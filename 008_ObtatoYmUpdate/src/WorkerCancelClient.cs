@@ -22,7 +22,7 @@ namespace Obtato.YmUpdate
         /// <summary>ワーカー側に通信して、キャンセル要求を行うクライアント</summary>
         public WorkerCancelClient()
         {
-            var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
+            var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.Transport);
             var address = new EndpointAddress("net.pipe://Obtato.YmUpdateWorker/BackgroundDownload/Cancellation");
 
             chFactory = new ChannelFactory<ICancelService>(binding, address);

@@ -51,7 +51,7 @@ namespace Obtato.YmUpdateWorker
 
             Uri baseAddress = new Uri("net.pipe://Obtato.YmUpdateWorker/BackgroundDownload/Cancellation");
 
-            NetNamedPipeBinding netBinding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
+            NetNamedPipeBinding netBinding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.Transport);
             this.host.AddServiceEndpoint(typeof(ICancelService), netBinding, baseAddress);
         }
 
