@@ -376,13 +376,13 @@ namespace Infragistics.Windows.DataPresenter.Internal
                             offset = lm.GetPreferredExtent( this._firstSlot, beginSlot - this._firstSlot, isVertical );
                         else
                             offset = 0;
-
-                        if ( extendEndingFieldsToFill && fieldInfo.EndSlot == this._lastSlot )
-                            fieldInfo.InitializeExtent( this._overallPanelExtent - offset );
-
-                        fieldInfo.InitializeOffset( offset );
-                        this._extentUsed = Math.Max( this._extentUsed, offset + fieldInfo.Extent );
                     }
+
+                    if ( extendEndingFieldsToFill && fieldInfo.EndSlot == this._lastSlot )
+                        fieldInfo.InitializeExtent( this._overallPanelExtent - offset );
+
+                    fieldInfo.InitializeOffset( offset );
+                    this._extentUsed = Math.Max( this._extentUsed, offset + fieldInfo.Extent );
 
                     this._finalFieldInfos.Add( fieldInfo.Field, fieldInfo );
                     allFields.Add( fieldInfo.Field, fieldInfo );
