@@ -15,7 +15,7 @@ namespace msclr
             {
                 IntPtr h = Marshal.StringToBSTR(from);
                 _ip = h;
-                *((Int32 *)_to_object) = ((IntPtr)_ip).ToInt32();
+                *_to_object = (char*)_ip.ToPointer();
             }
             private void _Dtor()
             {
