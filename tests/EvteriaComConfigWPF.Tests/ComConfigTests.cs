@@ -35,6 +35,7 @@ namespace EvteriaComConfigWPF.Tests
             serial.PcPort.SelectedIndex = 2;
             serial.PcBaudRate.SelectedIndex = 6;
             serial.PcDataBits.SelectedIndex = 0;
+            serial.ForceJazz = true;
             editor.Channels[1].PlcName = "other";
             string xml = Path.Combine(folder, "connection.xml");
 
@@ -49,6 +50,7 @@ namespace EvteriaComConfigWPF.Tests
             Assert.Equal(SerialPortNames.COM3, channel.PortName);
             Assert.Equal(BaudRate.BaudRate_9600, channel.BaudRate);
             Assert.Equal(DataBits.DataBits_7, channel.DataBits);
+            Assert.True(loaded.GetPlcComConfig().ForceJazz);
             Assert.False(loaded.DirtyBit);
         }
 

@@ -199,6 +199,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
                 RequirePlcName = RequirePlcName,
                 UnitID = UnitID.SelectedItem.Value,
                 Channel = GenerateChannelReplica(),
+                ForceJazz = ForceJazz,
                 Password = Password
             };
         }
@@ -210,6 +211,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
             Services.SetComboValue(m_PlcComConfig.Channel.Retry, this.retries);
             this.PlcName = m_PlcComConfig.PlcName;
             this.RequirePlcName = m_PlcComConfig.RequirePlcName;
+            this.ForceJazz = m_PlcComConfig.ForceJazz;
             this.Password = m_PlcComConfig.Password;
         }
 
