@@ -90,9 +90,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 				m_SupportedChannelsList.Add(eChannels.EthernetListener);
 
 				// Getting the PC's special folder
-				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
-				if (specialFolder == "") // Mono on Linux has no such folder
-					specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 				// unify
 				string sep = Path.DirectorySeparatorChar.ToString();
@@ -179,9 +177,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 			try
 			{
 				// Getting the PC's special folder
-				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
-				if (specialFolder == "") // Mono on Linux has no such folder
-					specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 				// unify
 				string sep = Path.DirectorySeparatorChar.ToString();
@@ -227,9 +223,7 @@ namespace Evteria.ComConfig.WPF.ViewModels
 					this.SelectedItem = null;
 
 				// Getting the PC's special folder
-				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
-				if (specialFolder == "") // Mono on Linux has no such folder
-					specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+				string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 				// unify
 				string sep = Path.DirectorySeparatorChar.ToString();
